@@ -1,0 +1,92 @@
+using System;
+
+namespace Weldevik
+{
+    /// <summary>
+    /// A set of extensions for working with dates;
+    /// 
+    /// Activated via:
+    ///     <code>
+    ///     using Weldevik
+    ///     </code>
+    /// </summary>
+    public static class DateOnlyExtensions
+    {
+        /// <summary>
+        /// Returns the given date or if null, <see cref="DateOnly.MinValue"/>.
+        /// </summary>
+        /// <param name="value"></param>
+        /// <returns></returns>
+        public static DateOnly GetValueOrMin(this DateOnly? value)
+        {
+            return value ?? DateOnly.MinValue;
+        }
+
+        /// <summary>
+        /// Returns the given date or if null, <see cref="DateOnly.MaxValue"/>.
+        /// </summary>
+        /// <param name="value"></param>
+        /// <returns></returns>
+        public static DateOnly GetValueOrMax(this DateOnly? value)
+        {
+            return value ?? DateOnly.MaxValue;
+        }
+
+        /// <summary>
+        /// Returns the given date or if null, <see cref="DateTime.Today"/>.
+        /// </summary>
+        /// <param name="value"></param>
+        /// <returns></returns>
+        public static DateOnly GetValueOrToday(this DateOnly? value)
+        {
+            // Today is taken from the local clock, so the result depends on the machine's time
+            // zone.
+            return value ?? DateOnly.FromDateTime(DateTime.Today);
+        }
+
+        /// <summary>
+        /// Gets the first day of the month in which the date occurs.
+        /// </summary>
+        /// <param name="value"></param>
+        /// <returns></returns>
+        public static DateOnly GetFirstOfMonth(this DateOnly value)
+        {
+            // For 2024-02-17 this gives 2024-02-01.
+            return new DateOnly(value.Year, value.Month, 1);
+        }
+
+        /// <summary>
+        /// Gets the last day of the month in which the date occurs.
+        /// </summary>
+        /// <param name="value"></param>
+        /// <returns></returns>
+        public static DateOnly GetLastOfMonth(this DateOnly value)
+        {
+            // Going to the first of the next month and stepping back one day handles month lengths
+            // and leap years; 2024-02-17 gives 2024-02-29. In December of the last year AddMonths
+            // overflows and throws.
+            return value.GetFirstOfMonth().AddMonths(1).AddDays(-1);
+        }
+
+        /// <summary>
+        /// Gets the first day of the year in which the date occurs.
+        /// </summary>
+        /// <param name="value"></param>
+        /// <returns></returns>
+        public static DateOnly GetFirstOfYear(this DateOnly value)
+        {
+            return new DateOnly(value.Year, 1, 1);
+        }
+
+        /// <summary>
+        /// Gets the last day of the year in which the date occurs.
+        /// </summary>
+        /// <param name="value"></param>
+        /// <returns></returns>
+        public static DateOnly GetLastOfYear(this DateOnly value)
+        {
+            // For any date in 2023 this gives 2023-12-31. For the maximum year AddYears throws.
+            return value.GetFirstOfYear().AddYears(1).AddDays(-1);
+        }
+    }
+}

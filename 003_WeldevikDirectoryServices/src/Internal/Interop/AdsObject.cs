@@ -1,0 +1,276 @@
+using System;
+using System.Diagnostics.CodeAnalysis;
+using System.DirectoryServices;
+using System.Runtime.InteropServices;
+using ActiveDs;
+using Weldevik.DirectoryServices.Internal.Utils;
+
+namespace Weldevik.DirectoryServices.Internal.Interop
+{
+    /// <summary>
+    /// Lazily bound ADSI object. Binding happens on first use, and a failed bind leaves the COM
+    /// object null, so the properties return null and Exists returns false instead of throwing.
+    /// </summary>
+    internal class AdsObject : IDisposable
+    {
+        private readonly string _path;
+        private readonly string _userName;
+        private readonly string _password;
+
+        private readonly AuthenticationTypes _authenticationTypes;
+        private bool _disposed;
+        private bool _bound;
+        private IADs _adsObject;
+
+        private bool _parentObjectInitialized;
+        private AdsObject _parentObject;
+
+        private bool _schemaObjectInitialized;
+        private AdsObject _schemaObject;
+
+        public AdsObject(string path, string userName = null, string password = null, AuthenticationTypes authenticationTypes = AuthenticationTypes.Secure | AuthenticationTypes.Signing | AuthenticationTypes.Sealing)
+        {
+            _path = path;
+            // Empty credentials are turned into null so that the native open call binds as the
+            // current user rather than with empty strings.
+            _userName = !string.IsNullOrEmpty(userName) ? userName : null;
+            _password = !string.IsNullOrEmpty(password) ? password : null;
+            _authenticationTypes = authenticationTypes;
+        }
+
+        ~AdsObject()
+        {
+            Dispose(false);
+        }
+
+        public bool Exists
+        {
+            get
+            {
+                // Binding is attempted only once; after a failed bind, Exists keeps returning
+                // false until Unbind resets the state.
+                Bind();
+                return _adsObject != null;
+            }
+        }
+
+        public string Path
+        {
+            get { return _path; }
+        }
+
+        public string Name
+        {
+            get
+            {
+                Bind();
+                return _adsObject?.Name;
+            }
+        }
+
+        public string SchemaClassName
+        {
+            get
+            {
+                Bind();
+                return _adsObject?.Class;
+            }
+        }
+
+        public AdsObject Parent
+        {
+            get
+            {
+                // The parent wrapper is created once and reuses this object's credentials and
+                // authentication flags. It stays null when the object has no parent path.
+                if (!_parentObjectInitialized)
+                {
+                    string parentPath = ParentPath;
+                    if (!string.IsNullOrEmpty(parentPath))
+                    {
+                        _parentObject = new AdsObject(parentPath, _userName, _password, _authenticationTypes);
+                    }
+
+                    _parentObjectInitialized = true;
+                }
+
+                return _parentObject;
+            }
+        }
+
+        public string ParentPath
+        {
+            get
+            {
+                Bind();
+                return _adsObject?.Parent;
+            }
+        }
+
+        public AdsObject Schema
+        {
+            get
+            {
+                // Cached the same way as the parent; schema access uses the same credentials as
+                // this object.
+                if (!_schemaObjectInitialized)
+                {
+                    string schemaPath = SchemaPath;
+                    if (!string.IsNullOrEmpty(schemaPath))
+                    {
+                        _schemaObject = new AdsObject(schemaPath, _userName, _password, _authenticationTypes);
+                    }
+
+                    _schemaObjectInitialized = true;
+                }
+
+                return _schemaObject;
+            }
+        }
+
+        public string SchemaPath
+        {
+            get
+            {
+                Bind();
+                return _adsObject?.Schema;
+            }
+        }
+
+        public IADsContainer ContainerObject
+        {
+            get
+            {
+                Bind();
+                // This is a hard cast, so it throws if the bound object is not a container; when
+                // the bind failed it returns null.
+                return (IADsContainer)_adsObject;
+            }
+        }
+
+        public static AdsObject Create(string path, Credential credential)
+        {
+            // A null or empty credential falls back to the default constructor, which binds with
+            // secure, signed and sealed authentication.
+            return credential != null && !credential.IsEmpty ? new AdsObject(path, credential.UserName, credential.Password, credential.AuthenticationTypes) : new AdsObject(path);
+        }
+
+        public static bool ExistsAdsObject(string path, Credential credential)
+        {
+            using (AdsObject directoryObject = Create(path, credential))
+            {
+                return directoryObject.Exists;
+            }
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        /// <summary>
+        /// The finalizer path passes false and skips Unbind, because the COM references and the
+        /// child wrappers may already be finalized at that point.
+        /// </summary>
+        protected virtual void Dispose(bool disposing)
+        {
+            if (!_disposed)
+            {
+                if (disposing)
+                {
+                    Unbind();
+                }
+            }
+
+            _disposed = true;
+        }
+
+        public override string ToString()
+        {
+            return _path;
+        }
+
+        /// <summary>
+        /// Returns true only if a delete call succeeded. Every path that got a bound object ends
+        /// with Unbind, so this instance must rebind before further use.
+        /// </summary>
+        public bool Delete()
+        {
+            Bind();
+            if (_adsObject != null)
+            {
+                try
+                {
+                    // Deleting through the parent container needs this object's class and relative
+                    // name, both of which come from the bound object.
+                    if (Parent != null)
+                    {
+                        IADsContainer parentContainer = Parent?.ContainerObject;
+                        if (parentContainer != null)
+                        {
+                            parentContainer.Delete(SchemaClassName, Name);
+                            return true;
+                        }
+                    }
+                }
+                catch (COMException ex)
+                {
+                    // The operation can be performed only on a leaf object.
+                    if (ex.ErrorCode == unchecked((int)0x80072015))
+                    {
+                        try
+                        {
+                            // An object with children must be deleted with the DeleteObject verb.
+                            ((IADsDeleteOps)_adsObject).DeleteObject(0);
+                            return true;
+                        }
+                        catch (COMException)
+                        {
+                        }
+                    }
+                }
+                finally
+                {
+                    // Keeps this wrapper reachable until the cleanup has run, so the finalizer
+                    // cannot run concurrently with the COM calls above.
+                    GC.KeepAlive(this);
+                    Unbind();
+                }
+            }
+
+            return false;
+        }
+
+        private void Bind()
+        {
+            if (!_bound)
+            {
+                _adsObject = NativeMethods.OpenAdsObject(_path, _userName, _password, _authenticationTypes);
+                _bound = true;
+            }
+        }
+
+        private void Unbind()
+        {
+            // Cached parent and schema wrappers hold their own COM references, so they are
+            // released together with this one.
+            _parentObject?.Dispose();
+            _parentObject = null;
+
+            _schemaObject?.Dispose();
+            _schemaObject = null;
+
+            if (_adsObject != null)
+            {
+                // Releases the runtime callable wrapper at once instead of waiting for garbage
+                // collection to free the ADSI binding.
+                Marshal.ReleaseComObject(_adsObject);
+            }
+
+            _adsObject = null;
+            // Resetting this flag allows a later property access to bind again.
+            _bound = false;
+        }
+    }
+}

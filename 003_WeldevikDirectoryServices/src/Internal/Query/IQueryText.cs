@@ -1,0 +1,10 @@
+namespace Weldevik.DirectoryServices.Internal.Query
+{
+    internal interface IQueryText
+    {
+        /// <summary>
+        /// Returns the query text for this node.
+        /// </summary>
+        string ToQueryString();
+    }
+}

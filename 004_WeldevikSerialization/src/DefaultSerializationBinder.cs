@@ -1,0 +1,20 @@
+using System;
+using Weldevik.Runtime.Serialization;
+using Weldevik.Serialization.Utils;
+
+namespace Weldevik.Serialization
+{
+	public class DefaultSerializationBinder : System.Runtime.Serialization.SerializationBinder
+	{
+		public override void BindToName( Type serializedType, out string assemblyName, out string typeName )
+		{
+			assemblyName = string.Empty;
+			typeName = TextSerializerTypeHelper.TypeToString( serializedType );
+		}
+
+		public override Type BindToType( string assemblyName, string typeName )
+		{
+			return TextSerializerTypeHelper.StringToType( typeName );
+		}
+	}
+}
