@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using Weldevik.Diagnostics;
 using Weldevik.Internal;
 using Weldevik.Linq;
+using Weldevik.Linq.Helpers;
 
 namespace Weldevik
 {

@@ -106,13 +106,27 @@ public static class Checks
     /// <param name="arg">The argument.</param>
     /// <param name="parameterName">Name of the parameter.</param>
     /// <exception cref="System.ArgumentNullException">Parameter argument is null.</exception>
-    public static void CheckArgNotNull(object? arg, string parameterName)
+    public static void CheckArgNotNull(object? arg, [CallerArgumentExpression(nameof(arg))] string parameterName = "")
     {
         if (arg == null)
         {
             throw new ArgumentNullException(parameterName);
         }
     }
+
+    /// <summary>
+    /// Checks if a value is not null, in debug builds only.
+    /// </summary>
+    [Conditional("DEBUG")]
+    public static void DebugCheckArgNotNull(object? arg, string parameterName)
+        => CheckArgNotNull(arg, parameterName);
+
+    /// <summary>
+    /// Checks that a string has at least one characters, in debug builds only.
+    /// </summary>
+    [Conditional("DEBUG")]
+    public static void DebugCheckArgNotNullOrEmpty(string? arg, string parameterName)
+        => CheckArgNotNullOrEmpty(arg, parameterName);
 
     /// <summary>
     /// Checks that a string has at least one characters.

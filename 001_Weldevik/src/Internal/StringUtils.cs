@@ -20,7 +20,7 @@ internal static class StringUtils
     /// <summary>
     /// Null gives an empty array. Non-null input is decoded by Convert.FromBase64String.
     /// </summary>
-    public static byte[] FromBase64String(string? value)
+    public static byte[] FromBase64String(this string? value)
     {
         if (value == null)
         {
@@ -55,7 +55,7 @@ internal static class StringUtils
     /// Each pair of characters becomes one byte, high nibble first, in either case, e.g. "1fA0"
     /// gives {0x1F, 0xA0}.
     /// </summary>
-    public static byte[] FromHexString(string? value)
+    public static byte[] FromHexString(this string? value)
     {
         if (string.IsNullOrEmpty(value))
         {

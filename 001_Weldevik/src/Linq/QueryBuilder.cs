@@ -297,7 +297,7 @@ namespace Weldevik.Linq.Helpers
     {
         public static ParameterExpression[] GetParameters(Expression expression)
         {
-            var visitor = new ParameterExpressionVisitor(expression);
+            var visitor = new ExpressionParameterAnalyzer(expression);
             return visitor.GetParameters();
         }
     }
@@ -341,13 +341,13 @@ namespace Weldevik.Linq.Helpers
         }
     }
 
-    internal class ParameterExpressionVisitor : ExpressionVisitor
+    internal class ExpressionParameterAnalyzer : ExpressionVisitor
     {
         private bool _executed;
         private readonly Expression _expression;
-        private readonly Dictionary<string, ParameterExpression> _parameters = new();
+        private readonly List<ParameterExpression> _parameters = new();
 
-        public ParameterExpressionVisitor(Expression expression)
+        public ExpressionParameterAnalyzer(Expression expression)
         {
             _expression = expression;
         }
@@ -355,7 +355,7 @@ namespace Weldevik.Linq.Helpers
         public ParameterExpression[] GetParameters()
         {
             Execute();
-            return _parameters.Values.ToArray();
+            return _parameters.ToArray();
         }
 
         private void Execute()
@@ -370,11 +370,10 @@ namespace Weldevik.Linq.Helpers
 
         protected override Expression VisitParameter(ParameterExpression parameterExpression)
         {
-            // Parameters are keyed by name, so distinct parameters that share a name collapse to
-            // the first one seen.
-            if (!_parameters.ContainsKey(parameterExpression.Name))
+            // Each parameter is listed once, in the order first seen; names may be null or shared.
+            if (!_parameters.Contains(parameterExpression))
             {
-                _parameters.Add(parameterExpression.Name, parameterExpression);
+                _parameters.Add(parameterExpression);
             }
             return base.VisitParameter(parameterExpression);
         }

@@ -1,3 +1,6 @@
+using Weldevik.Conversion;
+using Weldevik.IO;
+
 namespace Weldevik.Internal.TypeConverters;
 
 internal class TimeOnlyConverter : BaseConverter<TimeOnly>

@@ -1,5 +1,8 @@
 using System.Numerics;
 
+using Weldevik.Conversion;
+using Weldevik.IO;
+
 namespace Weldevik.Internal.TypeConverters;
 
 /// <summary>

@@ -1,10 +1,6 @@
 using Weldevik.Internal;
-using Weldevik.Reflection;
-using Weldevik.Linq.ExecutionModel;
 using System.Linq;
 using System.Linq.Expressions;
-using Weldevik.Meta;
-using Weldevik.Linq.QueryableDescriptors;
 
 namespace Weldevik.Linq.Analysis;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq.Expressions;
-using Weldevik.Linq.Extensions;
 
 namespace Weldevik.Linq.Analysis;
 

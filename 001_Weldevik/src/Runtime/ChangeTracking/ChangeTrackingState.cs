@@ -1,11 +1,11 @@
 namespace Weldevik.Runtime.ChangeTracking;
 
 /// <summary>
-/// Default is zero, so an unset field reads as Default.
+/// Unchanged is zero, so an unset field reads as Unchanged.
 /// </summary>
 public enum ChangeTrackingState
 {
-    Default = 0,
+    Unchanged = 0,
     New = 1,
     Deleted = 2,
 }

@@ -1,0 +1,18 @@
+using Weldevik;
+using Weldevik.Conversion;
+using Weldevik.IO;
+
+// A conversion between types.
+Console.WriteLine($"\"42\" as int: {Converter.Convert<int, string>("42")}");
+
+// A binary round trip through a stream, in big-endian byte order.
+using var stream = new MemoryStream();
+var writer = new BinaryDataWriter(stream, Endianness.BigEndian);
+writer.WriteInt32(0x01020304);
+writer.WriteString("Weldevik");
+writer.Flush();
+Console.WriteLine($"bytes written: {BitConverter.ToString(stream.ToArray())}");
+
+stream.Position = 0;
+var reader = new BinaryDataReader(stream, Endianness.BigEndian);
+Console.WriteLine($"read back: 0x{reader.ReadInt32():X8}, \"{reader.ReadString()}\"");
