@@ -16,3 +16,6 @@ Console.WriteLine($"bytes written: {BitConverter.ToString(stream.ToArray())}");
 stream.Position = 0;
 var reader = new BinaryDataReader(stream, Endianness.BigEndian);
 Console.WriteLine($"read back: 0x{reader.ReadInt32():X8}, \"{reader.ReadString()}\"");
+
+// The geometry of a material icon.
+Console.WriteLine($"Home icon geometry: {Weldevik.Media.MaterialIcons.MaterialIcons.GetGeometryData(Weldevik.Media.MaterialIcons.MaterialIconKind.Home)}");
