@@ -48,6 +48,18 @@ namespace ActiveDs
         }
     }
 
+    /// <summary>
+    /// Container interface; only Delete is declared, the placeholder keeps the slots of the eight
+    /// members before it (Count, _NewEnum, Filter get/set, Hints get/set, GetObject, Create).
+    /// </summary>
+    [ComImport, Guid("001677D0-FD16-11CE-ABC4-02608C9E7553"), TypeIdentifier]
+    public interface IADsContainer
+    {
+        void _VtblGap1_8();
+        [MethodImpl(MethodImplOptions.InternalCall), DispId(7)]
+        void Delete([In, MarshalAs(UnmanagedType.BStr)] string bstrClassName, [In, MarshalAs(UnmanagedType.BStr)] string bstrRelativeName);
+    }
+
     [ComImport, Guid("B2BD0902-8878-11D1-8C21-00C04FD8D503"), TypeIdentifier]
     public interface IADsDeleteOps
     {
@@ -74,5 +86,14 @@ namespace ActiveDs
             [MethodImpl(MethodImplOptions.InternalCall), DispId(3)] get;
             [MethodImpl(MethodImplOptions.InternalCall), DispId(3)] [param: In] set;
         }
+    }
+
+    /// <summary>
+    /// The LargeInteger coclass (CLSID 927971F5-0939-11D1-8BE1-00C04FD8D503), seen through its
+    /// default interface IADsLargeInteger.
+    /// </summary>
+    [ComImport, Guid("9068270B-0939-11D1-8BE1-00C04FD8D503"), TypeIdentifier]
+    public interface LargeInteger : IADsLargeInteger
+    {
     }
 }

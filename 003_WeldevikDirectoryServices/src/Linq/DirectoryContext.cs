@@ -8,7 +8,6 @@ using Weldevik.DirectoryServices.Internal.ChangeProcessing;
 using Weldevik.DirectoryServices.Internal.ChangeTracking;
 using Weldevik.DirectoryServices.Internal.Diagnostics;
 using Weldevik.DirectoryServices.Internal.Query;
-using Weldevik.DirectoryServices.Internal.QueryOld;
 using Weldevik.DirectoryServices.Internal.Utils;
 using Weldevik.Diagnostics;
 using Weldevik.Internal;

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Concurrent;
 using System.DirectoryServices;
 using System.Linq.Expressions;
-using Weldevik.Core;
 using Weldevik.DirectoryServices.Internal;
 using Weldevik.DirectoryServices.Internal.ChangeTracking;
 using Weldevik.DirectoryServices.Internal.Converters;
-using Weldevik.Directoryservices.Internal.Expressions;
 using Weldevik.Directoryservices.Internal.Metadata;
 
 namespace Weldevik.DirectoryServices.Linq

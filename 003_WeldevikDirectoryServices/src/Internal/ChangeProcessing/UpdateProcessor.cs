@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using Weldevik.DirectoryServices.Internal.ChangeTracking;
 using Weldevik.DirectoryServices.Internal.Diagnostics;
-using Weldevik.DirectoryServices.Internal.QueryOld;
+using Weldevik.DirectoryServices.Internal.Query;
 using System.DirectoryServices;
 using Weldevik.DirectoryServices.Linq;
 using System.Diagnostics;

@@ -1,4 +1,3 @@
-using Weldevik.Core;
 
 namespace Weldevik.DirectoryServices.Internal.ChangeTracking
 {

@@ -4,6 +4,7 @@ using System.Globalization;
 using Weldevik.DirectoryServices.Internal.Diagnostics;
 using Weldevik.Directoryservices.Internal.Metadata;
 using Weldevik.DirectoryServices.Linq;
+using DirectoryContext = Weldevik.DirectoryServices.Linq.DirectoryContext;
 
 namespace Weldevik.DirectoryServices.Internal.Converters;
 

@@ -81,6 +81,11 @@ internal static class Errors
         );
     }
 
+    internal static DirectoryException MethodOnlyForQueries(MethodBase? method)
+    {
+        return new DirectoryException($"The method {method?.DeclaringType?.FullName}.{method?.Name} can only be used in queries.");
+    }
+
     // directory entry exceptions
 
     internal static InvalidOperationException DirectoryPathMissing()

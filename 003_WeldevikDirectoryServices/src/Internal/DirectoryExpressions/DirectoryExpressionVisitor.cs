@@ -4,6 +4,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
 using Weldevik.DirectoryServices.Internal.Diagnostics;
+using Weldevik.DirectoryServices.Internal.DirectoryExpressions.Query;
 using Weldevik.DirectoryServices.Internal.Query;
 using Weldevik.DirectoryServices.Linq;
 

@@ -2,7 +2,6 @@ using System;
 using System.DirectoryServices;
 using System.Linq.Expressions;
 using Weldevik.Directoryservices.Internal.Metadata;
-using Weldevik.DirectoryServices.Exceptions;
 using Weldevik.DirectoryServices.Internal.DirectoryExpressions;
 using Weldevik.DirectoryServices.Linq;
 

@@ -67,7 +67,7 @@ namespace Weldevik.DirectoryServices.Internal.Query
                     // If the context already tracks an entity, that existing instance is returned
                     // in place of the new one, so callers keep a single object per entity. The
                     // freshly read values on the new instance are discarded.
-                    if (_trackEntities && _directoryContext.IsObjectTrackingEnabled)
+                    if (_trackEntities && _directoryContext.Configuration.IsObjectTrackingEnabled)
                     {
                         object trackedEntity = _directoryContext.ChangeTracker.GetTrackedEntity(entity);
 

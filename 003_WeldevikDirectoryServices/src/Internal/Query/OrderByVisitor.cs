@@ -60,7 +60,7 @@ namespace Weldevik.DirectoryServices.Internal.Query
                 throw Errors.InvalidMember(node!.Member);
             }
 
-            DirectoryMetaMember metaMember = _metaType.GetMetaMember(node.Member);
+            DirectoryMetaMember metaMember = _metaType.GetMember(node.Member);
             // A member with no mapping cannot be sent to the directory as a sort key.
             if (metaMember == null!)
             {

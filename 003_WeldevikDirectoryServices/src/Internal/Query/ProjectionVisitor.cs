@@ -4,7 +4,6 @@ using Weldevik.DirectoryServices.Internal.Diagnostics;
 using Weldevik.Directoryservices.Internal.Metadata;
 using Weldevik.DirectoryServices.Internal.Utils;
 using Weldevik.DirectoryServices.Linq;
-using Weldevik.DirectoryServices.Utils;
 
 namespace Weldevik.DirectoryServices.Internal.Query;
 
@@ -78,7 +77,7 @@ internal class ProjectionVisitor : ExpressionVisitor
             throw Errors.InvalidMember(member);
         }
 
-        DirectoryMetaMember? metaMember = _metaType.GetMetaMember(member);
+        DirectoryMetaMember? metaMember = _metaType.GetMember(member);
         if (metaMember is not null)
         {
             _propertyNames.Add(metaMember.MappedName);

@@ -27,7 +27,7 @@ internal static class QueryHelper
         switch (expression)
         {
             case MemberExpression memberExpression:
-                dataMember = metaType.GetMetaMember(memberExpression.Member);
+                dataMember = metaType.GetMember(memberExpression.Member);
                 break;
             case LambdaExpression lambdaExpression:
                 dataMember = GetMetaMember(metaType, lambdaExpression.Body);

@@ -184,7 +184,7 @@ namespace Weldevik.DirectoryServices.Internal.Query
         /// </summary>
         protected override Expression VisitMember(MemberExpression node)
         {
-            var metaMember = _metaType.GetMetaMember(node.Member);
+            var metaMember = _metaType.GetMember(node.Member);
             if (metaMember != null)
             {
                 Push(QueryExpressionFactory.MetaMember(metaMember));

@@ -7,7 +7,7 @@ namespace Weldevik.DirectoryServices.Internal.Utils;
 /// </summary>
 internal static class ExpressionHelper
 {
-    internal static Expression SkipQuotes(Expression expression)
+    internal static Expression SkipQuotes(this Expression expression)
     {
         while (expression.NodeType == ExpressionType.Quote)
         {

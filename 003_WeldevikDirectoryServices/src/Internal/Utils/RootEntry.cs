@@ -1,4 +1,3 @@
-using Weldevik.Linq.Directory;
 using System.DirectoryServices;
 
 namespace Weldevik.DirectoryServices.Internal.Utils;

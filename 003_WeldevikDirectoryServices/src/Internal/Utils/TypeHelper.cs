@@ -35,7 +35,7 @@ internal static class TypeHelper
     /// generic arguments, then interfaces, then base types. String is excluded so it is not treated
     /// as a sequence of char.
     /// </summary>
-    internal static System.Type GetGenericIEnumerable(System.Type sequenceType)
+    internal static System.Type GetGenericIEnumerable(this System.Type sequenceType)
     {
         if (sequenceType != null && sequenceType != typeof(string))
         {
@@ -92,7 +92,7 @@ internal static class TypeHelper
         return sequenceType;
     }
 
-    internal static bool IsCollection(System.Type type)
+    internal static bool IsCollection(this System.Type type)
     {
         if (type == null)
         {
@@ -102,7 +102,7 @@ internal static class TypeHelper
         return IsNonGenericCollection(type) || IsGenericCollection(type);
     }
 
-    internal static bool IsGenericCollection(System.Type type)
+    internal static bool IsGenericCollection(this System.Type type)
     {
         if (type.IsGenericType)
         {
@@ -123,7 +123,7 @@ internal static class TypeHelper
         return typeof(ICollection).IsAssignableFrom(type);
     }
 
-    internal static bool IsNullableType(System.Type type)
+    internal static bool IsNullableType(this System.Type type)
     {
         return type != null && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Nullable<>);
     }
@@ -189,12 +189,12 @@ internal static class TypeHelper
         return type != null && type.IsEnum;
     }
 
-    internal static bool IsNumber(System.Type type)
+    internal static bool IsNumber(this System.Type type)
     {
         return IsIntegerNumber(type) || IsFloatingPointNumber(type) || IsDecimalNumber(type);
     }
 
-    internal static bool IsIntegral(System.Type type)
+    internal static bool IsIntegral(this System.Type type)
     {
         // Enums count as integral because their values are stored as integers.
         return IsIntegerNumber(type) || IsEnum(type);

@@ -55,12 +55,12 @@ namespace Weldevik.DirectoryServices.Internal.DirectoryExpressions.Query
         /// <summary>
         /// Delegates to the visitor, which pushes the result as a literal typed as expressionType.
         /// </summary>
-        protected void InvokeProviderMethodAndPushLiteral(Type expressionType, Func1 func, Expression arg)
+        protected void InvokeProviderMethodAndPushLiteral(Type expressionType, Func<string, string> func, Expression arg)
         {
             _visitor.InvokeProviderMethodAndPushLiteral(expressionType, func, arg);
         }
 
-        protected void InvokeProviderMethodAndPushLiteral(Type expressionType, Func2 func, Expression arg, Expression arg2)
+        protected void InvokeProviderMethodAndPushLiteral(Type expressionType, Func<string, string, string> func, Expression arg, Expression arg2)
         {
             _visitor.InvokeProviderMethodAndPushLiteral(expressionType, func, arg, arg2);
         }

@@ -1,14 +1,14 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 
-namespace Weldevik.DirectoryServices.Internal.QueryExpressionsOld
+namespace Weldevik.DirectoryServices.Internal.QueryExpressions
 {
     [SuppressMessage("Microsoft.Usage", "CA2236:CallBaseClassMethodsOnISerializableTypes")]
-    internal class ObsoleteQueryUnaryExpression : ObsoleteQueryExpression
+    internal class QueryUnaryExpression : QueryExpression
     {
-        private readonly ObsoleteQueryExpression _operand;
+        private readonly QueryExpression _operand;
 
-        public ObsoleteQueryUnaryExpression(ObsoleteQueryExpressionNodeType nodeType, ObsoleteQueryExpression operand)
+        public QueryUnaryExpression(QueryExpressionNodeType nodeType, QueryExpression operand)
             : base(nodeType)
         {
             _operand = operand;
@@ -25,7 +25,7 @@ namespace Weldevik.DirectoryServices.Internal.QueryExpressionsOld
         /// </summary>
         public override string ToQueryString()
         {
-            return NodeType == ObsoleteQueryExpressionNodeType.Not
+            return NodeType == QueryExpressionNodeType.Not
                 ? "!(" + _operand.ToQueryString() + ")"
                 : string.Empty;
         }

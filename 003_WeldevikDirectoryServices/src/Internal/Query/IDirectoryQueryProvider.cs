@@ -1,6 +1,6 @@
 using System.Linq;
 
-namespace Weldevik.DirectoryServices.Internal.QueryOld
+namespace Weldevik.DirectoryServices.Internal.Query
 {
     internal interface IDirectoryQueryProvider : IQueryProvider
     {

@@ -1,9 +1,9 @@
-namespace Weldevik.DirectoryServices.Internal.QueryExpressionsOld
+namespace Weldevik.DirectoryServices.Internal.QueryExpressions
 {
     /// <summary>
     /// Same numbers as DirectoryNodeType; Not here is LogicalNot there.
     /// </summary>
-    internal enum ObsoleteQueryExpressionNodeType
+    internal enum QueryExpressionNodeType
     {
         ConditionalAnd = 0,
         ConditionalOr = 1,
@@ -13,8 +13,8 @@ namespace Weldevik.DirectoryServices.Internal.QueryExpressionsOld
         LessThan = 5,
         GreaterThanOrEqual = 6,
         LessThanOrEqual = 7,
-        BitwiseAnd = 8,
-        BitwiseOr = 9,
+        MatchingRuleAnd = 8,
+        MatchingRuleOr = 9,
         Not = 10,
         Constant = 11,
         Literal = 12,

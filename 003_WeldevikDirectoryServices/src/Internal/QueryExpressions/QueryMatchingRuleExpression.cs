@@ -1,14 +1,14 @@
 using System;
 using Weldevik.DirectoryServices.Internal.Diagnostics;
 
-namespace Weldevik.DirectoryServices.Internal.QueryExpressionsOld
+namespace Weldevik.DirectoryServices.Internal.QueryExpressions
 {
     /// <summary>
     /// Renders an extensible-match filter that tests bit flags on an attribute.
     /// </summary>
-    internal class ObsoleteQueryMatchingRuleExpression : ObsoleteQueryBinaryExpression
+    internal class QueryMatchingRuleExpression : QueryBinaryExpression
     {
-        public ObsoleteQueryMatchingRuleExpression(ObsoleteQueryExpressionNodeType nodeType, ObsoleteQueryExpression left, ObsoleteQueryExpression right)
+        public QueryMatchingRuleExpression(QueryExpressionNodeType nodeType, QueryExpression left, QueryExpression right)
             : base(nodeType, left, right)
         {
         }
@@ -30,13 +30,13 @@ namespace Weldevik.DirectoryServices.Internal.QueryExpressionsOld
 
             switch (NodeType)
             {
-                case ObsoleteQueryExpressionNodeType.BitwiseAnd:
-                    // BitwiseAnd matches when all the bits in the right operand are set.
+                case QueryExpressionNodeType.MatchingRuleAnd:
+                    // MatchingRuleAnd matches when all the bits in the right operand are set.
                     rule = "1.2.840.113556.1.4.803";
                     break;
 
-                case ObsoleteQueryExpressionNodeType.BitwiseOr:
-                    // BitwiseOr matches when any bit in the right operand is set.
+                case QueryExpressionNodeType.MatchingRuleOr:
+                    // MatchingRuleOr matches when any bit in the right operand is set.
                     rule = "1.2.840.113556.1.4.804";
                     break;
 

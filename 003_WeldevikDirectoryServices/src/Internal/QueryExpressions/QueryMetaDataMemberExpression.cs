@@ -1,17 +1,17 @@
 using System;
 using Weldevik.Directoryservices.Internal.Metadata;
 
-namespace Weldevik.DirectoryServices.Internal.QueryExpressionsOld
+namespace Weldevik.DirectoryServices.Internal.QueryExpressions
 {
     /// <summary>
     /// Attribute reference: its type comes from the member metadata and its filter text is the
     /// mapped directory name.
     /// </summary>
-    internal class ObsoleteQueryMetaDataMemberExpression : ObsoleteQueryExpression
+    internal class QueryMetaDataMemberExpression : QueryExpression
     {
         private readonly DirectoryMetaMember _metaDataMember;
 
-        public ObsoleteQueryMetaDataMemberExpression(ObsoleteQueryExpressionNodeType nodeType, DirectoryMetaMember metaDataMember)
+        public QueryMetaDataMemberExpression(QueryExpressionNodeType nodeType, DirectoryMetaMember metaDataMember)
             : base(nodeType)
         {
             _metaDataMember = metaDataMember;

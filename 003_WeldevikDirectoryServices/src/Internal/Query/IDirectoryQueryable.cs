@@ -2,7 +2,7 @@ using System.Collections;
 using System.Linq;
 using Weldevik.Directoryservices.Internal.Metadata;
 
-namespace Weldevik.DirectoryServices.Internal.QueryOld
+namespace Weldevik.DirectoryServices.Internal.Query
 {
     internal interface IDirectoryQueryable : IQueryable, IEnumerable
     {

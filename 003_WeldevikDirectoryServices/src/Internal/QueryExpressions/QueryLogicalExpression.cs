@@ -1,15 +1,15 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 
-namespace Weldevik.DirectoryServices.Internal.QueryExpressionsOld
+namespace Weldevik.DirectoryServices.Internal.QueryExpressions
 {
     /// <summary>
     /// Comparison node. The text it renders has no outer parentheses; the enclosing node adds them.
     /// </summary>
     [SuppressMessage("Microsoft.Usage", "CA2236:CallBaseClassMethodsOnISerializableTypes")]
-    internal class ObsoleteQueryLogicalExpression : ObsoleteQueryBinaryExpression
+    internal class QueryLogicalExpression : QueryBinaryExpression
     {
-        public ObsoleteQueryLogicalExpression(ObsoleteQueryExpressionNodeType nodeType, ObsoleteQueryExpression left, ObsoleteQueryExpression right)
+        public QueryLogicalExpression(QueryExpressionNodeType nodeType, QueryExpression left, QueryExpression right)
             : base(nodeType, left, right)
         {
         }
@@ -24,34 +24,34 @@ namespace Weldevik.DirectoryServices.Internal.QueryExpressionsOld
         /// &gt;= becomes &lt;, and &gt; becomes &lt;=. Any other node type returns this same
         /// instance.
         /// </summary>
-        public ObsoleteQueryLogicalExpression Negate()
+        public QueryLogicalExpression Negate()
         {
-            ObsoleteQueryLogicalExpression result;
+            QueryLogicalExpression result;
 
             switch (NodeType)
             {
-                case ObsoleteQueryExpressionNodeType.Equal:
-                    result = new ObsoleteQueryLogicalExpression(ObsoleteQueryExpressionNodeType.NotEqual, Left, Right);
+                case QueryExpressionNodeType.Equal:
+                    result = new QueryLogicalExpression(QueryExpressionNodeType.NotEqual, Left, Right);
                     break;
 
-                case ObsoleteQueryExpressionNodeType.NotEqual:
-                    result = new ObsoleteQueryLogicalExpression(ObsoleteQueryExpressionNodeType.Equal, Left, Right);
+                case QueryExpressionNodeType.NotEqual:
+                    result = new QueryLogicalExpression(QueryExpressionNodeType.Equal, Left, Right);
                     break;
 
-                case ObsoleteQueryExpressionNodeType.GreaterThanOrEqual:
-                    result = new ObsoleteQueryLogicalExpression(ObsoleteQueryExpressionNodeType.LessThan, Left, Right);
+                case QueryExpressionNodeType.GreaterThanOrEqual:
+                    result = new QueryLogicalExpression(QueryExpressionNodeType.LessThan, Left, Right);
                     break;
 
-                case ObsoleteQueryExpressionNodeType.LessThanOrEqual:
-                    result = new ObsoleteQueryLogicalExpression(ObsoleteQueryExpressionNodeType.GreaterThan, Left, Right);
+                case QueryExpressionNodeType.LessThanOrEqual:
+                    result = new QueryLogicalExpression(QueryExpressionNodeType.GreaterThan, Left, Right);
                     break;
 
-                case ObsoleteQueryExpressionNodeType.GreaterThan:
-                    result = new ObsoleteQueryLogicalExpression(ObsoleteQueryExpressionNodeType.LessThanOrEqual, Left, Right);
+                case QueryExpressionNodeType.GreaterThan:
+                    result = new QueryLogicalExpression(QueryExpressionNodeType.LessThanOrEqual, Left, Right);
                     break;
 
-                case ObsoleteQueryExpressionNodeType.LessThan:
-                    result = new ObsoleteQueryLogicalExpression(ObsoleteQueryExpressionNodeType.GreaterThanOrEqual, Left, Right);
+                case QueryExpressionNodeType.LessThan:
+                    result = new QueryLogicalExpression(QueryExpressionNodeType.GreaterThanOrEqual, Left, Right);
                     break;
 
                 default:
@@ -73,28 +73,28 @@ namespace Weldevik.DirectoryServices.Internal.QueryExpressionsOld
             {
                 switch (NodeType)
                 {
-                    case ObsoleteQueryExpressionNodeType.Equal:
+                    case QueryExpressionNodeType.Equal:
                         // An empty right side means a null or empty value: equality then means the
                         // attribute is absent, for example "!(mail=*)".
                         return string.IsNullOrEmpty(right) ? "!(" + left + "=*)" : left + "=" + right;
 
-                    case ObsoleteQueryExpressionNodeType.NotEqual:
+                    case QueryExpressionNodeType.NotEqual:
                         // Inequality with a null or empty value means the attribute is present,
                         // for example "mail=*".
                         return string.IsNullOrEmpty(right) ? left + "=*" : $"!({left}={right})";
 
-                    case ObsoleteQueryExpressionNodeType.GreaterThanOrEqual:
+                    case QueryExpressionNodeType.GreaterThanOrEqual:
                         return left + ">=" + right;
 
-                    case ObsoleteQueryExpressionNodeType.LessThanOrEqual:
+                    case QueryExpressionNodeType.LessThanOrEqual:
                         return left + "<=" + right;
 
-                    case ObsoleteQueryExpressionNodeType.GreaterThan:
+                    case QueryExpressionNodeType.GreaterThan:
                         // The filter grammar has no strict greater-than, so it is built as >=
                         // combined with not-equal, for example x > 5 becomes "&(x>=5)(!(x=5))".
                         return $"&({left}>={right})(!({left}={right}))";
 
-                    case ObsoleteQueryExpressionNodeType.LessThan:
+                    case QueryExpressionNodeType.LessThan:
                         // Strict less-than is built the same way from <= combined with not-equal.
                         return $"&({left}<={right})(!({left}={right}))";
                 }
