@@ -79,8 +79,7 @@ public class DirectoryEntry : IDisposable
         if (_newClassName != null)
         {
             var request = new P.AddRequest(Dn);
-            var objectClass = changed.FirstOrDefault(x => x.PropertyName.Equals("objectClass", StringComparison.OrdinalIgnoreCase));
-            if (objectClass == null)
+            if (!changed.Any(x => x.PropertyName.Equals("objectClass", StringComparison.OrdinalIgnoreCase)))
                 request.Attributes.Add(Ldap.Fill(new P.DirectoryAttribute(), "objectClass", [_newClassName]));
             // The naming attribute's value is added as ADSI does when the caller did not set it.
             var (rdnType, rdnValue) = Ldap.Rdn(Name);
@@ -122,7 +121,6 @@ public class DirectoryEntry : IDisposable
     {
         _connection?.Dispose();
         _connection = null;
-        GC.SuppressFinalize(this);
     }
 }
 

@@ -90,7 +90,9 @@ public class DirectorySearcher : IDisposable
         }
     }
 
-    public void Dispose() => GC.SuppressFinalize(this);
+    public void Dispose()
+    {
+    }
 }
 
 public class SearchResultCollection : ReadOnlyCollectionBase, IDisposable
@@ -99,7 +101,9 @@ public class SearchResultCollection : ReadOnlyCollectionBase, IDisposable
 
     public SearchResult this[int index] => (SearchResult)InnerList[index]!;
 
-    public void Dispose() => GC.SuppressFinalize(this);
+    public void Dispose()
+    {
+    }
 }
 
 public class SearchResult

@@ -24,9 +24,9 @@ internal static class Ldap
         int slash = rest.IndexOf('/');
         if (slash >= 0 && !rest[..slash].Contains('='))
             (server, dn) = (rest[..slash], rest[(slash + 1)..]);
-        else if (!rest.Contains('='))
+        else if (!rest.Contains('=') && !rest.Equals("RootDSE", StringComparison.OrdinalIgnoreCase))
             (server, dn) = (rest, "");
-        string prefix = path[..(path.Length - dn.Length)];
+        string prefix = path[..scheme.Length] + (server.Length > 0 ? server + "/" : "");
         dn = dn.Replace("\\/", "/");
         if (dn.Equals("RootDSE", StringComparison.OrdinalIgnoreCase))
             dn = "";
@@ -149,7 +149,8 @@ internal static class Ldap
     {
         foreach (P.DirectoryAttribute attribute in entry.Attributes.Values)
         {
-            var syntax = schema.FindProperty(attribute.Name)?.Syntax ?? ActiveDirectorySyntax.DirectoryString;
+            // Options such as userCertificate;binary do not change the attribute's syntax.
+            var syntax = schema.FindProperty(attribute.Name.Split(';')[0])?.Syntax ?? ActiveDirectorySyntax.DirectoryString;
             yield return (attribute.Name, attribute.GetValues(typeof(byte[])).Select(x => FromLdap((byte[])x, syntax)).ToArray());
         }
     }

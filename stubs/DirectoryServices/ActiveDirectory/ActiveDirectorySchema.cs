@@ -90,7 +90,9 @@ public class ActiveDirectorySchema : IDisposable
 
     public ReadOnlyCollection<ActiveDirectorySchemaProperty> FindAllDefunctProperties() => _properties.Values.Distinct().Where(x => x.IsDefunct).ToList().AsReadOnly();
 
-    public void Dispose() => GC.SuppressFinalize(this);
+    public void Dispose()
+    {
+    }
 
     /// <summary>( OID KEYWORD value KEYWORD ( value $ value ) FLAG ... ) as keyword → values; the
     /// OID goes under "OID", a flag such as SINGLE-VALUE has no values.</summary>

@@ -51,7 +51,9 @@ public class Domain : IDisposable
         return new Domain(new Forest(Ldap.DomainName(root)));
     }
 
-    public void Dispose() => GC.SuppressFinalize(this);
+    public void Dispose()
+    {
+    }
 }
 
 public class Forest : IDisposable
@@ -60,5 +62,7 @@ public class Forest : IDisposable
 
     public string Name { get; }
 
-    public void Dispose() => GC.SuppressFinalize(this);
+    public void Dispose()
+    {
+    }
 }
