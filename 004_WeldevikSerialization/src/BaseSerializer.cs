@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using Weldevik.Diagnostics;
-using Weldevik.Runtime.Serialization;
 
 namespace Weldevik.Serialization
 {

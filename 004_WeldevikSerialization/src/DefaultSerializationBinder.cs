@@ -1,5 +1,4 @@
 using System;
-using Weldevik.Runtime.Serialization;
 using Weldevik.Serialization.Utils;
 
 namespace Weldevik.Serialization

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Text;
 using Weldevik.Diagnostics;
-using Weldevik.Runtime.Serialization;
 
 namespace Weldevik.Serialization
 {

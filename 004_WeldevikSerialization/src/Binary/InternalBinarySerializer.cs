@@ -10,6 +10,7 @@ namespace Weldevik.Serialization.Binary {
   using Weldevik.Conversion;
   using Weldevik.Diagnostics;
   using Weldevik.Internal;
+  using Activation = Weldevik.Internal.Activation;
   using Weldevik.IO;
   using Weldevik.Serialization.Binary.Expressions;
   using Weldevik.Serialization.Binary.Special;

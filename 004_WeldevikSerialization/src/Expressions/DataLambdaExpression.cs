@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Runtime.Serialization;
-using Weldevik.Extensions;
 
 namespace Weldevik.Serialization.Expressions
 {
@@ -14,9 +13,9 @@ namespace Weldevik.Serialization.Expressions
     [DataContract]
     internal sealed class DataLambdaExpression : DataExpression
     {
-        [DataMember(Name = nameof(Name))] private string _name;
-        [DataMember(Name = nameof(TailCall))] private bool _tailCall;
-        [DataMember(Name = nameof(ReturnType))] private Type _returnType;
+        [DataMember(Name = "Name")] private string _name;
+        [DataMember(Name = "TailCall")] private bool _tailCall;
+        [DataMember(Name = "ReturnType")] private Type _returnType;
         [DataMember(Name = nameof(Body))] private DataExpression _body;
         [DataMember(Name = nameof(Parameters))] private DataParameterExpression[] _parameters;
 

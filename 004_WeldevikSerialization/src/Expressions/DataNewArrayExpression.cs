@@ -45,8 +45,8 @@ namespace Weldevik.Serialization.Expressions
             var expressions = _expressions?.Select(x => x.GetSystemExpression(container)).ToArray() ?? [];
             return NodeType switch
             {
-                ExpressionType.NewArrayInit => Expression.NewArrayInit(elementType, expressions),
-                ExpressionType.NewArrayBounds => Expression.NewArrayBounds(elementType, expressions),
+                System.Linq.Expressions.ExpressionType.NewArrayInit => Expression.NewArrayInit(elementType, expressions),
+                System.Linq.Expressions.ExpressionType.NewArrayBounds => Expression.NewArrayBounds(elementType, expressions),
                 _ => throw new System.InvalidOperationException(NodeType.ToString()),
             };
         }

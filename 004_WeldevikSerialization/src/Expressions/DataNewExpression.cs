@@ -3,7 +3,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
 using System.Runtime.Serialization;
-using Weldevik.Extensions;
 
 namespace Weldevik.Serialization.Expressions
 {

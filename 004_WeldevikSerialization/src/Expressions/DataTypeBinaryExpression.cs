@@ -40,10 +40,10 @@ namespace Weldevik.Serialization.Expressions
             // node type as its message.
             switch (this.NodeType)
             {
-                case ExpressionType.TypeIs:
+                case System.Linq.Expressions.ExpressionType.TypeIs:
                     return Expression.TypeIs(operand, typeOperand);
 
-                case ExpressionType.TypeEqual:
+                case System.Linq.Expressions.ExpressionType.TypeEqual:
                     return Expression.TypeEqual(operand, typeOperand);
             }
 

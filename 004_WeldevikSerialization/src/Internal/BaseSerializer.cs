@@ -7,15 +7,15 @@ using Weldevik.Serialization.Utils;
 
 namespace Weldevik.Serialization.Internal;
 
-internal abstract class BaseSerializer
+internal abstract class InternalSerializer
 {
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     protected static object? CreateInstance(Type type)
-        => Activation.CreateInstance(type);
+        => Weldevik.Internal.Activation.CreateInstance(type);
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     protected static T CreateInstance<T>()
-        => Activation.CreateInstance<T>();
+        => Weldevik.Internal.Activation.CreateInstance<T>();
 
     protected static object CreateInstance(Type type, SerializationInfo serializationInfo) {
         var constructor = type.GetConstructor(

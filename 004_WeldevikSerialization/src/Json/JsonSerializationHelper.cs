@@ -15,7 +15,7 @@ internal static class JsonSerializationHelper
 
   #region ReadAndWrite Object Id
 
-  public static int? GetId(JsonObject jsonObject)
+  public static int? GetId(this JsonObject jsonObject)
   {
     if (!jsonObject.TryGetValue(IdPropertyName, out JsonNumber? idValue))
       return null;
@@ -34,7 +34,7 @@ internal static class JsonSerializationHelper
 
   #region ReadAndWrite Object Reference Id
 
-  public static int? GetRefId(JsonObject jsonObject)
+  public static int? GetRefId(this JsonObject jsonObject)
   {
     if (!jsonObject.TryGetValue(RefIdPropertyName, out JsonNumber? refIdValue))
       return null;

@@ -1,5 +1,6 @@
 using System.Numerics;
 using Weldevik.Internal;
+using System.Globalization;
 
 namespace Weldevik.Serialization.TextConverters;
 

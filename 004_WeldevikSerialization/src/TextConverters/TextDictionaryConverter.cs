@@ -1,4 +1,8 @@
 using Weldevik.Serialization.TextConverters;
+using Weldevik.Serialization.Json;
+using Weldevik.Serialization.Xml;
+using Weldevik.Serialization.Internal;
+using System.Collections;
 
 namespace Weldevik.Serialization.TextConverters
 {

@@ -1,4 +1,5 @@
 using Weldevik.Serialization.TextConverters;
+using System.Globalization;
 
 namespace Weldevik.Serialization.TextConverters
 {

@@ -1,4 +1,6 @@
 using Weldevik.Serialization.Utils;
+using Weldevik.Serialization.Json;
+using Weldevik.Serialization.Xml;
 
 namespace Weldevik.Serialization.TextConverters
 {

@@ -1,5 +1,8 @@
 using Weldevik.Serialization.Expressions;
 using Weldevik.Serialization.Utils;
+using Weldevik.Serialization.Json;
+using Weldevik.Serialization.Xml;
+using System.Linq.Expressions;
 
 namespace Weldevik.Serialization.TextConverters
 {
@@ -50,7 +53,7 @@ namespace Weldevik.Serialization.TextConverters
             // The concrete type is recorded only on JSON objects; other results carry no marker
             // and cannot be read back through FromJson.
             if (result is JsonObject jsonObject)
-                JsonSerializationHelper.SetType(info, jsonObject, expression.GetType());
+                JsonSerializationHelper.SetType(info, jsonObject, expression.GetType(), null);
 
             return result;
         }

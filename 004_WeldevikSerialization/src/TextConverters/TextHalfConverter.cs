@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace Weldevik.Serialization.TextConverters
 {
     /// <summary>

@@ -1,3 +1,5 @@
+using System.Net;
+
 namespace Weldevik.Serialization.TextConverters
 {
     /// <summary>

@@ -1,4 +1,8 @@
 using Weldevik.Serialization.Utils;
+using Weldevik.Serialization.Json;
+using Weldevik.Serialization.Xml;
+using Weldevik.Serialization.Internal;
+using System.Reflection;
 
 namespace Weldevik.Serialization.TextConverters
 {

@@ -1,3 +1,6 @@
+using Weldevik.Serialization.Json;
+using Weldevik.Serialization.Xml;
+
 namespace Weldevik.Serialization.TextConverters
 {
     /// <summary>

@@ -30,7 +30,7 @@ internal static class SerializationHelper
 	/// <summary>
 	/// Without a member, enums are written as numbers.
 	/// </summary>
-	internal static DataEnumFormat GetEnumFormat(Metadata.SerializationMetaMember? metaMember)
+	internal static DataEnumFormat GetEnumFormat(this Metadata.SerializationMetaMember? metaMember)
 	{
 		if (metaMember != null)
 		{
@@ -100,7 +100,7 @@ internal static class SerializationHelper
 	/// </remarks>
 	/// <param name="value">The <see cref="MemberInfo"/> instance from which to get the signature.</param>
 	/// <returns>If the member info represents a constructor or method the signature of the constructor or method, otherwise the name of the member info.</returns>
-	public static string? GetMemberName(MemberInfo value)
+	public static string? GetMemberName(this MemberInfo value)
 	{
 		if (value == null) return null;
 
@@ -127,7 +127,7 @@ internal static class SerializationHelper
 	/// <param name="memberType">The <see cref="Type"/> instance of the member type.</param>
 	/// <param name="memberName">The name of the member type which can be <see cref="MethodInfo"/>, <see cref="ConstructorInfo"/>, <see cref="PropertyInfo"/>, etc.</param>
 	/// <returns>A <see cref="MemberInfo"/> instance if found; otherwise null.</returns>
-	public static MemberInfo? GetMember(Type declaringType, Type memberType, string? memberName)
+	public static MemberInfo? GetMember(this Type declaringType, Type memberType, string? memberName)
 	{
 		// Methods, constructors and events are matched by their ToString signature, as produced by
 		// GetMemberName; other members by plain name, first match wins.

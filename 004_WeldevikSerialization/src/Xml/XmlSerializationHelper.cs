@@ -33,7 +33,7 @@ namespace Weldevik.Serialization.Xml
 		/// </summary>
 		/// <param name="element">传入的XElement。</param>
 		/// <returns>XAttribute的值。</returns>
-		public static int? GetId( XElement element )
+		public static int? GetId( this XElement element )
 		{
 			XAttribute attribute = element.Attributes().FirstOrDefault( x => x.Name == IdAttributeName );
 			int id;
@@ -60,7 +60,7 @@ namespace Weldevik.Serialization.Xml
 		/// </summary>
 		/// <param name="element">传入的XElement。</param>
 		/// <returns>XAttribute的值。</returns>
-		public static int? GetRefId( XElement element )
+		public static int? GetRefId( this XElement element )
 		{
 			XAttribute attribute = element.Attributes().FirstOrDefault( x => x.Name == RefIdAttributeName );
 			int id;
@@ -100,7 +100,7 @@ namespace Weldevik.Serialization.Xml
 		/// 设置XAttribute“IsNull”的值。
 		/// </summary>
 		/// <param name="element">传入的XElement。</param>
-		public static void SetNull( XElement element )
+		public static void SetNull( this XElement element )
 		{
 			element.Add( new XAttribute( IsNullAttributeName, bool.TrueString ) );
 		}

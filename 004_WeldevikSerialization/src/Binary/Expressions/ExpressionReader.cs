@@ -412,7 +412,7 @@ internal class ExpressionReader
 
     private object? ReadValue(Type type)
     {
-        return _serializer.Read(type, polymorphic: true);
+        return _serializer.Read(type, encodeTypeInfo: true);
     }
 
     private Expression ReadCachedExpression(Func<Expression> func)

@@ -18,7 +18,7 @@ internal class BinaryExceptionTypeWriter
     else
     {
       string typeString = TextSerializerTypeHelper.TypeToString(type);
-      _writer.WriteByte((byte)ExceptionTypeId.EncodedAsString);
+      _writer.WriteByte((byte)ExceptionTypeId.Unknown);
       _writer.WriteString(typeString);
     }
   }

@@ -32,7 +32,7 @@ internal class BinaryExpressionTypeWriter
     else
     {
       string typeString = TextSerializerTypeHelper.TypeToString(type);
-      _writer.WriteByte((byte)ExpressionTypeId.EncodedAsString);
+      _writer.WriteByte((byte)ExpressionTypeId.Unknown);
       _writer.WriteString(typeString);
     }
   }

@@ -21,7 +21,7 @@ internal class BinaryTypeReader
   public Type Read()
   {
     CommonTypeId typeId = (CommonTypeId)_reader.ReadByte();
-    if (typeId == CommonTypeId.Nothing)
+    if (typeId == CommonTypeId.Null)
     {
       return null;
     }

@@ -24,7 +24,7 @@ internal class BinaryTypeWriter
   {
     if (type == null)
     {
-      _writer.WriteByte((byte)CommonTypeId.Nothing);
+      _writer.WriteByte((byte)CommonTypeId.Null);
     }
     else if (type == typeof(DBNull))
     {

@@ -342,7 +342,7 @@ internal enum CommonTypeId : byte
     /// <summary>
     /// Represents the <c><see cref="EventHandler{T}"/></c> generic type.
     /// </summary>
-    EvehtHandlerT = 135,
+    EventHandlerT = 135,
 
     /// <summary>
     /// Represents the <c><see cref="Action{T}"/></c> generic type.

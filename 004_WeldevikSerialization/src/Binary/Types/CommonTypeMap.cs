@@ -62,7 +62,7 @@ internal static class CommonTypeMap
     yield return new(typeof(decimal), CommonTypeId.Decimal);
     yield return new(typeof(string), CommonTypeId.String);
     yield return new(typeof(char), CommonTypeId.Char);
-    yield return new(typeof(bool), CommonTypeId.Boolean);
+    yield return new(typeof(bool), CommonTypeId.Bool);
     yield return new(typeof(DateTime), CommonTypeId.DateTime);
     yield return new(typeof(DateTimeOffset), CommonTypeId.DateTimeOffset);
     yield return new(typeof(DBNull), CommonTypeId.DBNull);
@@ -99,11 +99,11 @@ internal static class CommonTypeMap
 
   private static IEnumerable<Tuple<Type, CommonTypeId>> GetGenericTypeMap()
   {
-    yield return new(typeof(Nullable<>), CommonTypeId.Nullable);
-    yield return new(typeof(Lazy<>), CommonTypeId.Lazy);
-    yield return new(typeof(Comparison<>), CommonTypeId.Comparison);
-    yield return new(typeof(Converter<,>), CommonTypeId.Converter);
-    yield return new(typeof(Predicate<>), CommonTypeId.Predicate);
+    yield return new(typeof(Nullable<>), CommonTypeId.NullableT);
+    yield return new(typeof(Lazy<>), CommonTypeId.LazyT);
+    yield return new(typeof(Comparison<>), CommonTypeId.ComparisonT);
+    yield return new(typeof(Converter<,>), CommonTypeId.ConverterT2);
+    yield return new(typeof(Predicate<>), CommonTypeId.PredicateT);
     yield return new(typeof(EventHandler<>), CommonTypeId.EventHandlerT);
     yield return new(typeof(Action<>), CommonTypeId.ActionT);
     yield return new(typeof(Action<,>), CommonTypeId.ActionT2);
@@ -154,8 +154,8 @@ internal static class CommonTypeMap
     yield return new(typeof(ValueTuple<,,,,,>), CommonTypeId.ValueTupleT6);
     yield return new(typeof(ValueTuple<,,,,,,>), CommonTypeId.ValueTupleT7);
     yield return new(typeof(ValueTuple<,,,,,,,>), CommonTypeId.ValueTupleT8);
-    yield return new(typeof(List<>), CommonTypeId.List);
-    yield return new(typeof(Dictionary<,>), CommonTypeId.Dictionary);
+    yield return new(typeof(List<>), CommonTypeId.ListT);
+    yield return new(typeof(Dictionary<,>), CommonTypeId.DictionaryT2);
   }
 
   private static readonly Lazy<BiMap<Type, CommonTypeId>> _commonTypeMap;
