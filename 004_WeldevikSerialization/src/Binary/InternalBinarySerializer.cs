@@ -85,8 +85,8 @@ namespace Weldevik.Serialization.Binary {
       _specialTypeSerializers = new Dictionary<Type, ISpecialSerializer>();
       _dataReader = new Lazy<BinaryDataReader>(CreateDataReader);
       _dataWriter= new Lazy<BinaryDataWriter>(CreateDataWriter);
-      _typeReader = new Lazy<BinaryTypeReader>(() => new BinaryTypeReader(_dataReader.Value));
-      _typeWriter= new Lazy<BinaryTypeWriter>(() => new BinaryTypeWriter(_dataWriter.Value));
+      _typeReader = new Lazy<BinaryTypeReader>(() => new BinaryTypeReader(_dataReader.Value, _options.SerializationBinder));
+      _typeWriter= new Lazy<BinaryTypeWriter>(() => new BinaryTypeWriter(_dataWriter.Value, _options.SerializationBinder));
     }
 
     public ObjectContainer Container {

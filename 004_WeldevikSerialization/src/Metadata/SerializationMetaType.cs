@@ -71,8 +71,9 @@ internal class SerializationMetaType : MetaType<SerializationMetaModel, Serializ
 			return propertyInfo.IsDefined(typeof(DataMemberAttribute), true);
 		}
 
-		// Any readable or writable property takes part, whatever its accessor visibility.
-		return propertyInfo.CanRead || propertyInfo.CanWrite;
+		// Any readable or writable property takes part, whatever its accessor visibility; indexers
+		// have no single value and stay out.
+		return (propertyInfo.CanRead || propertyInfo.CanWrite) && propertyInfo.GetIndexParameters().Length == 0;
 	}
 
 	protected override int Compare(SerializationMetaMember x, SerializationMetaMember y) {

@@ -3,6 +3,7 @@ using Weldevik.Serialization.Json;
 using Weldevik.Serialization.Xml;
 using Weldevik.Serialization.Internal;
 using System.Collections;
+using Weldevik.Serialization.Utils;
 
 namespace Weldevik.Serialization.TextConverters
 {
@@ -99,12 +100,16 @@ namespace Weldevik.Serialization.TextConverters
 
             var collection = (TCollection) InternalSerializer.CreateInstance(type);
 
-            // Items are added only when the instance implements ICollection<TItem>; read-only or
-            // immutable sequences come back empty.
+            // Items are added when the instance implements ICollection<TItem>; other sequences
+            // (Queue<T>, Stack<T>) are built from the items.
+            var items = JsonSerializationHelper.ReadCollection<TItem>(info, jsonValue as JsonArray);
             if (collection is ICollection<TItem> baseCollection)
             {
-                var items = JsonSerializationHelper.ReadCollection<TItem>(info, jsonValue as JsonArray);
                 baseCollection.AddAll(items);
+            }
+            else
+            {
+                collection = SerializationHelper.CreateCollection<TCollection, TItem>(type, items);
             }
 
             return collection;
@@ -127,10 +132,14 @@ namespace Weldevik.Serialization.TextConverters
 
             var collection = (TCollection) InternalSerializer.CreateInstance(type);
 
+            var items = XmlSerializationHelper.ReadCollection<TItem>(info);
             if (collection is ICollection<TItem> baseCollection)
             {
-                var items = XmlSerializationHelper.ReadCollection<TItem>(info);
                 baseCollection.AddAll(items);
+            }
+            else
+            {
+                collection = SerializationHelper.CreateCollection<TCollection, TItem>(type, items);
             }
 
             return collection;

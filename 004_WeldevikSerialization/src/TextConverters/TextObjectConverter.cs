@@ -46,9 +46,12 @@ internal class TextObjectConverter<T> : BaseTextConverter<T>
             {
                 if (member.CanWrite && jsonObject.TryGetValue(member.Name, out JsonValue memberJsonValue))
                 {
-                    ITextConverter memberConverter = member.TextConverter;
+                    // The converter follows the stored type, so a member declared as object reads
+                    // back what it held; a value with no converter (object) is read as is.
+                    Type memberType = JsonSerializationHelper.GetType(info, memberJsonValue, member.MemberType);
+                    ITextConverter memberConverter = TextConverterFactory.GetConverter(memberType, true);
                     JsonSerializationInfo localInfo = new(info, member);
-                    object value = memberConverter.FromJson(localInfo, memberJsonValue);
+                    object value = memberConverter is not null ? memberConverter.FromJson(localInfo, memberJsonValue) : memberJsonValue.ToObject();
                     member.SetValue(ref o, value);
                 }
             }
@@ -88,9 +91,10 @@ internal class TextObjectConverter<T> : BaseTextConverter<T>
                         continue;
                     }
 
-                    ITextConverter memberConverter = member.TextConverter;
+                    // The converter follows the value's runtime type, not the declared one.
+                    ITextConverter memberConverter = memberValue is null ? member.TextConverter : TextConverterFactory.GetConverter(memberValue.GetType(), true);
                     JsonSerializationInfo localInfo = new(info, member);
-                    JsonValue memberJsonValue = memberConverter.ToJson(localInfo, memberValue);
+                    JsonValue memberJsonValue = memberConverter?.ToJson(localInfo, memberValue) ?? JsonNull.Value;
                     if (memberValue is not null)
                     {
                         Type runtimeMemberType = memberValue.GetType();
@@ -141,9 +145,12 @@ internal class TextObjectConverter<T> : BaseTextConverter<T>
                     XElement memberElement = info.Element.Elements().FirstOrDefault(x => x.Name == member.Name);
                     if (memberElement is not null)
                     {
-                        ITextConverter memberConverter = member.TextConverter;
+                        // The converter follows the stored type, so a member declared as object
+                        // reads back what it held.
+                        Type memberType = XmlSerializationHelper.GetType(info, memberElement, member.MemberType);
+                        ITextConverter memberConverter = TextConverterFactory.GetConverter(memberType, true);
                         XmlSerializationInfo localInfo = new(info, memberElement, member);
-                        object value = memberConverter.FromXml(localInfo);
+                        object value = memberConverter?.FromXml(localInfo);
                         member.SetValue(ref o, value);
                     }
                 }
@@ -188,7 +195,7 @@ internal class TextObjectConverter<T> : BaseTextConverter<T>
                     {
                         Type runtimeMemberType = memberValue.GetType();
                         XmlSerializationHelper.SetType(info, memberElement, runtimeMemberType, member.MemberType);
-                        ITextConverter memberConverter = member.TextConverter;
+                        ITextConverter memberConverter = TextConverterFactory.GetConverter(runtimeMemberType, true);
                         XmlSerializationInfo localInfo = new(info, memberElement, member);
                         memberConverter.ToXml(localInfo, memberValue);
                     }

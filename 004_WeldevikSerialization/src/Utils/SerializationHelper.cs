@@ -28,6 +28,29 @@ internal static class SerializationHelper
 	}
 
 	/// <summary>
+	/// Builds a sequence that has no ICollection&lt;T&gt;.Add, such as Queue&lt;T&gt; or Stack&lt;T&gt;, through
+	/// its constructor taking the items. A stack enumerates those in reverse, so it is built from them
+	/// reversed. Without such a constructor the sequence comes back empty.
+	/// </summary>
+	internal static TCollection CreateCollection<TCollection, TItem>(Type type, List<TItem> items)
+	{
+		var constructor = type.GetConstructor([typeof(IEnumerable<TItem>)]);
+		if (constructor == null)
+		{
+			return (TCollection)Weldevik.Internal.Activation.CreateInstance(type);
+		}
+
+		var collection = (TCollection)constructor.Invoke([items]);
+		if (!((IEnumerable<TItem>)collection!).SequenceEqual(items))
+		{
+			items.Reverse();
+			collection = (TCollection)constructor.Invoke([items]);
+		}
+
+		return collection;
+	}
+
+	/// <summary>
 	/// Without a member, enums are written as numbers.
 	/// </summary>
 	internal static DataEnumFormat GetEnumFormat(this Metadata.SerializationMetaMember? metaMember)

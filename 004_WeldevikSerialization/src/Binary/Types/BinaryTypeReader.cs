@@ -3,14 +3,16 @@ using Weldevik.Serialization.Utils;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.Serialization;
 
 namespace Weldevik.Serialization.Binary.Types;
 
 internal class BinaryTypeReader
 {
-  public BinaryTypeReader(BinaryDataReader reader)
+  public BinaryTypeReader(BinaryDataReader reader, SerializationBinder binder = null)
   {
     _reader = reader;
+    _binder = binder;
     _stringToTypeMap = new();
     _expressionTypeReader = new(() => new(this));
     _exceptionTypeReader = new(() => new(_reader));
@@ -70,7 +72,7 @@ internal class BinaryTypeReader
           string typeName = _reader.ReadString();
           if (!string.IsNullOrEmpty(typeName))
           {
-            return _stringToTypeMap.GetOrAdd(typeName, SerializationHelper.StringToType);
+            return _stringToTypeMap.GetOrAdd(typeName, x => SerializationHelper.StringToType(x, _binder));
           }
 
           break;
@@ -100,6 +102,7 @@ internal class BinaryTypeReader
   }
 
   private readonly BinaryDataReader _reader;
+  private readonly SerializationBinder _binder;
   private readonly Dictionary<string, Type> _stringToTypeMap;
   private readonly Lazy<BinaryExpressionTypeReader> _expressionTypeReader;
   private readonly Lazy<BinaryExceptionTypeReader> _exceptionTypeReader;

@@ -5,14 +5,16 @@ using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Numerics;
 using System.Reflection;
+using System.Runtime.Serialization;
 
 namespace Weldevik.Serialization.Binary.Types;
 
 internal class BinaryTypeWriter
 {
-  public BinaryTypeWriter(BinaryDataWriter writer)
+  public BinaryTypeWriter(BinaryDataWriter writer, SerializationBinder binder = null)
   {
     _writer = writer;
+    _binder = binder;
     _typeToStringMap = new();
     _expressionTypeWriter = new(() => new(this));
     _exceptionTypeWriter = new(() => new(_writer));
@@ -83,7 +85,7 @@ internal class BinaryTypeWriter
     }
     else
     {
-      string typeString = _typeToStringMap.GetOrAdd(type, SerializationHelper.TypeToString(type));
+      string typeString = _typeToStringMap.GetOrAdd(type, SerializationHelper.TypeToString(type, _binder));
       if (!string.IsNullOrEmpty(typeString))
       {
         _writer.WriteByte((byte)CommonTypeId.EncodedAsString);
@@ -123,6 +125,7 @@ internal class BinaryTypeWriter
   }
 
   private readonly BinaryDataWriter _writer;
+  private readonly SerializationBinder _binder;
   private readonly Dictionary<Type, string> _typeToStringMap;
   private readonly Lazy<BinaryExpressionTypeWriter> _expressionTypeWriter;
   private readonly Lazy<BinaryExceptionTypeWriter> _exceptionTypeWriter;
