@@ -183,10 +183,15 @@ internal class TextObjectConverter<T> : BaseTextConverter<T>
             {
                 if (member.CanRead)
                 {
+                    object memberValue = member.GetValue(value);
+                    if (Equals(memberValue, null) && member.OmitIfNull)
+                    {
+                        continue;
+                    }
+
                     XElement memberElement = new(member.Name);
                     info.Element.Add(memberElement);
 
-                    object memberValue = member.GetValue(value);
                     if (Equals(memberValue, null))
                     {
                         memberElement.SetNull();

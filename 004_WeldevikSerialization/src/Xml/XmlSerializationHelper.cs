@@ -137,7 +137,7 @@ namespace Weldevik.Serialization.Xml
 				string value = SerializationHelper.TypeToString( type, binder );
 
 				if ( !string.IsNullOrEmpty( value ) ) {
-					element.Add( new XAttribute( TypeAttributeName, value ) );
+					element.SetAttributeValue( TypeAttributeName, value );
 				}
 			}
 		}
