@@ -1,6 +1,7 @@
 using Weldevik;
 using Weldevik.Conversion;
 using Weldevik.IO;
+using Weldevik.Serialization;
 
 // A conversion between types.
 Console.WriteLine($"\"42\" as int: {Converter.Convert<int, string>("42")}");
@@ -16,3 +17,7 @@ Console.WriteLine($"bytes written: {BitConverter.ToString(stream.ToArray())}");
 stream.Position = 0;
 var reader = new BinaryDataReader(stream, Endianness.BigEndian);
 Console.WriteLine($"read back: 0x{reader.ReadInt32():X8}, \"{reader.ReadString()}\"");
+
+// An object round trip through the binary serializer.
+var copy = Serializer.DeserializeFromByteArray<Dictionary<string, int[]>>(Serializer.SerializeToByteArray(new Dictionary<string, int[]> { ["primes"] = [2, 3, 5] }));
+Console.WriteLine($"round trip: primes = {string.Join(", ", copy["primes"])}");
