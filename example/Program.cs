@@ -1,6 +1,7 @@
 using Weldevik;
 using Weldevik.Conversion;
 using Weldevik.IO;
+using Weldevik.Serialization;
 
 // A conversion between types.
 Console.WriteLine($"\"42\" as int: {Converter.Convert<int, string>("42")}");
@@ -19,3 +20,6 @@ Console.WriteLine($"read back: 0x{reader.ReadInt32():X8}, \"{reader.ReadString()
 
 // The geometry of a material icon.
 Console.WriteLine($"Home icon geometry: {Weldevik.Media.MaterialIcons.MaterialIcons.GetGeometryData(Weldevik.Media.MaterialIcons.MaterialIconKind.Home)}");
+// An object round trip through the binary serializer.
+var copy = Serializer.DeserializeFromByteArray<Dictionary<string, int[]>>(Serializer.SerializeToByteArray(new Dictionary<string, int[]> { ["primes"] = [2, 3, 5] }));
+Console.WriteLine($"round trip: primes = {string.Join(", ", copy["primes"])}");

@@ -10,6 +10,7 @@ namespace Weldevik.Serialization.Binary {
   using Weldevik.Conversion;
   using Weldevik.Diagnostics;
   using Weldevik.Internal;
+  using Activation = Weldevik.Internal.Activation;
   using Weldevik.IO;
   using Weldevik.Serialization.Binary.Expressions;
   using Weldevik.Serialization.Binary.Special;
@@ -84,8 +85,8 @@ namespace Weldevik.Serialization.Binary {
       _specialTypeSerializers = new Dictionary<Type, ISpecialSerializer>();
       _dataReader = new Lazy<BinaryDataReader>(CreateDataReader);
       _dataWriter= new Lazy<BinaryDataWriter>(CreateDataWriter);
-      _typeReader = new Lazy<BinaryTypeReader>(() => new BinaryTypeReader(_dataReader.Value));
-      _typeWriter= new Lazy<BinaryTypeWriter>(() => new BinaryTypeWriter(_dataWriter.Value));
+      _typeReader = new Lazy<BinaryTypeReader>(() => new BinaryTypeReader(_dataReader.Value, _options.SerializationBinder));
+      _typeWriter= new Lazy<BinaryTypeWriter>(() => new BinaryTypeWriter(_dataWriter.Value, _options.SerializationBinder));
     }
 
     public ObjectContainer Container {
