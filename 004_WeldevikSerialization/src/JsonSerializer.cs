@@ -39,9 +39,9 @@ namespace Weldevik.Serialization
 		/// <returns>读取得到的对象实例，如果出错或无法非序列化则返回null。</returns>
 		protected override object ReadCore( Type type, TextReader textReader )
 		{
-			JsonValue value = JsonValue.Load( textReader, null );
+			JsonValue value = JsonValue.Load( textReader, _options );
 
-			return JsonConvert.FromJson( type, value, null );
+			return JsonConvert.FromJson( type, value, _options );
 		}
 
 		/// <summary>
@@ -52,7 +52,7 @@ namespace Weldevik.Serialization
 		/// <param name="instance">要序列化的对象的实例。</param>
 		protected override void WriteCore( Type type, TextWriter textWriter, object instance )
 		{
-			var data = JsonConvert.ToJson( type, instance, null );
+			var data = JsonConvert.ToJson( type, instance, _options );
 			data?.Save( textWriter, _options );
 		}
 	}

@@ -48,7 +48,7 @@ public static class JsonConvert {
 			options = new JsonSerializationOptions();
 		}
 
-		ITextConverter? converter = TextConverterFactory.GetConverter(type, true);
+		ITextConverter? converter = TextConverterFactory.GetConverter(instance.GetType(), true);
 
 		JsonSerializationInfo info = new JsonSerializationInfo(options);
 

@@ -290,9 +290,7 @@ public class JsonObject : JsonValue, IDictionary<string, JsonValue>
         }
 
         Indent(sb, options, level);
-        sb.Append('"');
-        sb.Append(keyValuePairs.Key);
-        sb.Append('"');
+        sb.Append(new JsonString(keyValuePairs.Key).Format(options, level));
         sb.Append(nameSeparatorLeadingChars);
         sb.Append(':');
         sb.Append(nameSeparatorTrailingChars);

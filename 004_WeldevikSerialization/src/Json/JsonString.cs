@@ -76,41 +76,20 @@ public class JsonString : JsonValue, IEquatable<JsonString>
           case '\\':
             sb.Append("\\\\");
             break;
-          case '\a':
-            sb.Append("\\a");
-            break;
           case '\b':
             sb.Append("\\b");
             break;
           case '\f':
-            if (escape)
-              sb.Append("\\f");
-            else
-              sb.Append(c);
+            sb.Append("\\f");
             break;
           case '\n':
-            if (escape)
-              sb.Append("\\n");
-            else
-              sb.Append(c);
+            sb.Append("\\n");
             break;
           case '\r':
-            if (escape)
-              sb.Append("\\r");
-            else
-              sb.Append(c);
+            sb.Append("\\r");
             break;
           case '\t':
-            if (escape)
-              sb.Append("\\t");
-            else
-              sb.Append(c);
-            break;
-          case '\v':
-            if (escape)
-              sb.Append("\\v");
-            else
-              sb.Append(c);
+            sb.Append("\\t");
             break;
           default:
             if (c < ' ' || (c >= 128 && escape))

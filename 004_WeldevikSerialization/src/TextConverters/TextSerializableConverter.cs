@@ -68,7 +68,7 @@ internal class TextSerializableConverter<TSerializable> : BaseTextConverter<TSer
     }
     internal override JsonValue ToJson(JsonSerializationInfo info, TSerializable value)
     {
-        Type type = typeof(TSerializable);
+        Type type = value.GetType();
         JsonObject jsonObject = [];
         JsonSerializationHelper.SetType(info, jsonObject, type, null);
 
@@ -149,7 +149,7 @@ internal class TextSerializableConverter<TSerializable> : BaseTextConverter<TSer
     }
     internal override void ToXml(XmlSerializationInfo info, TSerializable value)
     {
-        Type type = typeof(TSerializable);
+        Type type = value.GetType();
         XmlSerializationHelper.SetType(info, info.Element, type);
 
         SerializationInfo serializationInfo = InternalSerializer.CreateSerializationInfo(type);
