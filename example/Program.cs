@@ -16,3 +16,7 @@ Console.WriteLine($"bytes written: {BitConverter.ToString(stream.ToArray())}");
 stream.Position = 0;
 var reader = new BinaryDataReader(stream, Endianness.BigEndian);
 Console.WriteLine($"read back: 0x{reader.ReadInt32():X8}, \"{reader.ReadString()}\"");
+
+// An object written as JSON and read back.
+var json = Weldevik.Serialization.Serializer.SerializeToJson(new Dictionary<string, int[]> { ["primes"] = [2, 3, 5] });
+Console.WriteLine($"JSON: {json.ReplaceLineEndings(" ")} -> primes[2] = {Weldevik.Serialization.Serializer.DeserializeFromJson<Dictionary<string, int[]>>(json)["primes"][2]}");

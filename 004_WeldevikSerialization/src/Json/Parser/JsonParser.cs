@@ -199,7 +199,14 @@ internal sealed class JsonParser
     var s = _text.AsSpan(start, _position - start);
     var culture = CultureInfo.InvariantCulture;
     if (!integral)
-      return new JsonNumber(double.Parse(s, NumberStyles.Float, culture));
+    {
+      // A fraction that double cannot hold (such as a 28-digit decimal) is kept as decimal.
+      var d = double.Parse(s, NumberStyles.Float, culture);
+      if (decimal.TryParse(s, NumberStyles.Float, culture, out var m)
+          && decimal.TryParse(d.ToString("R", culture), NumberStyles.Float, culture, out var dm) && dm != m)
+        return new JsonNumber(m);
+      return new JsonNumber(d);
+    }
     if (int.TryParse(s, NumberStyles.AllowLeadingSign, culture, out var i))
       return new JsonNumber(i);
     if (long.TryParse(s, NumberStyles.AllowLeadingSign, culture, out var l))
