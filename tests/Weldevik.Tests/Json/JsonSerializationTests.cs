@@ -93,7 +93,6 @@ public class JsonSerializationTests
         Assert.Equal("{\"Barks\":true,\"Name\":\"rex\"}", serializer.WriteToString(new Dog { Name = "rex", Barks = true }));
 
         using var stream = new MemoryStream();
-        new JsonSerializer().Write(new MemoryStream(), new Dog());
         serializer.Write(stream, new Dog { Name = "rex", Barks = true });
         var back = serializer.Read<Dog>(new MemoryStream(stream.ToArray()));
         Assert.Equal(("rex", true), (back.Name, back.Barks));
