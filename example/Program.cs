@@ -23,3 +23,6 @@ Console.WriteLine($"Home icon geometry: {Weldevik.Media.MaterialIcons.MaterialIc
 // An object round trip through the binary serializer.
 var copy = Serializer.DeserializeFromByteArray<Dictionary<string, int[]>>(Serializer.SerializeToByteArray(new Dictionary<string, int[]> { ["primes"] = [2, 3, 5] }));
 Console.WriteLine($"round trip: primes = {string.Join(", ", copy["primes"])}");
+// An object written as JSON and read back.
+var json = Serializer.SerializeToJson(new Dictionary<string, int[]> { ["primes"] = [2, 3, 5] });
+Console.WriteLine($"JSON: {json.ReplaceLineEndings(" ")} -> primes[2] = {Serializer.DeserializeFromJson<Dictionary<string, int[]>>(json)["primes"][2]}");
