@@ -165,7 +165,7 @@ internal class DataExpressionVisitor : ExtendedExpressionVisitor
         // A goto without a value, such as a plain break, passes null.
         var valueExpression =  node.Value != null ? VisitAndPop(node.Value) : null;
         
-        Push(new DataGotoExpression(node, valueExpression));
+        Push(new DataGotoExpression(node, GetLabelTarget(node.Target), valueExpression));
         
         return node;
     }
@@ -194,7 +194,7 @@ internal class DataExpressionVisitor : ExtendedExpressionVisitor
     {
         var defaultValueExpression = node.DefaultValue != null ? VisitAndPop(node.DefaultValue) : null;
         
-        Push(new DataLabelExpression(node, defaultValueExpression));
+        Push(new DataLabelExpression(node, GetLabelTarget(node.Target), defaultValueExpression));
         
         return node;
     }
@@ -244,7 +244,7 @@ internal class DataExpressionVisitor : ExtendedExpressionVisitor
     {
         var bodyExpression = VisitAndPop(node.Body);
         
-        Push(new DataLoopExpression(node, bodyExpression));
+        Push(new DataLoopExpression(node, bodyExpression, GetLabelTarget(node.BreakLabel), GetLabelTarget(node.ContinueLabel)));
         
         return node;
     }
@@ -447,6 +447,15 @@ internal class DataExpressionVisitor : ExtendedExpressionVisitor
         _objectCache.Add(instance, value);
         
         return (T)value;
+    }
+
+    /// <summary>
+    /// Label targets are cached like parameters, so every jump and label of one target share one
+    /// data object and Id.
+    /// </summary>
+    private DataLabelTarget? GetLabelTarget(LabelTarget? target)
+    {
+        return target != null ? GetCachedInstance(target, () => new DataLabelTarget(target)) : null;
     }
 
     private DataMemberBinding CreateDataMemberBinding(MemberBinding binding)

@@ -18,11 +18,10 @@ internal sealed class DataGotoExpression : DataExpression
     [DataMember(Name = "Value")]
     private DataExpression _value;
 
-    public DataGotoExpression(GotoExpression gotoExpression, DataExpression value) : base(gotoExpression)
+    public DataGotoExpression(GotoExpression gotoExpression, DataLabelTarget labelTarget, DataExpression value) : base(gotoExpression)
     {
         _kind = gotoExpression.Kind;
-        // Each goto creates its own DataLabelTarget with its own Id.
-        _labelTarget = new DataLabelTarget(gotoExpression.Target);
+        _labelTarget = labelTarget;
         _value = value;
     }
     

@@ -15,9 +15,9 @@ internal sealed class DataLabelExpression : DataExpression
     [DataMember(Name = "DefaultValue")]
     private DataExpression _defaultValue;
 
-    public DataLabelExpression(LabelExpression labelExpression, DataExpression defaultValue) : base(labelExpression)
+    public DataLabelExpression(LabelExpression labelExpression, DataLabelTarget labelTarget, DataExpression defaultValue) : base(labelExpression)
     {
-        _labelTarget = new DataLabelTarget(labelExpression.Target);
+        _labelTarget = labelTarget;
         _defaultValue = defaultValue;
     }
     

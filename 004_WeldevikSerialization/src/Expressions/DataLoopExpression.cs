@@ -14,13 +14,13 @@ namespace Weldevik.Serialization.Expressions
         [DataMember(Name = nameof(BreakLabel))] private DataLabelTarget _breakLabel;
         [DataMember(Name = nameof(ContinueLabel))] private DataLabelTarget _continueLabel;
 
-        public DataLoopExpression(LoopExpression loopExpression, DataExpression body) : base(loopExpression)
+        public DataLoopExpression(LoopExpression loopExpression, DataExpression body, DataLabelTarget breakLabel, DataLabelTarget continueLabel) : base(loopExpression)
         {
             _body = body;
             // A missing break or continue label stays null. The loop is then rebuilt without that
             // label.
-            _breakLabel = loopExpression.BreakLabel != null ? new DataLabelTarget(loopExpression.BreakLabel) : null;
-            _continueLabel = loopExpression.ContinueLabel != null ? new DataLabelTarget(loopExpression.ContinueLabel) : null;
+            _breakLabel = breakLabel;
+            _continueLabel = continueLabel;
         }
 
         internal DataLoopExpression()

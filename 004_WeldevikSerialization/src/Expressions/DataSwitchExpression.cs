@@ -51,7 +51,7 @@ namespace Weldevik.Serialization.Expressions
             var switchValue = _switchValue?.GetSystemExpression(container);
             var defaultBody = _defaultBody?.GetSystemExpression(container);
             var cases = _cases?.Select(x => x.GetSystemInstance<SwitchCase>(container)).ToArray();
-            return Expression.Switch(switchValue, defaultBody, _comparison, cases);
+            return Expression.Switch(ExpressionType, switchValue, defaultBody, _comparison, cases);
         }
     }
 }

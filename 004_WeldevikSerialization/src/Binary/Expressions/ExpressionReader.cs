@@ -15,6 +15,7 @@ internal class ExpressionReader
     private readonly BinaryDataReader _reader;
     private readonly Type _expressionType;
     private readonly Dictionary<int, Expression> _expressionMap;
+    private readonly Dictionary<int, LabelTarget> _labelMap = [];
 
     public ExpressionReader(InternalBinarySerializer serializer, BinaryDataReader reader, Type expressionType)
     {
@@ -184,11 +185,12 @@ internal class ExpressionReader
 
     private Expression VisitConditional()
     {
+        var type = ReadTypeNotNull();
         var test = ReadExpressionNotNull();
         var ifTrue = ReadExpressionNotNull();
         var ifFalse = ReadExpressionNotNull();
 
-        return Expression.Condition(test, ifTrue, ifFalse);
+        return Expression.Condition(test, ifTrue, ifFalse, type);
     }
 
     private Expression VisitConstant()
@@ -520,10 +522,7 @@ internal class ExpressionReader
         if (!ReadBoolean())
             return null;
 
-        var type = ReadType();
-        var name = ReadString();
-
-        return type is null ? Expression.Label(name) : Expression.Label(type, name);
+        return ReadLabelTargetCore();
     }
     
     private LabelTarget ReadLabelTargetNotNull([CallerMemberName] string? caller = null)
@@ -531,10 +530,21 @@ internal class ExpressionReader
         if (!ReadBoolean())
             throw new InvalidOperationException(caller + ": Missing label target.");
 
+        return ReadLabelTargetCore();
+    }
+
+    private LabelTarget ReadLabelTargetCore()
+    {
+        var id = ReadPackedInt32();
+        if (_labelMap.TryGetValue(id, out var label))
+            return label;
+
         var type = ReadType();
         var name = ReadString();
 
-        return type is null ? Expression.Label(name) : Expression.Label(type, name);
+        label = type is null ? Expression.Label(name) : Expression.Label(type, name);
+        _labelMap.Add(id, label);
+        return label;
     }
 
     private ElementInit ReadElementInit()

@@ -27,6 +27,7 @@ internal class ExpressionWriter : ExtendedExpressionVisitor
     /// the order of first appearance.
     /// </summary>
     private int _currentExpressionId;
+    private readonly Dictionary<LabelTarget, int> _labelMap = new();
 
     // ------------------------------------------------------------------------
     //
@@ -126,6 +127,7 @@ internal class ExpressionWriter : ExtendedExpressionVisitor
 
     protected override Expression VisitConditional(ConditionalExpression node)
     {
+        WriteType(node.Type);
         WriteExpression(node.Test);
         WriteExpression(node.IfTrue);
         WriteExpression(node.IfFalse);
@@ -463,6 +465,15 @@ internal class ExpressionWriter : ExtendedExpressionVisitor
     {
         WriteBoolean(labelTarget is not null);
         if (labelTarget is null)
+            return;
+
+        // Like parameters, a label is written in full once and then only by its id, so every jump
+        // reaches the same label after reading.
+        var known = _labelMap.TryGetValue(labelTarget, out var id);
+        if (!known)
+            _labelMap.Add(labelTarget, id = _labelMap.Count);
+        WritePackedInt32(id);
+        if (known)
             return;
 
         WriteType(labelTarget.Type);
