@@ -403,7 +403,8 @@ internal class DataExpressionVisitor : ExtendedExpressionVisitor
 
     protected override Expression VisitUnary(UnaryExpression node)
     {
-        var operand = VisitAndPop(node.Operand);
+        // A rethrow is a Throw node without an operand.
+        var operand = node.Operand != null ? VisitAndPop(node.Operand) : null;
         
         Push(new DataUnaryExpression(node, operand));
         

@@ -42,7 +42,7 @@ namespace Weldevik.Serialization.Expressions
         public DataCatchBlock[] Handlers => _handlers;
 
         /// <summary>
-        /// The order of the checks decides which factory method is used.
+        /// ExpressionType is passed so a try typed void keeps bodies and handlers of other types.
         /// </summary>
         protected override object CreateInstance(DataExpressionContainer container)
         {
@@ -50,22 +50,7 @@ namespace Weldevik.Serialization.Expressions
             var final = _finally?.GetSystemExpression(container);
             var fault = _fault?.GetSystemExpression(container);
             var handlers = _handlers?.Select(x => x.GetSystemInstance<CatchBlock>(container)).ToArray();
-            // A fault block is checked first. TryFault takes no handlers or finally, so any stored
-            // ones are not used.
-            if (fault != null)
-            {
-                return Expression.TryFault(body, fault);
-            }
-
-            // Handlers together with a finally block give a try/catch/finally.
-            if (final != null && handlers != null)
-            {
-                return Expression.TryCatchFinally(body, final, handlers);
-            }
-
-            // A finally block without handlers gives TryFinally. Otherwise TryCatch is used, which
-            // needs at least one handler.
-            return final != null ? Expression.TryFinally(body, final) : Expression.TryCatch(body, handlers);
+            return Expression.MakeTry(ExpressionType, body, final, fault, handlers);
         }
     }
 }

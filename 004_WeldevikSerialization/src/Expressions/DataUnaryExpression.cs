@@ -39,7 +39,7 @@ namespace Weldevik.Serialization.Expressions
 
         protected override object CreateInstance(DataExpressionContainer container)
         {
-            var operand = this._operand.GetSystemExpression(container);
+            var operand = this._operand?.GetSystemExpression(container);
             var method = this._method;
 
             if (method == null)

@@ -61,7 +61,7 @@ public class ExpressionSerializationTests
         AssertSameResults(E.Lambda<Func<int, int, int>>(body, x, y), format, (0, 1), (5, 2), (7, 3), (9, 4));
     }
 
-    // try/catch/finally, a void switch, type tests, a conditional with a value, default values.
+    // A void try/catch/finally around a rethrow, a void switch, type tests, a conditional with a value, default values.
     [Theory, InlineData("binary"), InlineData("xml"), InlineData("json")]
     public void TrySwitchAndTypeTests_RoundTrip(string format)
     {
@@ -70,10 +70,12 @@ public class ExpressionSerializationTests
         var boxed = E.Convert(x, typeof(object));
         var body = E.Block(new[] { r },
             E.Assign(r, E.Default(typeof(string))),
-            E.TryCatchFinally(
-                E.Assign(r, E.Call(E.Divide(E.Constant(100), y), IntToString)),
+            E.MakeTry(typeof(void),
+                E.TryCatch(E.Assign(r, E.Call(E.Divide(E.Constant(100), y), IntToString)),
+                    E.Catch(typeof(DivideByZeroException), E.Rethrow(typeof(string)))),
                 E.Assign(r, E.Call(Concat, r, E.Constant("f"))),
-                E.Catch(ex, E.Property(ex, "Message"))),
+                null,
+                [E.Catch(ex, E.Block(E.Assign(r, E.Property(ex, "Message")), E.AddAssign(x, E.Constant(1))))]),
             E.Switch(typeof(void), E.Modulo(x, E.Constant(3)), E.Empty(), null,
                 E.SwitchCase(E.Assign(r, E.Constant("one")), E.Constant(1)),
                 E.SwitchCase(E.Assign(r, E.Constant("two or minus one")), E.Constant(2), E.Constant(-1))),

@@ -401,7 +401,7 @@ internal class ExpressionReader
     private Expression VisitUnary(ExpressionType nodeType)
     {
         var type = ReadTypeNotNull();
-        var operand = ReadExpressionNotNull();
+        var operand = ReadExpression();
         var method = ReadMethod();
 
         if (method is null)
