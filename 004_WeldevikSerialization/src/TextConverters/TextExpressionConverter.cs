@@ -3,6 +3,7 @@ using Weldevik.Serialization.Utils;
 using Weldevik.Serialization.Json;
 using Weldevik.Serialization.Xml;
 using System.Linq.Expressions;
+using System.Xml.Linq;
 
 namespace Weldevik.Serialization.TextConverters
 {
@@ -13,8 +14,16 @@ namespace Weldevik.Serialization.TextConverters
     internal class TextExpressionConverter<T> : BaseTextConverter<T>
         where T : Expression
     {
+        // The data form is kept under its own key, so the type marker that a containing object or
+        // collection puts on this value (the expression's runtime type) does not clash with the
+        // data form's marker.
+        private const string DataName = "Expression";
+
         internal override T? FromJson(JsonSerializationInfo info, JsonValue jsonValue)
         {
+            if (jsonValue is not JsonObject jsonObject || !jsonObject.TryGetValue(DataName, out jsonValue))
+                return default;
+
             // The concrete DataExpression type is read from the stored type marker; without it,
             // nothing can be rebuilt.
             var type = JsonSerializationHelper.GetType(info, jsonValue);
@@ -55,11 +64,17 @@ namespace Weldevik.Serialization.TextConverters
             if (result is JsonObject jsonObject)
                 JsonSerializationHelper.SetType(info, jsonObject, expression.GetType(), null);
 
-            return result;
+            return new JsonObject { [DataName] = result };
         }
 
         internal override T? FromXml(XmlSerializationInfo info)
         {
+            var element = info.Element.Element(DataName);
+
+            if (element is null)
+                return default;
+
+            info = new XmlSerializationInfo(info, element);
             var type = XmlSerializationHelper.GetType(info, info.Element);
 
             if (type is null)
@@ -87,6 +102,9 @@ namespace Weldevik.Serialization.TextConverters
             if (converter is null)
                 return;
 
+            var element = new XElement(DataName);
+            info.Element.Add(element);
+            info = new XmlSerializationInfo(info, element);
             // The type marker is set after the data is written, so the element records the
             // concrete DataExpression type for reading.
             converter.ToXml(info, expression);

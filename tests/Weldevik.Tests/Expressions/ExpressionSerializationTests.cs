@@ -20,6 +20,12 @@ public class ExpressionSerializationTests
             $"{Name}|{string.Join(",", Tags)}|{string.Join(",", Numbers!)}|{string.Join(",", Data!)}|{Empty!.Length}|{Pair}";
     }
 
+    public class Holder
+    {
+        public Expression? Body;
+        public List<Expression> Items = new();
+    }
+
     private static readonly MethodInfo Concat = typeof(string).GetMethod("Concat", [typeof(string), typeof(string)])!;
     private static readonly MethodInfo IntToString = typeof(int).GetMethod("ToString", Type.EmptyTypes)!;
 
@@ -105,5 +111,19 @@ public class ExpressionSerializationTests
             E.Bind(typeof(Box).GetField("Pair")!, E.New(typeof(Tuple<string, int>).GetConstructors()[0], s, E.Call(count, s))));
 
         AssertSameResults(E.Lambda<Func<int, int, Box>>(body, x, y), format, (12, 3), (-5, 0));
+    }
+
+    // Expressions held by a member and a list declared with a base type: the container's type
+    // marker must not clash with the data form's.
+    [Theory, InlineData("binary"), InlineData("xml"), InlineData("json")]
+    public void ExpressionMembers_RoundTrip(string format)
+    {
+        var p = E.Parameter(typeof(int), "p");
+        var square = E.Lambda<Func<int, int>>(E.Multiply(p, p), p);
+        var copy = RoundTrip(format, new Holder { Body = square, Items = { E.Constant("c"), square } });
+
+        Assert.Equal(49, ((Expression<Func<int, int>>)copy.Body!).Compile()(7));
+        Assert.Equal("c", ((ConstantExpression)copy.Items[0]).Value);
+        Assert.Equal(9, ((Expression<Func<int, int>>)copy.Items[1]).Compile()(3));
     }
 }
