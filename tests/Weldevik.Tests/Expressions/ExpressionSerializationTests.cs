@@ -89,7 +89,7 @@ public class ExpressionSerializationTests
                 E.Call(Concat, r, E.Call(E.Convert(E.TypeAs(boxed, typeof(int?)), typeof(int)), IntToString)),
                 E.Default(typeof(string))));
 
-        AssertSameResults(E.Lambda<Func<int, int, string>>(body, x, y), format, (1, 0), (2, 5), (4, 1), (-1, 7));
+        AssertSameResults(E.Lambda<Func<int, int, string>>(body, x, y), format, (1, 0), (2, 0), (2, 5), (4, 1), (-1, 7));
     }
 
     // Member access, instance, static and generic method calls, new with arguments, member-init with
