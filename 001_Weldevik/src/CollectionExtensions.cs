@@ -556,7 +556,7 @@ namespace Weldevik
             Diagnostics.Checks.CheckArgNotNull(list, nameof(list));
             // The range must lie inside the list: startIndex plus count must not exceed
             // list.Count.
-            Diagnostics.Checks.CheckIndexCountArgInRange(startIndex, nameof(startIndex), count, nameof(count), 0, list.Count - startIndex);
+            Diagnostics.Checks.CheckIndexCountArgInRange(startIndex, nameof(startIndex), count, nameof(count), 0, list.Count);
 
             return PerformBinarySearch(list, null, item, startIndex, count, out index);
         }
@@ -575,7 +575,7 @@ namespace Weldevik
         public static bool BinarySearch<T>(this IList<T> list, IComparer<T> comparer, T item, int startIndex, int count, out int index)
         {
             Diagnostics.Checks.CheckArgNotNull(list, nameof(list));
-            Diagnostics.Checks.CheckIndexCountArgInRange(startIndex, nameof(startIndex), count, nameof(count), 0, list.Count - startIndex);
+            Diagnostics.Checks.CheckIndexCountArgInRange(startIndex, nameof(startIndex), count, nameof(count), 0, list.Count);
 
             return PerformBinarySearch(list, comparer, item, startIndex, count, out index);
         }
@@ -596,7 +596,7 @@ namespace Weldevik
             Diagnostics.Checks.CheckArgNotNull(list, nameof(list));
             // Unlike the whole-list overload, this overload rejects a null comparison.
             Diagnostics.Checks.CheckArgNotNull(comparison, nameof(comparison));
-            Diagnostics.Checks.CheckIndexCountArgInRange(startIndex, nameof(startIndex), count, nameof(count), 0, list.Count - startIndex);
+            Diagnostics.Checks.CheckIndexCountArgInRange(startIndex, nameof(startIndex), count, nameof(count), 0, list.Count);
 
             return PerformBinarySearch(list, comparison == null ? null : new ComparisonComparer<T>(comparison), item, startIndex, count, out index);
         }
@@ -639,9 +639,8 @@ namespace Weldevik
                 else
                 {
                     // The search walks back over equal neighbours so the first of several
-                    // duplicates is returned. For {1,2,2,2,3} searching 2 gives 1. This walk is
-                    // not bounded by the start of the range.
-                    while (indexInList > 0 && comparer.Compare(item, list[indexInList - 1]) == 0)
+                    // duplicates is returned. For {1,2,2,2,3} searching 2 gives 1.
+                    while (indexInList > index && comparer.Compare(item, list[indexInList - 1]) == 0)
                     {
                         indexInList--;
                     }

@@ -864,9 +864,7 @@ namespace Weldevik
                     {
                         var lambda = Expression.Lambda(expression);
                         var value = lambda.Compile().DynamicInvoke();
-                        // A null argument value is skipped, so the array can be shorter than
-                        // Arguments and its positions can shift.
-                        result1.AddIfNotNull(value);
+                        result1.Add(value);
                     }
                 }
                 catch (Exception)

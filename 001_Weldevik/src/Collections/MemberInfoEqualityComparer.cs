@@ -17,19 +17,15 @@ public class MemberInfoEqualityComparer<T> : IEqualityComparer<T>
 {
     #region Implementation of IEqualityComparer<in MemberInfo>
 
-    /// <summary>
-    /// Equality comes from MemberHelper, while hashing is by reference, so equal but distinct
-    /// member objects get different hash codes.
-    /// </summary>
     public bool Equals(T? x, T? y) => MemberHelper.Equals(x, y);
-    public int GetHashCode(T obj) => RuntimeHelpers.GetHashCode(obj);
+    public int GetHashCode(T obj) => MemberHelper.GetHashCode(obj);
 
     #endregion
     
     #region Explicit Implementation of IEqualityComparer
 
     bool IEqualityComparer.Equals(object? x, object? y) => Equals(x as T, y as T);
-    int IEqualityComparer.GetHashCode(object obj) => RuntimeHelpers.GetHashCode(obj);
+    int IEqualityComparer.GetHashCode(object obj) => MemberHelper.GetHashCode(obj as MemberInfo);
 
     #endregion
 }

@@ -128,7 +128,7 @@ static class Exceptions
 
     internal static InvalidCastException InvalidCast(object value, Type sourceType, Type destType)
     {
-        var msg = $"Cannot convert value \"{value}\" from type \"{sourceType.FullName} to type \"{destType.FullName}\".";
+        var msg = $"Cannot convert value \"{value}\" from type \"{sourceType.FullName}\" to type \"{destType.FullName}\".";
 
         return new InvalidCastException(msg);
     }

@@ -762,11 +762,7 @@ namespace Weldevik.IO
             Checks.CheckArgNotNegative(startIndex, nameof(startIndex));
             Checks.CheckArgIsDefined(endianness, nameof(endianness));
 
-            // The reversal happens on a copy, so the caller's array is left unchanged.
-            if (endianness != Endianness.LittleEndian)
-                value = ArrayUtils.CloneAndReverse(value);
-
-            return new BigInteger(value);
+            return new BigInteger(value.AsSpan(startIndex), isBigEndian: endianness != Endianness.LittleEndian);
         }
 
         #endregion

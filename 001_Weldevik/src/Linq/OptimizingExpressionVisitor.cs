@@ -110,10 +110,8 @@ internal class OptimizingExpressionVisitor:ExpressionVisitor
             var operand=Visit(node.Operand);
             if(operand.NodeType==ExpressionType.Constant)
             {
-                // The result type is taken from the operand, so conversions are rebuilt as
-                // same-type operations rather than to node.Type.
                 return EvaluateToExpression(
-                    Expression.MakeUnary(node.NodeType, operand, operand.Type));
+                    Expression.MakeUnary(node.NodeType, operand, node.Type));
             }
         }
 
@@ -127,10 +125,9 @@ internal class OptimizingExpressionVisitor:ExpressionVisitor
             return (ConstantExpression)expression;
         }
 
-        // Unlike EvaluateConstant, this passes no type, so the constant takes the runtime type of
-        // the result, and exceptions thrown during evaluation propagate to the caller.
+        // Exceptions thrown during evaluation propagate to the caller.
         return Expression.Constant(
-            Expression.Lambda(expression).Compile().DynamicInvoke());
+            Expression.Lambda(expression).Compile().DynamicInvoke(), expression.Type);
     }
 
     private static bool HasParameters(Expression expression)

@@ -13,13 +13,14 @@ public class CharacterEncodings
 
     /// <summary>
     /// Every property resolves its encoding through this call on each access, so nothing is cached
-    /// here and repeated reads ask Encoding.GetEncoding again. On .NET 8 the legacy code pages (the
+    /// here and repeated reads ask Encoding.GetEncoding again. On .NET the legacy code pages (the
     /// IBM, DOS, Mac, Windows and ISO ones below) are only available after a
-    /// CodePagesEncodingProvider has been registered with Encoding.RegisterProvider. Without it,
-    /// GetEncoding throws for them, while the built-in Unicode, ASCII and Latin-1 pages still
-    /// resolve. An unsupported code page fails at the point of access rather than at type load,
-    /// because each property is an expression body and not a stored field.
+    /// CodePagesEncodingProvider has been registered with Encoding.RegisterProvider, which the
+    /// static constructor does. An unsupported code page fails at the point of access rather than
+    /// at type load, because each property is an expression body and not a stored field.
     /// </summary>
+    static CharacterEncodings() => Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     private static Encoding Get(int codePage) => Encoding.GetEncoding(codePage);
 

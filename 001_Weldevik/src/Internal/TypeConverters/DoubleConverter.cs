@@ -39,13 +39,13 @@ internal class DoubleConverter : BaseConverter<double>
     }
 
     /// <summary>
-    /// NaN fails both range comparisons, so it always reaches the cast whatever the options are.
+    /// NaN fails both range comparisons, so it reaches the cast unless Checked is set.
     /// </summary>
     protected override bool ToSByte(double value, ConversionOptions options, out sbyte result)
     {
         // Out-of-range values that are neither Checked nor Saturating also fall through to the
         // cast, so that mode gives whatever the runtime's double-to-integer cast produces.
-        if (value < sbyte.MinValue)
+        if (value < sbyte.MinValue || options.Checked && double.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -81,7 +81,7 @@ internal class DoubleConverter : BaseConverter<double>
 
     protected override bool ToInt16(double value, ConversionOptions options, out short result)
     {
-        if (value < short.MinValue)
+        if (value < short.MinValue || options.Checked && double.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -114,7 +114,7 @@ internal class DoubleConverter : BaseConverter<double>
 
     protected override bool ToInt32(double value, ConversionOptions options, out int result)
     {
-        if (value < int.MinValue)
+        if (value < int.MinValue || options.Checked && double.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -147,7 +147,7 @@ internal class DoubleConverter : BaseConverter<double>
 
     protected override bool ToInt64(double value, ConversionOptions options, out long result)
     {
-        if (value < long.MinValue)
+        if (value < long.MinValue || options.Checked && double.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -184,7 +184,7 @@ internal class DoubleConverter : BaseConverter<double>
     /// </summary>
     protected override bool ToInt128(double value, ConversionOptions options, out Int128 result)
     {
-        if (value < (double)Int128.MinValue)
+        if (value < (double)Int128.MinValue || options.Checked && double.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -217,7 +217,7 @@ internal class DoubleConverter : BaseConverter<double>
 
     protected override bool ToByte(double value, ConversionOptions options, out byte result)
     {
-        if (value < byte.MinValue)
+        if (value < byte.MinValue || options.Checked && double.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -250,7 +250,7 @@ internal class DoubleConverter : BaseConverter<double>
 
     protected override bool ToUInt16(double value, ConversionOptions options, out ushort result)
     {
-        if (value < ushort.MinValue)
+        if (value < ushort.MinValue || options.Checked && double.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -286,7 +286,7 @@ internal class DoubleConverter : BaseConverter<double>
     /// </summary>
     protected override bool ToUInt32(double value, ConversionOptions options, out uint result)
     {
-        if (value < uint.MinValue)
+        if (value < uint.MinValue || options.Checked && double.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -323,7 +323,7 @@ internal class DoubleConverter : BaseConverter<double>
     /// </summary>
     protected override bool ToUInt64(double value, ConversionOptions options, out ulong result)
     {
-        if (value < ulong.MinValue)
+        if (value < ulong.MinValue || options.Checked && double.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -361,7 +361,7 @@ internal class DoubleConverter : BaseConverter<double>
     /// </summary>
     protected override bool ToUInt128(double value, ConversionOptions options, out UInt128 result)
     {
-        if (value < (double)UInt128.MinValue)
+        if (value < (double)UInt128.MinValue || options.Checked && double.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -535,7 +535,7 @@ internal class DoubleConverter : BaseConverter<double>
     /// </summary>
     protected override bool ToChar(double value, ConversionOptions options, out char result)
     {
-        if (value < char.MinValue)
+        if (value < char.MinValue || options.Checked && double.IsNaN(value))
         {
             if (options.Checked)
             {

@@ -32,7 +32,7 @@ internal class HalfConverter : BaseConverter<Half>
     protected override bool ToSByte(Half value, ConversionOptions options, out sbyte result)
     {
         // The sbyte limits are converted implicitly to Half, and both limits are exact in Half.
-        if (value < sbyte.MinValue)
+        if (value < sbyte.MinValue || options.Checked && Half.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -68,7 +68,7 @@ internal class HalfConverter : BaseConverter<Half>
     {
         // short.MinValue, which is -32768, is exact in Half. short.MaxValue rounds to 32768 in
         // Half, so a value of exactly 32768 passes the high check and reaches the cast.
-        if (value < (Half)short.MinValue)
+        if (value < (Half)short.MinValue || options.Checked && Half.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -100,30 +100,45 @@ internal class HalfConverter : BaseConverter<Half>
     }
 
     /// <summary>
-    /// Half's magnitude never exceeds 65504, which fits in int and every wider signed type, so no
-    /// range check is needed. NaN still goes straight to the cast.
+    /// Half's magnitude never exceeds 65504, which fits in int and every wider signed type, so only
+    /// NaN and infinity need a check.
     /// </summary>
     protected override bool ToInt32(Half value, ConversionOptions options, out int result)
     {
+        if (options.Checked && !Half.IsFinite(value))
+        {
+            result = 0;
+            return false;
+        }
         result = (int)value;
         return true;
     }
 
     protected override bool ToInt64(Half value, ConversionOptions options, out long result)
     {
+        if (options.Checked && !Half.IsFinite(value))
+        {
+            result = 0;
+            return false;
+        }
         result = (long)value;
         return true;
     }
 
     protected override bool ToInt128(Half value, ConversionOptions options, out Int128 result)
     {
+        if (options.Checked && !Half.IsFinite(value))
+        {
+            result = 0;
+            return false;
+        }
         result = (Int128)value;
         return true;
     }
 
     protected override bool ToByte(Half value, ConversionOptions options, out byte result)
     {
-        if (value < byte.MinValue)
+        if (value < byte.MinValue || options.Checked && Half.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -156,11 +171,11 @@ internal class HalfConverter : BaseConverter<Half>
 
     /// <summary>
     /// ushort.MaxValue is 65535 and Half's largest finite value is 65504, so only the low bound is
-    /// checked. Positive infinity goes through the cast.
+    /// checked. Positive infinity goes through the cast unless Checked is set.
     /// </summary>
     protected override bool ToUInt16(Half value, ConversionOptions options, out ushort result)
     {
-        if (value < (Half)ushort.MinValue)
+        if (value < (Half)ushort.MinValue || options.Checked && !Half.IsFinite(value))
         {
             if (options.Checked)
             {
@@ -180,7 +195,7 @@ internal class HalfConverter : BaseConverter<Half>
 
     protected override bool ToUInt32(Half value, ConversionOptions options, out uint result)
     {
-        if (value < (Half)uint.MinValue)
+        if (value < (Half)uint.MinValue || options.Checked && !Half.IsFinite(value))
         {
             if (options.Checked)
             {
@@ -200,7 +215,7 @@ internal class HalfConverter : BaseConverter<Half>
 
     protected override bool ToUInt64(Half value, ConversionOptions options, out ulong result)
     {
-        if (value < (Half)ulong.MinValue)
+        if (value < (Half)ulong.MinValue || options.Checked && !Half.IsFinite(value))
         {
             if (options.Checked)
             {
@@ -224,7 +239,7 @@ internal class HalfConverter : BaseConverter<Half>
     /// </summary>
     protected override bool ToUInt128(Half value, ConversionOptions options, out UInt128 result)
     {
-        if (value < (Half)UInt128.MinValue)
+        if (value < (Half)UInt128.MinValue || options.Checked && !Half.IsFinite(value))
         {
             if (options.Checked)
             {
@@ -289,7 +304,7 @@ internal class HalfConverter : BaseConverter<Half>
     /// </summary>
     protected override bool ToChar(Half value, ConversionOptions options, out char result)
     {
-        if (value < (Half)char.MinValue)
+        if (value < (Half)char.MinValue || options.Checked && !Half.IsFinite(value))
         {
             if (options.Checked)
             {

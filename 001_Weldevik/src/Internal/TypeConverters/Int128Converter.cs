@@ -260,10 +260,6 @@ internal class Int128Converter : BaseConverter<Int128>
         return true;
     }
 
-    /// <summary>
-    /// Only the low bound is checked. A value above ulong.MaxValue goes straight to the cast
-    /// whatever the options are.
-    /// </summary>
     protected override bool ToUInt64(Int128 value, ConversionOptions options, out ulong result)
     {
         if (value < ulong.MinValue)
@@ -276,6 +272,19 @@ internal class Int128Converter : BaseConverter<Int128>
             if (options.Saturating)
             {
                 result = ulong.MinValue;
+                return true;
+            }
+        }
+        if (value > ulong.MaxValue)
+        {
+            if (options.Checked)
+            {
+                result = 0;
+                return false;
+            }
+            if (options.Saturating)
+            {
+                result = ulong.MaxValue;
                 return true;
             }
         }

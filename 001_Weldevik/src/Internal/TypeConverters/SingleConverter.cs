@@ -33,15 +33,15 @@ internal class SingleConverter : BaseConverter<Single>
     }
 
     /// <summary>
-    /// NaN fails both range tests because every comparison with NaN is false, so it always reaches
-    /// the cast, even when Checked is set.
+    /// NaN fails both range tests because every comparison with NaN is false, so it reaches the
+    /// cast unless Checked is set.
     /// </summary>
     protected override Boolean ToSByte(Single value, ConversionOptions options, out SByte result)
     {
         // The comparisons are done in Single after implicit widening. The checked-or-saturated
         // branches return early, and an out-of-range value falls through to the cast only when
         // neither option is set.
-        if (value < SByte.MinValue)
+        if (value < SByte.MinValue || options.Checked && Single.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -78,7 +78,7 @@ internal class SingleConverter : BaseConverter<Single>
 
     protected override Boolean ToInt16(Single value, ConversionOptions options, out Int16 result)
     {
-        if (value < Int16.MinValue)
+        if (value < Int16.MinValue || options.Checked && Single.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -117,7 +117,7 @@ internal class SingleConverter : BaseConverter<Single>
     /// </summary>
     protected override Boolean ToInt32(Single value, ConversionOptions options, out Int32 result)
     {
-        if (value < Int32.MinValue)
+        if (value < Int32.MinValue || options.Checked && Single.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -156,7 +156,7 @@ internal class SingleConverter : BaseConverter<Single>
     /// </summary>
     protected override Boolean ToInt64(Single value, ConversionOptions options, out Int64 result)
     {
-        if (value < Int64.MinValue)
+        if (value < Int64.MinValue || options.Checked && Single.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -193,7 +193,7 @@ internal class SingleConverter : BaseConverter<Single>
     {
         // The Int128 limits are cast to Single explicitly because Int128 has no implicit
         // conversion to Single.
-        if (value < (Single)Int128.MinValue)
+        if (value < (Single)Int128.MinValue || options.Checked && Single.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -228,7 +228,7 @@ internal class SingleConverter : BaseConverter<Single>
 
     protected override Boolean ToByte(Single value, ConversionOptions options, out Byte result)
     {
-        if (value < Byte.MinValue)
+        if (value < Byte.MinValue || options.Checked && Single.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -263,7 +263,7 @@ internal class SingleConverter : BaseConverter<Single>
 
     protected override Boolean ToUInt16(Single value, ConversionOptions options, out UInt16 result)
     {
-        if (value < UInt16.MinValue)
+        if (value < UInt16.MinValue || options.Checked && Single.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -302,7 +302,7 @@ internal class SingleConverter : BaseConverter<Single>
     /// </summary>
     protected override Boolean ToUInt32(Single value, ConversionOptions options, out UInt32 result)
     {
-        if (value < UInt32.MinValue)
+        if (value < UInt32.MinValue || options.Checked && Single.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -337,7 +337,7 @@ internal class SingleConverter : BaseConverter<Single>
 
     protected override Boolean ToUInt64(Single value, ConversionOptions options, out UInt64 result)
     {
-        if (value < UInt64.MinValue)
+        if (value < UInt64.MinValue || options.Checked && Single.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -376,7 +376,7 @@ internal class SingleConverter : BaseConverter<Single>
     /// </summary>
     protected override Boolean ToUInt128(Single value, ConversionOptions options, out UInt128 result)
     {
-        if (value < 0)
+        if (value < 0 || options.Checked && !Single.IsFinite(value))
         {
             if (options.Checked)
             {
@@ -504,7 +504,7 @@ internal class SingleConverter : BaseConverter<Single>
 
     protected override Boolean ToChar(Single value, ConversionOptions options, out Char result)
     {
-        if (value < Char.MinValue)
+        if (value < Char.MinValue || options.Checked && Single.IsNaN(value))
         {
             if (options.Checked)
             {

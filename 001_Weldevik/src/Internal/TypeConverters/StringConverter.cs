@@ -130,23 +130,27 @@ internal class StringConverter : BaseConverter<String>
 
     protected override Boolean ToDateTime(String value, ConversionOptions options, out DateTime result)
     {
-        // Parsing is exact against options.Format and the input is not trimmed, so surrounding
-        // spaces make it fail unless the style allows them.
+        // Parsing is exact against options.Format when one is given, and the input is not trimmed,
+        // so surrounding spaces make it fail unless the style allows them.
+        if (options.Format == null) return DateTime.TryParse(value, options.FormatProvider, options.DateTimeStyles, out result);
         return DateTime.TryParseExact(value, options.Format, options.FormatProvider, options.DateTimeStyles, out result);
     }
 
     protected override Boolean ToDateTimeOffset(String value, ConversionOptions options, out DateTimeOffset result)
     {
+        if (options.Format == null) return DateTimeOffset.TryParse(value, options.FormatProvider, options.DateTimeStyles, out result);
         return DateTimeOffset.TryParseExact(value, options.Format, options.FormatProvider, options.DateTimeStyles, out result);
     }
 
     protected override Boolean ToDateOnly(String value, ConversionOptions options, out DateOnly result)
     {
+        if (options.Format == null) return DateOnly.TryParse(value, options.FormatProvider, options.DateTimeStyles, out result);
         return DateOnly.TryParseExact(value, options.Format, options.FormatProvider, options.DateTimeStyles, out result);
     }
 
     protected override Boolean ToTimeOnly(String value, ConversionOptions options, out TimeOnly result)
     {
+        if (options.Format == null) return TimeOnly.TryParse(value, options.FormatProvider, options.DateTimeStyles, out result);
         return TimeOnly.TryParseExact(value, options.Format, options.FormatProvider, options.DateTimeStyles, out result);
     }
 
