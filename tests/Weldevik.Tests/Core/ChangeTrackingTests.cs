@@ -1,0 +1,85 @@
+using Weldevik.Runtime.ChangeTracking;
+
+namespace Weldevik.Tests.Core;
+
+public class ChangeTrackingTests
+{
+    public class Order
+    {
+        public string? Name;
+        public int Size;
+        public List<string> Lines = [];
+        public Dictionary<string, int> Counts = [];
+        public Order? Parent;
+        [ChangeTrackingIgnored] public int Ignored;
+    }
+
+    public class RushOrder : Order { public int Priority; }
+
+    [Fact]
+    public void ChangeTracker_AttachDetectModifiedMembersAndReset()
+    {
+        var order = new Order { Name = "a", Lines = ["x"], Counts = { ["k"] = 1 } };
+        order.Parent = order;
+        var tracker = new ChangeTracker();
+        tracker.Attach(order);
+        Assert.False(tracker.IsModified(order));
+        order.Lines.Add("y");
+        order.Counts["k"] = 2;
+        order.Ignored = 5;
+        Assert.Equal(new[] { "Counts", "Lines", "Parent" }, tracker.GetModifiedMembers(order).Select(m => m.Name).Order());
+        Assert.Equal(new[] { "x", "y" }, (List<string>)tracker.GetModifiedMemberValues(order).Single(p => p.Key.Name == "Lines").Value);
+        Assert.Equal(new[] { order }, tracker.GetModifiedEntities());
+        tracker.Reset(order);
+        Assert.Equal(new[] { "x" }, order.Lines);
+        Assert.Equal(1, order.Counts["k"]);
+        Assert.False(tracker.IsModified(order));
+    }
+
+    [Fact]
+    public void ChangeTracker_StatesAndDetach()
+    {
+        var tracker = new ChangeTracker();
+        object a = new Order(), b = new Order();
+        tracker.AttachAll([a, b], ChangeTrackingState.New);
+        tracker.Attach(a, ChangeTrackingState.Unchanged);
+        tracker.SetState(b, ChangeTrackingState.Deleted);
+        Assert.Equal((ChangeTrackingState.New, ChangeTrackingState.Deleted), (tracker.GetState(a), tracker.GetState(b)));
+        Assert.Equal(new[] { b }, tracker.GetEntities(ChangeTrackingState.Deleted));
+        tracker.Detach(b);
+        Assert.Null(tracker.GetState(b));
+        tracker.SetState(b, ChangeTrackingState.New);
+        Assert.False(tracker.IsTracked(b));
+        Assert.Empty(tracker.GetModifiedMembers(b));
+        tracker.DetachAll();
+        Assert.Empty(tracker.GetEntities());
+        Assert.ThrowsAny<ArgumentException>(() => tracker.SetState(a, (ChangeTrackingState)9));
+    }
+
+    [Fact]
+    public void ChangeTracker_TracksEachMemberOfADerivedClassOnce()
+    {
+        var order = new RushOrder { Size = 1 };
+        var tracker = new ChangeTracker<RushOrder>();
+        tracker.Attach(order);
+        order.Size = 3;
+        order.Priority = 2;
+        Assert.Equal(new[] { "Priority", "Size" }, tracker.GetModifiedMembers(order).Select(m => m.Name).Order());
+        Assert.Equal(2, tracker.GetModifiedMemberValues(order).Count);
+    }
+
+    [Fact]
+    public void GenericChangeTracker_UsesComparerAndMemberFilter()
+    {
+        var byName = EqualityComparer<Order>.Create((x, y) => x!.Name == y!.Name, x => x.Name?.GetHashCode() ?? 0);
+        var tracker = new ChangeTracker<Order>(byName, m => m.Name != "Lines");
+        var order = new Order { Name = "n" };
+        tracker.Attach(order, ChangeTrackingState.New);
+        Assert.True(tracker.IsTracked(new Order { Name = "n" }));
+        order.Lines.Add("ignored by filter");
+        Assert.False(tracker.IsModified(order));
+        order.Parent = new Order();
+        Assert.Equal(new[] { order }, tracker.GetModifiedEntities());
+        Assert.Equal(new[] { order }, tracker.GetEntities(ChangeTrackingState.New));
+    }
+}
