@@ -86,6 +86,7 @@ public class ConversionTests
         var options = Mode(NumericMode.Checked);
         Assert.False(Converter.TryConvert(target, typeof(double), double.NaN, options, out _));
         Assert.False(Converter.TryConvert(target, typeof(float), float.NaN, options, out _));
+        Assert.False(Converter.TryConvert(target, typeof(float), float.PositiveInfinity, options, out _));
         Assert.False(Converter.TryConvert(target, typeof(Half), Half.NaN, options, out _));
         Assert.False(Converter.TryConvert(target, typeof(Half), Half.PositiveInfinity, options, out _));
         Assert.True(Converter.TryConvert(target, typeof(Half), (Half)65, options, out var finite));
@@ -98,6 +99,31 @@ public class ConversionTests
         Assert.False(Converter.TryConvert<int, Half>(Half.NegativeInfinity, Mode(NumericMode.Checked), out _));
         Assert.False(Converter.TryConvert<long, Half>(Half.NegativeInfinity, Mode(NumericMode.Checked), out _));
         Assert.Equal(int.MinValue, Converter.Convert<int, Half>(Half.NegativeInfinity, Mode(NumericMode.Saturating)));
+    }
+
+    [Fact]
+    public void CheckedAndSaturating_TreatLimitsRoundedUpByFloatsAsOutOfRange()
+    {
+        var c = Mode(NumericMode.Checked);
+        Assert.False(Converter.TryConvert<int, float>(2147483648f, c, out _));
+        Assert.False(Converter.TryConvert<uint, float>(4294967296f, c, out _));
+        Assert.False(Converter.TryConvert<long, double>(9223372036854775808d, c, out _));
+        Assert.False(Converter.TryConvert<ulong, double>(18446744073709551616d, c, out _));
+        Assert.False(Converter.TryConvert<UInt128, double>((double)UInt128.MaxValue, c, out _));
+        Assert.False(Converter.TryConvert<short, Half>((Half)32768, c, out _));
+        Assert.False(Converter.TryConvert<decimal, double>(-(double)decimal.MaxValue, c, out _));
+        Assert.Equal(short.MaxValue, Converter.Convert<short, Half>((Half)32768, Mode(NumericMode.Saturating)));
+        Assert.Equal(decimal.MaxValue, Converter.Convert<decimal, float>((float)decimal.MaxValue, Mode(NumericMode.Saturating)));
+    }
+
+    private enum Signed : sbyte { Low = -100, High = 100 }
+
+    [Fact]
+    public void UInt128ToEnum_WorksWithNegativeMembers()
+    {
+        Assert.False(Converter.TryConvert<Signed, UInt128>(300, Mode(NumericMode.Checked), out _));
+        Assert.Equal(Signed.High, Converter.Convert<Signed, UInt128>(300, Mode(NumericMode.Saturating)));
+        Assert.Equal((Signed)5, Converter.Convert<Signed, UInt128>(5));
     }
 
     [Fact]

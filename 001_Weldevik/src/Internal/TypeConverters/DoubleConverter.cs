@@ -160,7 +160,7 @@ internal class DoubleConverter : BaseConverter<double>
                 return true;
             }
         }
-        if (value > long.MaxValue)
+        if (value >= long.MaxValue)
         {
             if (options.Checked)
             {
@@ -180,7 +180,7 @@ internal class DoubleConverter : BaseConverter<double>
 
     /// <summary>
     /// Int128.MinValue is -2^127 and converts to double exactly. Int128.MaxValue rounds up to 2^127
-    /// as a double, so a value of exactly 2^127 passes the high check and reaches the cast.
+    /// as a double, so the high check includes that value (>=).
     /// </summary>
     protected override bool ToInt128(double value, ConversionOptions options, out Int128 result)
     {
@@ -197,7 +197,7 @@ internal class DoubleConverter : BaseConverter<double>
                 return true;
             }
         }
-        if (value > (double)Int128.MaxValue)
+        if (value >= (double)Int128.MaxValue)
         {
             if (options.Checked)
             {
@@ -318,8 +318,7 @@ internal class DoubleConverter : BaseConverter<double>
     }
 
     /// <summary>
-    /// ulong.MaxValue rounds up to 2^64 as a double, so a value of exactly 2^64 passes the high
-    /// check and reaches the cast.
+    /// ulong.MaxValue rounds up to 2^64 as a double, so the high check includes that value (>=).
     /// </summary>
     protected override bool ToUInt64(double value, ConversionOptions options, out ulong result)
     {
@@ -336,7 +335,7 @@ internal class DoubleConverter : BaseConverter<double>
                 return true;
             }
         }
-        if (value > ulong.MaxValue)
+        if (value >= ulong.MaxValue)
         {
             if (options.Checked)
             {
@@ -380,7 +379,7 @@ internal class DoubleConverter : BaseConverter<double>
             result = successful ? (UInt128)signed : default;
             return successful;
         }
-        if (value > (double)UInt128.MaxValue)
+        if (value >= (double)UInt128.MaxValue)
         {
             if (options.Checked)
             {
@@ -475,12 +474,12 @@ internal class DoubleConverter : BaseConverter<double>
     }
 
     /// <summary>
-    /// decimal.MaxValue is about 7.9e28. Converting it to double rounds it slightly, so values very
-    /// near the limit depend on that rounding.
+    /// decimal.MaxValue is about 7.9e28. Converting it to double rounds it up to 2^96, so both
+    /// checks include that value (<=, >=).
     /// </summary>
     protected override bool ToDecimal(double value, ConversionOptions options, out decimal result)
     {
-        if (value < (double)decimal.MinValue)
+        if (value <= (double)decimal.MinValue)
         {
             if (options.Checked)
             {
@@ -493,7 +492,7 @@ internal class DoubleConverter : BaseConverter<double>
                 return true;
             }
         }
-        else if (value > (double)decimal.MaxValue)
+        else if (value >= (double)decimal.MaxValue)
         {
             if (options.Checked)
             {

@@ -67,7 +67,7 @@ internal class HalfConverter : BaseConverter<Half>
     protected override bool ToInt16(Half value, ConversionOptions options, out short result)
     {
         // short.MinValue, which is -32768, is exact in Half. short.MaxValue rounds to 32768 in
-        // Half, so a value of exactly 32768 passes the high check and reaches the cast.
+        // Half, so the high check includes that value (>=).
         if (value < (Half)short.MinValue || options.Checked && Half.IsNaN(value))
         {
             if (options.Checked)
@@ -81,7 +81,7 @@ internal class HalfConverter : BaseConverter<Half>
                 return true;
             }
         }
-        if (value > (Half)short.MaxValue)
+        if (value >= (Half)short.MaxValue)
         {
             if (options.Checked)
             {

@@ -112,8 +112,7 @@ internal class SingleConverter : BaseConverter<Single>
     }
 
     /// <summary>
-    /// Int32.MaxValue widens to 2147483648f, so 2147483648f is not greater than it and passes the
-    /// check. It then reaches the cast even though the value is out of range.
+    /// Int32.MaxValue widens to 2147483648f, so the upper check includes that value (>=).
     /// </summary>
     protected override Boolean ToInt32(Single value, ConversionOptions options, out Int32 result)
     {
@@ -131,7 +130,7 @@ internal class SingleConverter : BaseConverter<Single>
                 return true;
             }
         }
-        else if (value > Int32.MaxValue)
+        else if (value >= Int32.MaxValue)
         {
             if (options.Checked)
             {
@@ -151,8 +150,8 @@ internal class SingleConverter : BaseConverter<Single>
     }
 
     /// <summary>
-    /// The same rounding applies to Int64: Int64.MaxValue widens to 2^63 as a Single, so a value of
-    /// exactly 2^63 passes the upper check.
+    /// The same rounding applies to Int64: Int64.MaxValue widens to 2^63 as a Single, so the upper
+    /// check includes that value (>=).
     /// </summary>
     protected override Boolean ToInt64(Single value, ConversionOptions options, out Int64 result)
     {
@@ -170,7 +169,7 @@ internal class SingleConverter : BaseConverter<Single>
                 return true;
             }
         }
-        else if (value > Int64.MaxValue)
+        else if (value >= Int64.MaxValue)
         {
             if (options.Checked)
             {
@@ -207,7 +206,7 @@ internal class SingleConverter : BaseConverter<Single>
                 return true;
             }
         }
-        else if (value > (Single)Int128.MaxValue)
+        else if (value >= (Single)Int128.MaxValue)
         {
             if (options.Checked)
             {
@@ -297,8 +296,8 @@ internal class SingleConverter : BaseConverter<Single>
     }
 
     /// <summary>
-    /// UInt32.MaxValue rounds up to 4294967296f as a Single, so that exact value is not caught by
-    /// the upper check.
+    /// UInt32.MaxValue rounds up to 4294967296f as a Single, so the upper check includes that
+    /// value (>=).
     /// </summary>
     protected override Boolean ToUInt32(Single value, ConversionOptions options, out UInt32 result)
     {
@@ -316,7 +315,7 @@ internal class SingleConverter : BaseConverter<Single>
                 return true;
             }
         }
-        else if (value > UInt32.MaxValue)
+        else if (value >= UInt32.MaxValue)
         {
             if (options.Checked)
             {
@@ -351,7 +350,7 @@ internal class SingleConverter : BaseConverter<Single>
                 return true;
             }
         }
-        else if (value > UInt64.MaxValue)
+        else if (value >= UInt64.MaxValue)
         {
             if (options.Checked)
             {
@@ -450,12 +449,12 @@ internal class SingleConverter : BaseConverter<Single>
     }
 
     /// <summary>
-    /// Decimal.MaxValue cast to Single rounds to about 7.9e28, so values near that limit can still
-    /// pass the check and overflow in the cast.
+    /// Decimal.MaxValue cast to Single rounds up to 2^96 (about 7.9e28), so both checks include
+    /// that value (<=, >=).
     /// </summary>
     protected override Boolean ToDecimal(Single value, ConversionOptions options, out Decimal result)
     {
-        if (value < (Single)Decimal.MinValue)
+        if (value <= (Single)Decimal.MinValue)
         {
             if (options.Checked)
             {
@@ -469,7 +468,7 @@ internal class SingleConverter : BaseConverter<Single>
                 return true;
             }
         }
-        else if (value > (Single)Decimal.MaxValue)
+        else if (value >= (Single)Decimal.MaxValue)
         {
             if (options.Checked)
             {

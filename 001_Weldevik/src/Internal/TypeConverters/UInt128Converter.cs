@@ -344,9 +344,9 @@ internal class UInt128Converter : BaseConverter<UInt128>
     {
         var metadata = EnumMetadata.GetMetadata(enumType);
 
-        // The minimum is cast to UInt128, so a negative minimum would wrap to a huge value. How
-        // that compares depends on what MinNumericValue holds.
-        if (value < (UInt128)metadata.MinNumericValue)
+        // The minimum is cast to UInt128 only when it is positive; no unsigned value lies below a
+        // minimum of zero or less, and casting a negative decimal to UInt128 would throw.
+        if (metadata.MinNumericValue > 0 && value < (UInt128)metadata.MinNumericValue)
         {
             if (options.Checked)
             {
@@ -362,7 +362,7 @@ internal class UInt128Converter : BaseConverter<UInt128>
             }
         }
 
-        if (value > (UInt128)metadata.MaxNumericValue)
+        if (metadata.MaxNumericValue < 0 || value > (UInt128)metadata.MaxNumericValue)
         {
             if (options.Checked)
             {
