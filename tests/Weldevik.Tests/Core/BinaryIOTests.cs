@@ -76,6 +76,18 @@ public class BinaryIOTests
     }
 
     [Fact]
+    public void DataReader_PeeksWithoutMovingAndReportsTheEndOfData()
+    {
+        var reader = new BinaryDataReader(new MemoryStream([1, 2, 3]), Endianness.LittleEndian);
+        Assert.Equal((1, 0L), (reader.Peek(), reader.Position));
+        Assert.Equal(new byte[] { 1, 2, 3 }, reader.ReadBytes(8));
+        Assert.Throws<IOException>(() => reader.ReadByte());
+        Assert.ThrowsAny<ArgumentException>(() => reader.ReadInt32());
+        Assert.Throws<ArgumentException>(() => reader.Read(new byte[2], 1, 2));
+        Assert.Throws<ArgumentNullException>(() => new BinaryDataWriter(new MemoryStream(), Endianness.BigEndian).WriteString("x", null!));
+    }
+
+    [Fact]
     public void BinaryConverter_EncodesInChosenByteOrderAndDecodesAtStartIndex()
     {
         Assert.Equal(new byte[] { 0x12, 0x34 }, BinaryConverter.GetBytes((short)0x1234, Endianness.BigEndian));
