@@ -33,15 +33,15 @@ internal class SingleConverter : BaseConverter<Single>
     }
 
     /// <summary>
-    /// NaN fails both range tests because every comparison with NaN is false, so it always reaches
-    /// the cast, even when Checked is set.
+    /// NaN fails both range tests because every comparison with NaN is false, so it reaches the
+    /// cast unless Checked is set.
     /// </summary>
     protected override Boolean ToSByte(Single value, ConversionOptions options, out SByte result)
     {
         // The comparisons are done in Single after implicit widening. The checked-or-saturated
         // branches return early, and an out-of-range value falls through to the cast only when
         // neither option is set.
-        if (value < SByte.MinValue)
+        if (value < SByte.MinValue || options.Checked && Single.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -78,7 +78,7 @@ internal class SingleConverter : BaseConverter<Single>
 
     protected override Boolean ToInt16(Single value, ConversionOptions options, out Int16 result)
     {
-        if (value < Int16.MinValue)
+        if (value < Int16.MinValue || options.Checked && Single.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -112,12 +112,11 @@ internal class SingleConverter : BaseConverter<Single>
     }
 
     /// <summary>
-    /// Int32.MaxValue widens to 2147483648f, so 2147483648f is not greater than it and passes the
-    /// check. It then reaches the cast even though the value is out of range.
+    /// Int32.MaxValue widens to 2147483648f, so the upper check includes that value (>=).
     /// </summary>
     protected override Boolean ToInt32(Single value, ConversionOptions options, out Int32 result)
     {
-        if (value < Int32.MinValue)
+        if (value < Int32.MinValue || options.Checked && Single.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -131,7 +130,7 @@ internal class SingleConverter : BaseConverter<Single>
                 return true;
             }
         }
-        else if (value > Int32.MaxValue)
+        else if (value >= Int32.MaxValue)
         {
             if (options.Checked)
             {
@@ -151,12 +150,12 @@ internal class SingleConverter : BaseConverter<Single>
     }
 
     /// <summary>
-    /// The same rounding applies to Int64: Int64.MaxValue widens to 2^63 as a Single, so a value of
-    /// exactly 2^63 passes the upper check.
+    /// The same rounding applies to Int64: Int64.MaxValue widens to 2^63 as a Single, so the upper
+    /// check includes that value (>=).
     /// </summary>
     protected override Boolean ToInt64(Single value, ConversionOptions options, out Int64 result)
     {
-        if (value < Int64.MinValue)
+        if (value < Int64.MinValue || options.Checked && Single.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -170,7 +169,7 @@ internal class SingleConverter : BaseConverter<Single>
                 return true;
             }
         }
-        else if (value > Int64.MaxValue)
+        else if (value >= Int64.MaxValue)
         {
             if (options.Checked)
             {
@@ -193,7 +192,7 @@ internal class SingleConverter : BaseConverter<Single>
     {
         // The Int128 limits are cast to Single explicitly because Int128 has no implicit
         // conversion to Single.
-        if (value < (Single)Int128.MinValue)
+        if (value < (Single)Int128.MinValue || options.Checked && Single.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -207,7 +206,7 @@ internal class SingleConverter : BaseConverter<Single>
                 return true;
             }
         }
-        else if (value > (Single)Int128.MaxValue)
+        else if (value >= (Single)Int128.MaxValue)
         {
             if (options.Checked)
             {
@@ -228,7 +227,7 @@ internal class SingleConverter : BaseConverter<Single>
 
     protected override Boolean ToByte(Single value, ConversionOptions options, out Byte result)
     {
-        if (value < Byte.MinValue)
+        if (value < Byte.MinValue || options.Checked && Single.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -263,7 +262,7 @@ internal class SingleConverter : BaseConverter<Single>
 
     protected override Boolean ToUInt16(Single value, ConversionOptions options, out UInt16 result)
     {
-        if (value < UInt16.MinValue)
+        if (value < UInt16.MinValue || options.Checked && Single.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -297,12 +296,12 @@ internal class SingleConverter : BaseConverter<Single>
     }
 
     /// <summary>
-    /// UInt32.MaxValue rounds up to 4294967296f as a Single, so that exact value is not caught by
-    /// the upper check.
+    /// UInt32.MaxValue rounds up to 4294967296f as a Single, so the upper check includes that
+    /// value (>=).
     /// </summary>
     protected override Boolean ToUInt32(Single value, ConversionOptions options, out UInt32 result)
     {
-        if (value < UInt32.MinValue)
+        if (value < UInt32.MinValue || options.Checked && Single.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -316,7 +315,7 @@ internal class SingleConverter : BaseConverter<Single>
                 return true;
             }
         }
-        else if (value > UInt32.MaxValue)
+        else if (value >= UInt32.MaxValue)
         {
             if (options.Checked)
             {
@@ -337,7 +336,7 @@ internal class SingleConverter : BaseConverter<Single>
 
     protected override Boolean ToUInt64(Single value, ConversionOptions options, out UInt64 result)
     {
-        if (value < UInt64.MinValue)
+        if (value < UInt64.MinValue || options.Checked && Single.IsNaN(value))
         {
             if (options.Checked)
             {
@@ -351,7 +350,7 @@ internal class SingleConverter : BaseConverter<Single>
                 return true;
             }
         }
-        else if (value > UInt64.MaxValue)
+        else if (value >= UInt64.MaxValue)
         {
             if (options.Checked)
             {
@@ -376,7 +375,7 @@ internal class SingleConverter : BaseConverter<Single>
     /// </summary>
     protected override Boolean ToUInt128(Single value, ConversionOptions options, out UInt128 result)
     {
-        if (value < 0)
+        if (value < 0 || options.Checked && !Single.IsFinite(value))
         {
             if (options.Checked)
             {
@@ -450,12 +449,12 @@ internal class SingleConverter : BaseConverter<Single>
     }
 
     /// <summary>
-    /// Decimal.MaxValue cast to Single rounds to about 7.9e28, so values near that limit can still
-    /// pass the check and overflow in the cast.
+    /// Decimal.MaxValue cast to Single rounds up to 2^96 (about 7.9e28), so both checks include
+    /// that value (<=, >=).
     /// </summary>
     protected override Boolean ToDecimal(Single value, ConversionOptions options, out Decimal result)
     {
-        if (value < (Single)Decimal.MinValue)
+        if (value <= (Single)Decimal.MinValue)
         {
             if (options.Checked)
             {
@@ -469,7 +468,7 @@ internal class SingleConverter : BaseConverter<Single>
                 return true;
             }
         }
-        else if (value > (Single)Decimal.MaxValue)
+        else if (value >= (Single)Decimal.MaxValue)
         {
             if (options.Checked)
             {
@@ -504,7 +503,7 @@ internal class SingleConverter : BaseConverter<Single>
 
     protected override Boolean ToChar(Single value, ConversionOptions options, out Char result)
     {
-        if (value < Char.MinValue)
+        if (value < Char.MinValue || options.Checked && Single.IsNaN(value))
         {
             if (options.Checked)
             {
