@@ -110,7 +110,7 @@ public class DirectorySchemaClass
         => Equals(this, obj as DirectorySchemaClass);
 
     public override int GetHashCode()
-        => Name.GetValueOrEmpty().GetHashCode();
+        => StringComparer.OrdinalIgnoreCase.GetHashCode(Name.GetValueOrEmpty());
 
     public override string ToString()
         => Name;

@@ -106,7 +106,7 @@ public class DirectorySchemaProperty
         => Equals(this, obj as DirectorySchemaProperty);
 
     public override int GetHashCode()
-        => Name.GetValueOrEmpty().GetHashCode();
+        => StringComparer.OrdinalIgnoreCase.GetHashCode(Name.GetValueOrEmpty());
 
     public override string ToString()
         => Name;

@@ -74,9 +74,9 @@ namespace Weldevik.DirectoryServices.Internal.DirectoryExpressions
                 return _expressions[0].ToQueryString();
             }
 
-            // The opening parenthesis is written before the operator, so the result already
-            // includes its own parentheses, for example "(&(a=1)(b=2))".
-            StringBuilder builder = new StringBuilder("(");
+            // Like the other nodes the result has no outer parentheses, for example "&(a=1)(b=2)";
+            // the caller adds them.
+            StringBuilder builder = new StringBuilder();
 
             switch (NodeType)
             {
@@ -94,8 +94,6 @@ namespace Weldevik.DirectoryServices.Internal.DirectoryExpressions
                 // Each child is wrapped here. A child that renders empty still produces "()".
                 builder.Append($"({expression.ToQueryString()})");
             }
-
-            builder.Append(')');
 
             return builder.ToString();
         }

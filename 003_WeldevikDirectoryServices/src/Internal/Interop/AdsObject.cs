@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.DirectoryServices;
 using System.Runtime.InteropServices;
-using ActiveDs;
 using Weldevik.DirectoryServices.Internal.Utils;
 
 namespace Weldevik.DirectoryServices.Internal.Interop
@@ -20,7 +19,7 @@ namespace Weldevik.DirectoryServices.Internal.Interop
         private readonly AuthenticationTypes _authenticationTypes;
         private bool _disposed;
         private bool _bound;
-        private IADs _adsObject;
+        private DirectoryEntry _adsObject;
 
         private bool _parentObjectInitialized;
         private AdsObject _parentObject;
@@ -73,7 +72,7 @@ namespace Weldevik.DirectoryServices.Internal.Interop
             get
             {
                 Bind();
-                return _adsObject?.Class;
+                return _adsObject?.SchemaClassName;
             }
         }
 
@@ -103,7 +102,7 @@ namespace Weldevik.DirectoryServices.Internal.Interop
             get
             {
                 Bind();
-                return _adsObject?.Parent;
+                return _adsObject?.Parent.Path;
             }
         }
 
@@ -133,18 +132,17 @@ namespace Weldevik.DirectoryServices.Internal.Interop
             get
             {
                 Bind();
-                return _adsObject?.Schema;
+                return _adsObject?.SchemaEntry.Path;
             }
         }
 
-        public IADsContainer ContainerObject
+        public DirectoryEntry ContainerObject
         {
             get
             {
                 Bind();
-                // This is a hard cast, so it throws if the bound object is not a container; when
-                // the bind failed it returns null.
-                return (IADsContainer)_adsObject;
+                // When the bind failed it returns null.
+                return _adsObject;
             }
         }
 
@@ -206,10 +204,10 @@ namespace Weldevik.DirectoryServices.Internal.Interop
                     // name, both of which come from the bound object.
                     if (Parent != null)
                     {
-                        IADsContainer parentContainer = Parent?.ContainerObject;
+                        DirectoryEntry parentContainer = Parent?.ContainerObject;
                         if (parentContainer != null)
                         {
-                            parentContainer.Delete(SchemaClassName, Name);
+                            parentContainer.Children.Remove(_adsObject);
                             return true;
                         }
                     }
@@ -221,8 +219,8 @@ namespace Weldevik.DirectoryServices.Internal.Interop
                     {
                         try
                         {
-                            // An object with children must be deleted with the DeleteObject verb.
-                            ((IADsDeleteOps)_adsObject).DeleteObject(0);
+                            // An object with children must be deleted as a whole tree.
+                            _adsObject.DeleteTree();
                             return true;
                         }
                         catch (COMException)
@@ -246,7 +244,10 @@ namespace Weldevik.DirectoryServices.Internal.Interop
         {
             if (!_bound)
             {
-                _adsObject = NativeMethods.OpenAdsObject(_path, _userName, _password, _authenticationTypes);
+                // Reading the entry binds it; a failed bind leaves it null, as the native open did.
+                _adsObject = new DirectoryEntry(_path, _userName, _password, _authenticationTypes);
+                try { _adsObject.RefreshCache(); }
+                catch (COMException) { _adsObject.Dispose(); _adsObject = null; }
                 _bound = true;
             }
         }
@@ -263,9 +264,8 @@ namespace Weldevik.DirectoryServices.Internal.Interop
 
             if (_adsObject != null)
             {
-                // Releases the runtime callable wrapper at once instead of waiting for garbage
-                // collection to free the ADSI binding.
-                Marshal.ReleaseComObject(_adsObject);
+                // Releases the entry's binding at once instead of waiting for garbage collection.
+                _adsObject.Dispose();
             }
 
             _adsObject = null;

@@ -160,6 +160,13 @@ internal class DirectoryDataEnumerator<TEntity, TResult> : Finalizable, IEnumera
             searcher.PageSize = _context.PageSize.Value;
         }
 
+        // The searcher sorts by one property: the first key of "ORDER BY a DESC, b".
+        if (!string.IsNullOrEmpty(_queryContext.OrderByString))
+        {
+            string[] key = _queryContext.OrderByString.Substring("ORDER BY ".Length).Split(", ")[0].Split(' ');
+            searcher.Sort = new SortOption { PropertyName = key[0], Direction = key.Length > 1 ? SortDirection.Descending : SortDirection.Ascending };
+        }
+
         SetPropertiesToLoad(searcher);
 
         return searcher;

@@ -95,6 +95,14 @@ namespace Weldevik.DirectoryServices.Internal.Query
 				member.ValueManager.SetEntityMemberValueFromPropertyCollection(_context, item, propValue);
 			}
 
+			// Tracked as Load tracks: an entity already tracked is returned in place of the new copy.
+			if (item is IDirectoryEntity entity && _context.Configuration.IsObjectTrackingEnabled)
+			{
+				item = _context.ChangeTracker.GetTrackedEntity(entity);
+				if (item is null) _context.ChangeTracker.AddForUpdate(entity);
+				item ??= entity;
+			}
+
 			return (TResult)item!;
 		}
 

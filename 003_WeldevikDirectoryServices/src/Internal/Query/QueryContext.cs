@@ -27,6 +27,8 @@ namespace Weldevik.DirectoryServices.Internal.Query
 
 		public string? QueryString { get; set; }
 
+		public string? OrderByString { get; set; }
+
 		protected override void Dispose(bool disposing)
 		{
 			// Holds no resources of its own; disposal is left to the base class.

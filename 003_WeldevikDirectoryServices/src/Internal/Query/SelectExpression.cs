@@ -73,8 +73,8 @@ namespace Weldevik.DirectoryServices.Internal.Query
         }
 
         /// <summary>
-        /// Only the filter text is emitted; the order-by clause is evaluated but its text is
-        /// discarded, so sorting has to reach the searcher by another route.
+        /// Only the filter text is emitted; the order-by text reaches the searcher through the
+        /// query context.
         /// </summary>
         public string ToQueryString()
         {
@@ -87,7 +87,7 @@ namespace Weldevik.DirectoryServices.Internal.Query
                 builder.Append(filterString);
             }
 
-            OrderByClause.ToQueryString();
+            _queryContext.OrderByString = OrderByClause.ToQueryString();
 
             return builder.ToString();
         }
@@ -193,6 +193,12 @@ namespace Weldevik.DirectoryServices.Internal.Query
                 return string.Empty;
             }
 
+            // A false constant makes the whole AND false, whatever stands beside it.
+            if (_predicates.Any(x => x is DirectoryConstantExpression { Value: false } && x.ExpressionType == typeof(bool)))
+            {
+                return "!(objectClass=*)";
+            }
+
             // When every predicate is a boolean constant they are folded with AND; all true gives
             // no filter, any false gives a filter that matches nothing.
             if(_predicates.All(x => x is DirectoryConstantExpression && x.ExpressionType == typeof(bool)))
@@ -221,7 +227,7 @@ namespace Weldevik.DirectoryServices.Internal.Query
                 }
                 else if (result == false)
                 {
-                    return "WHERE 0 = 1";
+                    return "!(objectClass=*)";
                 }
             }
 

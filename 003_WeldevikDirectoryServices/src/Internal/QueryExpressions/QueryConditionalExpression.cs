@@ -44,14 +44,15 @@ internal class QueryConditionalExpression : QueryExpression
 
     /// <summary>
     /// With zero children the result is empty, and with one child only that child's string is
-    /// returned. Each child is wrapped in its own parentheses, for example (&amp;(a=1)(b=2)).
+    /// returned. Each child is wrapped in its own parentheses, for example &amp;(a=1)(b=2); the
+    /// caller adds the outer ones.
     /// </summary>
     public override string ToQueryString()
     {
         if (_expressions.Count == 0) return string.Empty;
         if (_expressions.Count == 1) return _expressions[0].ToQueryString();
 
-        var queryString = new StringBuilder("(");
+        var queryString = new StringBuilder();
         var nodeType = NodeType;
 
         switch (nodeType)
@@ -68,8 +69,6 @@ internal class QueryConditionalExpression : QueryExpression
         {
             queryString.Append($"({expression.ToQueryString()})");
         }
-
-        queryString.Append(')');
 
         return queryString.ToString();
     }

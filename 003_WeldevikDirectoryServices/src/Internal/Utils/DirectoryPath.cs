@@ -187,7 +187,7 @@ internal class DirectoryPath
                     port = uri.Port;
                 }
 
-                string[] segments = uri.Segments.Where(x => x != "/").ToArray();
+                string[] segments = uri.Segments.Select(System.Uri.UnescapeDataString).Where(x => x != "/").ToArray();
                 localPath = string.Concat(segments).Trim('/');
                 if (segments.Length > 0)
                 {

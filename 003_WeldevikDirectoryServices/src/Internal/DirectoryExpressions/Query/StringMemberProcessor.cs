@@ -27,8 +27,8 @@ namespace Weldevik.DirectoryServices.Internal.DirectoryExpressions.Query
             var method = node.Method;
             var arguments = node.Arguments;
 
-            // Visits the whole call node and expects a member node on top of the stack.
-            Visit(node);
+            // Visits the call's object and expects a member node on top of the stack.
+            Visit(node.Object);
 
             if (Pop() is not DirectoryMetaMemberExpression left)
             {
