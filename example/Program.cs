@@ -1,5 +1,6 @@
 using Weldevik;
 using Weldevik.Conversion;
+using Weldevik.DirectoryServices.Linq;
 using Weldevik.IO;
 
 // A conversion between types.
@@ -19,3 +20,21 @@ Console.WriteLine($"read back: 0x{reader.ReadInt32():X8}, \"{reader.ReadString()
 
 // The geometry of a material icon.
 Console.WriteLine($"Home icon geometry: {Weldevik.Media.MaterialIcons.MaterialIcons.GetGeometryData(Weldevik.Media.MaterialIcons.MaterialIconKind.Home)}");
+
+// The entries under an LDAP path given on the command line: LDAP://host:port/DN [user password].
+if (args.Length > 0)
+{
+    using var directory = new DirectoryContext(args[0], args.ElementAtOrDefault(1), args.ElementAtOrDefault(2));
+    foreach (var entry in directory.GetQueryable<NamedEntry>())
+        Console.WriteLine($"{entry.Path} ({string.Join(", ", entry.ObjectClass ?? [])})");
+}
+
+/// <summary>Any directory entry, with its classes.</summary>
+[DirectoryClass(Name = "top")]
+class NamedEntry : IDirectoryEntity
+{
+    public string Path { get; set; } = "";
+
+    [DirectoryProperty(Name = "objectClass")]
+    public string[]? ObjectClass { get; set; }
+}
