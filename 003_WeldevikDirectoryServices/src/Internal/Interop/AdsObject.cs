@@ -7,8 +7,9 @@ using Weldevik.DirectoryServices.Internal.Utils;
 namespace Weldevik.DirectoryServices.Internal.Interop
 {
     /// <summary>
-    /// Lazily bound ADSI object. Binding happens on first use, and a failed bind leaves the COM
-    /// object null, so the properties return null and Exists returns false instead of throwing.
+    /// Lazily bound directory object, reached through DirectoryEntry. Binding happens on first use,
+    /// and a failed bind leaves the entry null, so the properties return null and Exists returns
+    /// false instead of throwing.
     /// </summary>
     internal class AdsObject : IDisposable
     {
@@ -200,8 +201,7 @@ namespace Weldevik.DirectoryServices.Internal.Interop
             {
                 try
                 {
-                    // Deleting through the parent container needs this object's class and relative
-                    // name, both of which come from the bound object.
+                    // Deleting through the parent container removes this object as a leaf.
                     if (Parent != null)
                     {
                         DirectoryEntry parentContainer = Parent?.ContainerObject;
