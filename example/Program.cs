@@ -1,5 +1,6 @@
 using Weldevik;
 using Weldevik.Conversion;
+using Weldevik.DirectoryServices.Linq;
 using Weldevik.IO;
 using Weldevik.Serialization;
 
@@ -26,3 +27,21 @@ Console.WriteLine($"round trip: primes = {string.Join(", ", copy["primes"])}");
 // An object written as JSON and read back.
 var json = Serializer.SerializeToJson(new Dictionary<string, int[]> { ["primes"] = [2, 3, 5] });
 Console.WriteLine($"JSON: {json.ReplaceLineEndings(" ")} -> primes[2] = {Serializer.DeserializeFromJson<Dictionary<string, int[]>>(json)["primes"][2]}");
+
+// The entries under an LDAP path given on the command line: LDAP://host:port/DN [user password].
+if (args.Length > 0)
+{
+    using var directory = new DirectoryContext(args[0], args.ElementAtOrDefault(1), args.ElementAtOrDefault(2));
+    foreach (var entry in directory.GetQueryable<NamedEntry>())
+        Console.WriteLine($"{entry.Path} ({string.Join(", ", entry.ObjectClass ?? [])})");
+}
+
+/// <summary>Any directory entry, with its classes.</summary>
+[DirectoryClass(Name = "top")]
+class NamedEntry : IDirectoryEntity
+{
+    public string Path { get; set; } = "";
+
+    [DirectoryProperty(Name = "objectClass")]
+    public string[]? ObjectClass { get; set; }
+}

@@ -54,6 +54,9 @@ public class DirectoryEntry : IDisposable
 
     public DirectoryEntry Parent => new(Ldap.MakePath(_prefix, string.Join(",", Ldap.SplitDn(Dn).Skip(1))), _userName, _password, AuthenticationTypes.Secure);
 
+    /// <summary>The server's subschema entry that holds this entry's schema.</summary>
+    public DirectoryEntry SchemaEntry => new(Ldap.MakePath(_prefix, (string)Properties["subschemaSubentry"].Cast<object>().First()), _userName, _password, AuthenticationTypes.Secure);
+
     /// <summary>Reads the entry's properties again; fails when the entry does not exist.</summary>
     public void RefreshCache() => _properties = Load();
 

@@ -2,14 +2,14 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.DirectoryServices;
 using System.Runtime.InteropServices;
-using ActiveDs;
 using Weldevik.DirectoryServices.Internal.Utils;
 
 namespace Weldevik.DirectoryServices.Internal.Interop
 {
     /// <summary>
-    /// Lazily bound ADSI object. Binding happens on first use, and a failed bind leaves the COM
-    /// object null, so the properties return null and Exists returns false instead of throwing.
+    /// Lazily bound directory object, reached through DirectoryEntry. Binding happens on first use,
+    /// and a failed bind leaves the entry null, so the properties return null and Exists returns
+    /// false instead of throwing.
     /// </summary>
     internal class AdsObject : IDisposable
     {
@@ -20,7 +20,7 @@ namespace Weldevik.DirectoryServices.Internal.Interop
         private readonly AuthenticationTypes _authenticationTypes;
         private bool _disposed;
         private bool _bound;
-        private IADs _adsObject;
+        private DirectoryEntry _adsObject;
 
         private bool _parentObjectInitialized;
         private AdsObject _parentObject;
@@ -73,7 +73,7 @@ namespace Weldevik.DirectoryServices.Internal.Interop
             get
             {
                 Bind();
-                return _adsObject?.Class;
+                return _adsObject?.SchemaClassName;
             }
         }
 
@@ -103,7 +103,7 @@ namespace Weldevik.DirectoryServices.Internal.Interop
             get
             {
                 Bind();
-                return _adsObject?.Parent;
+                return _adsObject?.Parent.Path;
             }
         }
 
@@ -133,18 +133,17 @@ namespace Weldevik.DirectoryServices.Internal.Interop
             get
             {
                 Bind();
-                return _adsObject?.Schema;
+                return _adsObject?.SchemaEntry.Path;
             }
         }
 
-        public IADsContainer ContainerObject
+        public DirectoryEntry ContainerObject
         {
             get
             {
                 Bind();
-                // This is a hard cast, so it throws if the bound object is not a container; when
-                // the bind failed it returns null.
-                return (IADsContainer)_adsObject;
+                // When the bind failed it returns null.
+                return _adsObject;
             }
         }
 
@@ -202,14 +201,13 @@ namespace Weldevik.DirectoryServices.Internal.Interop
             {
                 try
                 {
-                    // Deleting through the parent container needs this object's class and relative
-                    // name, both of which come from the bound object.
+                    // Deleting through the parent container removes this object as a leaf.
                     if (Parent != null)
                     {
-                        IADsContainer parentContainer = Parent?.ContainerObject;
+                        DirectoryEntry parentContainer = Parent?.ContainerObject;
                         if (parentContainer != null)
                         {
-                            parentContainer.Delete(SchemaClassName, Name);
+                            parentContainer.Children.Remove(_adsObject);
                             return true;
                         }
                     }
@@ -221,8 +219,8 @@ namespace Weldevik.DirectoryServices.Internal.Interop
                     {
                         try
                         {
-                            // An object with children must be deleted with the DeleteObject verb.
-                            ((IADsDeleteOps)_adsObject).DeleteObject(0);
+                            // An object with children must be deleted as a whole tree.
+                            _adsObject.DeleteTree();
                             return true;
                         }
                         catch (COMException)
@@ -246,7 +244,10 @@ namespace Weldevik.DirectoryServices.Internal.Interop
         {
             if (!_bound)
             {
-                _adsObject = NativeMethods.OpenAdsObject(_path, _userName, _password, _authenticationTypes);
+                // Reading the entry binds it; a failed bind leaves it null, as the native open did.
+                _adsObject = new DirectoryEntry(_path, _userName, _password, _authenticationTypes);
+                try { _adsObject.RefreshCache(); }
+                catch (COMException) { _adsObject.Dispose(); _adsObject = null; }
                 _bound = true;
             }
         }
@@ -263,9 +264,8 @@ namespace Weldevik.DirectoryServices.Internal.Interop
 
             if (_adsObject != null)
             {
-                // Releases the runtime callable wrapper at once instead of waiting for garbage
-                // collection to free the ADSI binding.
-                Marshal.ReleaseComObject(_adsObject);
+                // Releases the entry's binding at once instead of waiting for garbage collection.
+                _adsObject.Dispose();
             }
 
             _adsObject = null;
