@@ -23,10 +23,8 @@ public class StringConvert
         // concurrent readers share it.
         _latin2CharMap = [];
 
-        // The first character of each row is the target and the rest are its variants. Several
-        // variants appear in both the hyphen row and the comma row. Because rows are applied in
-        // order, the later comma row wins for those characters. Reordering rows changes what those
-        // duplicates map to.
+        // The first character of each row is the target and the rest are its variants. A variant
+        // that appears in two rows ('‚' in the single-quotes and comma rows) maps to the later row.
         List<char[]> map =
         [
             /* exclamation */
@@ -46,7 +44,7 @@ public class StringConvert
             /* separator dot */
             ['·', '•', '‧', '⁃'],
             /* comma */
-            [',', '‚', '‑', '‒', '–', '—', '‐', '―', '，', '﹐', '﹑'],
+            [',', '‚', '，', '﹐', '﹑'],
             /* colon */
             [':', '：', '﹕'],
             /* semicolon */

@@ -16,6 +16,8 @@ public class ChangeTrackingTests
 
     public class RushOrder : Order { public int Priority; }
 
+    public class Customer { public string Name { get; set; } = ""; }
+
     [Fact]
     public void ChangeTracker_AttachDetectModifiedMembersAndReset()
     {
@@ -66,6 +68,16 @@ public class ChangeTrackingTests
         order.Priority = 2;
         Assert.Equal(new[] { "Priority", "Size" }, tracker.GetModifiedMembers(order).Select(m => m.Name).Order());
         Assert.Equal(2, tracker.GetModifiedMemberValues(order).Count);
+    }
+
+    [Fact]
+    public void ChangeTracker_ReportsAChangedAutoProperty()
+    {
+        var customer = new Customer { Name = "a" };
+        var tracker = new ChangeTracker();
+        tracker.Attach(customer);
+        customer.Name = "b";
+        Assert.Contains("Name", tracker.GetModifiedMembers(customer).Select(m => m.Name));
     }
 
     [Fact]

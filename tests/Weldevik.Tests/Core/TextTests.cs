@@ -34,7 +34,7 @@ public class TextTests
     {
         Assert.Equal("!?'\"·,.", StringConvert.ConvertToLatin1("¡¿‘“•，．"));
         Assert.Equal("!·", StringConvert.ConvertToLatin1("\u203C\u2022"));
-        Assert.NotEqual("\u2013", StringConvert.ConvertToLatin1("\u2013"));
+        Assert.Equal("----", StringConvert.ConvertToLatin1("\u2010\u2013\u2014\u2015"));
         // Letters of the U+02xx block stay letters.
         Assert.Equal("ȐȑȔȕȚȢȧɃȼ", StringConvert.ConvertToLatin1("ȐȑȔȕȚȢȧɃȼ"));
         Assert.Null(StringConvert.ConvertToLatin1((string?)null));

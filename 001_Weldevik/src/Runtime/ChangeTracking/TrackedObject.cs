@@ -57,10 +57,11 @@ internal class TrackedObject<T>
 
    private IEnumerable<Tuple<MemberInfo, object>> EnumModifiedMembers ()
    {
-      // Shared across members so an object reached through several members is paired consistently.
-      var processedObjects = new Dictionary<object, object> ( new ReferenceEqualityComparer<object> () ) ;
       foreach ( var member in this._members )
       {
+         // One map per member: a pair already compared as unequal through one member (an
+         // auto-property's backing field) would otherwise read as equal through the next.
+         var processedObjects = new Dictionary<object, object> ( new ReferenceEqualityComparer<object> () ) ;
          var value = this._entity.GetMemberValue ( member ) ;
          // A member missing from the snapshot counts as modified.
          if ( !this._originalValues.TryGetValue ( member, out var origValue ) || !ChangeTrackingHelper.AreEqual ( processedObjects, origValue, value ) )
