@@ -9,13 +9,14 @@ namespace Weldevik.Tests.DirectoryServices;
 public class DirectoryMendTests(SlapdFixture slapd)
 {
     [Fact]
-    public void Where_FalsePredicate_MatchesNothing()
+    public void Where_ConstantPredicate_MatchesNothingOrAll()
     {
         using var context = DirectoryJobTests.Open(slapd);
         var people = context.GetQueryable<Person>();
 
         Assert.Equal("", DirectoryJobTests.Uids(people.Where(x => false)));
         Assert.Equal("", DirectoryJobTests.Uids(people.Where(x => x.Uid == "bob").Where(x => false)));
+        Assert.Equal(DirectoryJobTests.Uids(people), DirectoryJobTests.Uids(people.Where(x => true)));
     }
 
     [Fact]

@@ -242,6 +242,8 @@ namespace Weldevik.DirectoryServices.Internal.Query
 
             foreach (var condition in _predicates)
             {
+                // A true constant adds nothing to the AND; at least one other predicate remains.
+                if (condition is DirectoryConstantExpression { Value: true }) continue;
                 builder.Append('(');
                 builder.Append(condition.ToQueryString());
                 builder.Append(')');
