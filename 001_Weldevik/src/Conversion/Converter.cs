@@ -170,8 +170,9 @@ public static class Converter
     private static bool TryConvertCore(Type destType, Type sourceType, object? value, ConversionOptions? options, out object? result)
     {
         // Checked before the null test, so assigning null to any compatible type succeeds and
-        // returns the value unchanged without any converter.
-        if (destType.IsAssignableFrom(sourceType))
+        // returns the value unchanged without any converter, as does a value already of the
+        // destination type whatever its declared source type.
+        if (destType.IsAssignableFrom(sourceType) || destType.IsInstanceOfType(value))
         {
             result = value;
             return true;

@@ -50,6 +50,8 @@ public class ConversionTests
         var ex = Assert.Throws<InvalidCastException>(() => Converter.Convert<int, string>("x"));
         Assert.Equal("Cannot convert value \"x\" from type \"System.String\" to type \"System.Int32\".", ex.Message);
         Assert.Throws<InvalidOperationException>(() => Converter.Convert<int, object>(new object()));
+        // A value already of the destination type passes, whatever its declared source type.
+        Assert.Equal("x", Converter.Convert<string, object>("x"));
     }
 
     [Theory]
