@@ -169,7 +169,7 @@ public class PropertyValueCollection : CollectionBase
 {
     internal PropertyValueCollection(string propertyName) => PropertyName = propertyName;
 
-    public string PropertyName { get; }
+    internal string PropertyName { get; }
 
     internal bool Changed { get; set; }
 

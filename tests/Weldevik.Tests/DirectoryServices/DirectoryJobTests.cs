@@ -124,6 +124,8 @@ public class DirectoryJobTests(SlapdFixture slapd)
         var groups = context.GetQueryable<Group>();
         int Count(Expression<Func<Group, bool>> predicate) => groups.Where(predicate).ToList().Count;
         Assert.Equal([1, 0, 1, 0], [Count(x => x.GroupId > 4999), Count(x => x.GroupId < 5000), Count(x => x.GroupId >= 5000), Count(x => x.GroupId <= 4999)]);
+        // A constant on the left mirrors the comparison.
+        Assert.Equal([1, 0, 1], [Count(x => 4999 < x.GroupId), Count(x => 5000 > x.GroupId), Count(x => 5000 == x.GroupId)]);
         Assert.Equal([1, 0, 1, 0], [Count(x => DirectoryFunctions.BitwiseAnd(x.GroupId, 136)), Count(x => DirectoryFunctions.BitwiseAnd(x.GroupId, 24)),
             Count(x => DirectoryFunctions.BitwiseOr(x.GroupId, 24)), Count(x => DirectoryFunctions.BitwiseOr(x.GroupId, 3))]);
     }

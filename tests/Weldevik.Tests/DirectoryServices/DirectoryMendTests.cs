@@ -1,3 +1,5 @@
+using Weldevik.Directoryservices.Internal.Metadata;
+using Weldevik.DirectoryServices.Internal.Query;
 using Weldevik.DirectoryServices.Internal.Utils;
 using Weldevik.DirectoryServices.Linq;
 
@@ -45,6 +47,17 @@ public class DirectoryMendTests(SlapdFixture slapd)
         Assert.Equal(@"ou=Smith\, John,dc=example,dc=com", DirectoryPath.Parse(unit.Path).DistinguishedName, ignoreCase: true);
         context.DeleteOnSubmit(unit);
         context.SubmitChanges();
+    }
+
+    [Fact]
+    public void Translator_NestedConditions_GetOneParenthesisEach()
+    {
+        using var context = DirectoryJobTests.Open(slapd);
+        var source = new DirectoryDataSource<Person>(context, (DirectoryMetaType)context.MetaModel.GetMetaType(typeof(Person))!);
+        var query = source.Where(x => (x.Surname == "Baker" || x.Uid == "alice") && !(x.GivenName == "Bob" || x.Uid == "carol"));
+
+        Assert.Equal("&(objectClass=inetOrgPerson)(&(!(|(uid=carol)(givenName=Bob)))(|(uid=alice)(sn=Baker)))",
+            new QueryTranslator(query.Expression).Execute().QueryString);
     }
 
     [Fact]

@@ -334,7 +334,24 @@ internal class DirectoryExpressionVisitor<TEntity, TResult> : QueryExpressionVis
             }
         }
 
-        switch ( node.NodeType )
+        // A filter names the attribute first, so a constant on the left of a comparison moves to the
+        // right and an ordering is mirrored: 4000 < x becomes x > 4000.
+        var nodeType = node.NodeType;
+        if ( left is DirectoryConstantExpression && nodeType is ExpressionType.Equal or ExpressionType.NotEqual
+            or ExpressionType.GreaterThan or ExpressionType.GreaterThanOrEqual or ExpressionType.LessThan or ExpressionType.LessThanOrEqual )
+        {
+            ( left, right ) = ( right, left );
+            nodeType = nodeType switch
+            {
+                ExpressionType.GreaterThan => ExpressionType.LessThan,
+                ExpressionType.GreaterThanOrEqual => ExpressionType.LessThanOrEqual,
+                ExpressionType.LessThan => ExpressionType.GreaterThan,
+                ExpressionType.LessThanOrEqual => ExpressionType.GreaterThanOrEqual,
+                _ => nodeType
+            };
+        }
+
+        switch ( nodeType )
         {
             case ExpressionType.And:
             case ExpressionType.AndAlso:
