@@ -75,9 +75,12 @@ public class ConversionTests
     }
 
     [Theory]
+    [InlineData(typeof(sbyte))]
+    [InlineData(typeof(short))]
     [InlineData(typeof(int))]
     [InlineData(typeof(long))]
     [InlineData(typeof(byte))]
+    [InlineData(typeof(uint))]
     [InlineData(typeof(ushort))]
     [InlineData(typeof(ulong))]
     [InlineData(typeof(UInt128))]

@@ -76,6 +76,10 @@ public class ExpressionTests
             .ApplyTo(data.AsQueryable()).Select(n => n.Size));
         Assert.Equal(10, new QueryBuilder<Node>().Skip(-1).Take(0).Distinct().CreateQuery(data).Count());
         Assert.Equal(new[] { 3, 4 }, new QueryBuilder<int>().Skip(2).Take(2).CreateQuery(Enumerable.Range(1, 9)));
+        // A parameter may have no name.
+        var nameless = Expression.Parameter(typeof(Node));
+        var bySize = Expression.Lambda<Func<Node, int>>(Expression.PropertyOrField(nameless, nameof(Node.Size)), nameless);
+        Assert.Equal(new[] { "n4", "n8" }, new QueryBuilder<Node>().OrderBy(bySize).Take(2).CreateQuery(data).Select(n => n.Name));
     }
 
     private class WhereCounter() : ExtendedExpressionVisitor
@@ -120,8 +124,9 @@ public class ExpressionTests
     {
         var widened = Fold(Expression.Convert(Expression.Constant(5), typeof(long)));
         Assert.Equal((typeof(long), (object)5L), (widened.Type, ((ConstantExpression)widened).Value));
-        Expression<Func<int, double>> half = i => (double)2 / 2 + i;
-        Assert.Equal(4.0, ((Expression<Func<int, double>>)Fold(half)).Compile()(3));
+        int i = 5;
+        Expression<Func<double>> half = () => (double)i / 2;
+        Assert.Equal(2.5, ((Expression<Func<double>>)Fold(half)).Compile()());
         int? a = null, b = 1;
         Expression<Func<bool>> isNull = () => (a + b) == null;
         Assert.True(((Expression<Func<bool>>)Fold(isNull)).Compile()());
