@@ -117,6 +117,8 @@ namespace Weldevik.Serialization
 				Indent = _options.Indent,
 				IndentChars = _options.IndentChars ?? "  ",
 				NewLineChars = _options.NewLineChars ?? "\r\n",
+				// Line breaks inside values are written as entities, so compact output keeps them.
+				NewLineHandling = NewLineHandling.Entitize,
 				NewLineOnAttributes = _options.NewLineOnAttributes,
 				OmitXmlDeclaration = true,
 				CheckCharacters = false

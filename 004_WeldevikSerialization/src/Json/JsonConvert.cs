@@ -20,9 +20,10 @@ public static class JsonConvert {
 			options = new JsonSerializationOptions();
 		}
 
-		ITextConverter? converter = TextConverterFactory.GetConverter(type, true);
-
 		JsonSerializationInfo info = new JsonSerializationInfo(options);
+
+		// The type marker of a value written under a base type picks the converter of its own type.
+		ITextConverter? converter = TextConverterFactory.GetConverter(JsonSerializationHelper.GetType(info, jsonValue, type), true);
 
 		// With no converter for the type the result is null instead of an exception.
 		if(converter == null) {
@@ -56,6 +57,9 @@ public static class JsonConvert {
 			return null;
 		}
 
-		return converter.ToJson(info, instance);
+		// A value of another type than the declared one is marked with its own type.
+		JsonValue json = converter.ToJson(info, instance);
+		JsonSerializationHelper.SetType(info, json, instance.GetType(), type);
+		return json;
 	}
 }

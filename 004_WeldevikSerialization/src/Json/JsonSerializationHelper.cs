@@ -170,6 +170,9 @@ internal static class JsonSerializationHelper
       foreach (var jsonItem in jsonObject)
       {
         var itemKey = jsonItem.Key;
+        // The type marker of a dictionary held as object is not one of its items.
+        if (itemKey == TypePropertyName)
+          continue;
         var itemValueType = GetType(info, jsonItem.Value, typeof(TValue));
         if (itemValueType is null)
           continue;

@@ -23,6 +23,11 @@ internal class TextCustomConverter : ITextConverter
 
     public object? FromJson(JsonSerializationInfo info, JsonValue jsonValue)
     {
+        if (jsonValue is JsonNull)
+        {
+            return null;
+        }
+
         if (_stringConverter != null)
         {
             // Uses the JSON value's own ToString, so what the string converter receives depends on
@@ -36,6 +41,11 @@ internal class TextCustomConverter : ITextConverter
 
     public JsonValue ToJson(JsonSerializationInfo info, object? value)
     {
+        if (value == null)
+        {
+            return JsonNull.Value;
+        }
+
         if (_stringConverter != null)
         {
             var text = _stringConverter.ToString(value);

@@ -174,6 +174,7 @@ public class JsonSerializationTests
         var json = Serializer.SerializeToJson<object>(new Dog { Name = "rex" });
         Assert.Contains("\"Name\": \"rex\"", json);
         Assert.Equal("rex", Serializer.DeserializeFromJson<Dog>(json).Name);
+        Assert.Equal("rex", Assert.IsType<Dog>(Serializer.DeserializeFromJson<object>(json)).Name);
     }
 
     [Fact]

@@ -6,7 +6,7 @@ namespace Weldevik.Tests.Serialization;
 public class CustomFormatTests
 {
     [Fact]
-    public void RegisteredConverter_FormatsItsTypeInXmlAndBinary()
+    public void RegisteredConverter_FormatsItsTypeInXmlBinaryAndJson()
     {
         SerializationEnvironment.RegisterConverter(new MoneyConverter());
         var wallet = new Wallet { Cash = new Money(12.5m, "EUR") };
@@ -18,6 +18,11 @@ public class CustomFormatTests
         var bytes = Serializer.SerializeToByteArray(wallet);
         Assert.Contains("EUR|12.5", Encoding.UTF8.GetString(bytes));
         Assert.Equal(wallet.Cash, Serializer.DeserializeFromByteArray<Wallet>(bytes).Cash);
+
+        var json = Serializer.SerializeToJson(wallet);
+        Assert.Contains("\"12.5 EUR\"", json);
+        Assert.Equal(wallet.Cash, Serializer.DeserializeFromJson<Wallet>(json).Cash);
+        Assert.Null(Serializer.DeserializeFromJson<Wallet>(Serializer.SerializeToJson(new Wallet())).Cash);
     }
 
     [Fact]

@@ -34,7 +34,7 @@ public class Sample
         var owner = new Person { Name = "Ann", Age = 30, Secret = "not kept" };
         var sample = new Sample
         {
-            Number = 42, Flag = true, Text = "a \"quoted\" <text> & more", When = new DateTime(2024, 5, 6, 7, 8, 9, DateTimeKind.Utc),
+            Number = 42, Flag = true, Text = "a \"quoted\" <text> & more\r\non two lines", When = new DateTime(2024, 5, 6, 7, 8, 9, DateTimeKind.Utc),
             Id = new Guid("0f8fad5b-d9cb-469f-a165-70867728950e"), Price = 12.34m, Maybe = 1.5, Day = DayOfWeek.Friday,
             Span = TimeSpan.FromMinutes(90), Link = new Uri("http://127.0.0.1/path"), Numbers = [1, 2, 3],
             Names = ["x", "y"], Counts = new() { ["a"] = 1, ["b"] = 2 }, Owner = owner, Friend = owner,

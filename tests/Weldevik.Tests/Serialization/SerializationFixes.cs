@@ -4,14 +4,17 @@ using Weldevik.Serialization;
 
 namespace Weldevik.Tests.Serialization;
 
-/// <summary>Faults seen in binary and XML serialization (issue 4), each checked through the public API.</summary>
+/// <summary>Faults seen in binary, XML and JSON serialization (issue 4), each checked through the public API.</summary>
 public class SerializationFixes
 {
-    public static TheoryData<string> Formats => new() { "binary", "xml" };
+    public static TheoryData<string> Formats => new() { "binary", "xml", "json" };
 
-    private static T RoundTrip<T>(string format, T value) => format == "binary"
-        ? Serializer.DeserializeFromByteArray<T>(Serializer.SerializeToByteArray(value))
-        : Serializer.DeserializeFromXml<T>(Serializer.SerializeToXml(value));
+    private static T RoundTrip<T>(string format, T value) => format switch
+    {
+        "binary" => Serializer.DeserializeFromByteArray<T>(Serializer.SerializeToByteArray(value)),
+        "json" => Serializer.DeserializeFromJson<T>(Serializer.SerializeToJson(value)),
+        _ => Serializer.DeserializeFromXml<T>(Serializer.SerializeToXml(value)),
+    };
 
     [Theory, MemberData(nameof(Formats))]
     public void QueueAndStack_KeepTheirItemsAndOrder(string format)
@@ -38,7 +41,8 @@ public class SerializationFixes
     [Theory, MemberData(nameof(Formats))]
     public void MembersDeclaredAsObject_KeepTheirRuntimeValues(string format)
     {
-        var result = RoundTrip(format, new Holder { Value = "hi", Number = 5, Nested = new Box { After = 2 }, Empty = null });
+        var result = RoundTrip(format, new Holder { Value = "hi", Number = 5, Nested = new Box { After = 2 }, Empty = null, Map = new Dictionary<string, int> { ["k"] = 1 } });
+        Assert.Equal(new Dictionary<string, int> { ["k"] = 1 }, result.Map);
         Assert.Equal("hi", result.Value);
         Assert.Equal(5, result.Number);
         Assert.Equal(2, Assert.IsType<Box>(result.Nested).After);
@@ -79,6 +83,7 @@ public class SerializationFixes
         public object Number { get; set; }
         public object Nested { get; set; }
         public object Empty { get; set; }
+        public object Map { get; set; }
     }
 
     public class NoDefault

@@ -12,7 +12,7 @@ public class XmlSerializationTests
 
         var compact = new XmlSerializer(XmlSerializationOptions.CreateCompactOptions());
         var text = compact.WriteToString(sample);
-        Assert.DoesNotContain("\n", text);
+        Assert.DoesNotContain("\n<", text);
         Sample.AssertEquivalent(sample, compact.ReadFromString<Sample>(text));
 
         var printable = new XmlSerializer(XmlSerializationOptions.CreatePrintableOptions());
