@@ -82,6 +82,8 @@ public class DirectoryJobTests(SlapdFixture slapd)
             Assert.Equal(["dan@example.com", "d@example.com"], read.Mail!);
             Assert.Equal([1, 2, 3], read.Secret!);
             Assert.Equal(["one", "two"], read.Notes!);
+            Assert.Equal("dan", Uids(reader.GetQueryable<Person>().Where(x => x.Active)));
+            Assert.Equal("alice,bob,carol", Uids(reader.GetQueryable<Person>().Where(x => !x.Active && (x.Active || x.Uid != "dan"))));
             Assert.InRange(read.Created, DateTime.Now.AddMinutes(-5), DateTime.Now.AddMinutes(1));
 
             var group = reader.GetQueryable<Group>().Single(x => x.Name == "guests");

@@ -86,8 +86,16 @@ internal class DirectoryExpressionVisitor<TEntity, TResult> : QueryExpressionVis
             return default;
         }
 
-        return _queryExpressionStack.Pop();
+        return AsCondition( _queryExpressionStack.Pop() );
     }
+
+    /// <summary>
+    /// A bool member standing alone as a condition, as in x.Active or !x.Active, is compared with true.
+    /// </summary>
+    private DirectoryExpression AsCondition( DirectoryExpression expression )
+        => expression is DirectoryMetaMemberExpression && expression.ExpressionType == typeof( bool )
+            ? DirectoryExpression.MakeEqual( QueryContext, expression, DirectoryExpression.MakeConstant( QueryContext, typeof( bool ), true ) )
+            : expression;
 
     /// <summary>
     /// Visit ConstantExpression
@@ -588,7 +596,7 @@ internal class DirectoryExpressionVisitor<TEntity, TResult> : QueryExpressionVis
         var type = node.Type;
         if ( type == typeof( bool ) )
         {
-            Push( DirectoryExpression.MakeLogicalNot( QueryContext, type, operand ) );
+            Push( DirectoryExpression.MakeLogicalNot( QueryContext, type, AsCondition( operand ) ) );
             return node;
         }
 
@@ -644,7 +652,7 @@ internal class DirectoryExpressionVisitor<TEntity, TResult> : QueryExpressionVis
         // type is unsupported.
         if ( type == typeof( bool ) )
         {
-            Push( DirectoryExpression.MakeConditionalAnd( QueryContext, left, right ) );
+            Push( DirectoryExpression.MakeConditionalAnd( QueryContext, AsCondition( left ), AsCondition( right ) ) );
             return node;
         }
 
@@ -701,7 +709,7 @@ internal class DirectoryExpressionVisitor<TEntity, TResult> : QueryExpressionVis
 
         if ( type == typeof( bool ) )
         {
-            Push( DirectoryExpression.MakeConditionalOr( QueryContext, left, right ) );
+            Push( DirectoryExpression.MakeConditionalOr( QueryContext, AsCondition( left ), AsCondition( right ) ) );
             return node;
         }
 
