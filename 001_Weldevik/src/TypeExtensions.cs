@@ -1,4 +1,5 @@
 using System.Runtime.CompilerServices;
+using Weldevik.Internal;
 
 namespace Weldevik;
 
@@ -65,8 +66,7 @@ public static class TypeExtensions
     /// <paramref name="genericInterface"/>, e.g. IEnumerable&lt;&gt;.
     /// </summary>
     public static bool ImplementsGenericInterface(this Type type, Type genericInterface)
-        => (type.IsGenericType && type.GetGenericTypeDefinition() == genericInterface)
-            || type.GetInterfaces().Any(i => i.IsGenericType && i.GetGenericTypeDefinition() == genericInterface);
+        => LinqTypeUtils.FindGenericType(genericInterface, type) != null;
 
     /// <summary>
     /// Gets whether <paramref name="type"/> is or implements <paramref name="interfaceType"/>.
@@ -79,14 +79,5 @@ public static class TypeExtensions
     /// <paramref name="genericType"/>, e.g. Expression&lt;&gt;.
     /// </summary>
     public static bool IsSubclassOfGenericType(this Type type, Type genericType)
-    {
-        for (var baseType = type.BaseType; baseType != null; baseType = baseType.BaseType)
-        {
-            if (baseType.IsGenericType && baseType.GetGenericTypeDefinition() == genericType)
-            {
-                return true;
-            }
-        }
-        return false;
-    }
+        => LinqTypeUtils.FindGenericType(genericType, type.BaseType) != null;
 }
