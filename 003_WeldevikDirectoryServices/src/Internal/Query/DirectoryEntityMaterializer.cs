@@ -98,9 +98,9 @@ namespace Weldevik.DirectoryServices.Internal.Query
 			// Tracked as Load tracks: an entity already tracked is returned in place of the new copy.
 			if (item is IDirectoryEntity entity && _context.Configuration.IsObjectTrackingEnabled)
 			{
-				item = _context.ChangeTracker.GetTrackedEntity(entity);
-				if (item is null) _context.ChangeTracker.AddForUpdate(entity);
-				item ??= entity;
+				var tracked = _context.ChangeTracker.GetTrackedEntity(entity);
+				if (tracked is null) _context.ChangeTracker.AddForUpdate(entity);
+				item = tracked ?? entity;
 			}
 
 			return (TResult)item!;

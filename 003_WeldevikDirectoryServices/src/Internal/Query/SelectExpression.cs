@@ -193,12 +193,6 @@ namespace Weldevik.DirectoryServices.Internal.Query
                 return string.Empty;
             }
 
-            // A false constant makes the whole AND false, whatever stands beside it.
-            if (_predicates.Any(x => x is DirectoryConstantExpression { Value: false } && x.ExpressionType == typeof(bool)))
-            {
-                return "!(objectClass=*)";
-            }
-
             // When every predicate is a boolean constant they are folded with AND; all true gives
             // no filter, any false gives a filter that matches nothing.
             if(_predicates.All(x => x is DirectoryConstantExpression && x.ExpressionType == typeof(bool)))
@@ -242,8 +236,9 @@ namespace Weldevik.DirectoryServices.Internal.Query
 
             foreach (var condition in _predicates)
             {
-                // A true constant adds nothing to the AND; at least one other predicate remains.
+                // A true constant adds nothing to the AND, and a false one leaves nothing to match.
                 if (condition is DirectoryConstantExpression { Value: true }) continue;
+                if (condition is DirectoryConstantExpression { Value: false }) return "!(objectClass=*)";
                 builder.Append('(');
                 builder.Append(condition.ToQueryString());
                 builder.Append(')');
