@@ -9,10 +9,10 @@ public static class Activation
 {
     public static object? CreateInstance(Type type)
     {
-        // Caches the first declared parameterless constructor per type, including non-public ones;
+        // Caches the declared parameterless instance constructor per type, including non-public ones;
         // types without one cache null so later calls skip the lookup and use the fallback.
         var constructor = _constructors.GetOrAdd(type, static t
-            => t.GetTypeInfo().DeclaredConstructors.FirstOrDefault(static x => x.GetParameters().Length == 0));
+            => t.GetTypeInfo().DeclaredConstructors.FirstOrDefault(static x => !x.IsStatic && x.GetParameters().Length == 0));
         return constructor is not null
             ? constructor.Invoke(null)
             : Activator.CreateInstance(type, true);

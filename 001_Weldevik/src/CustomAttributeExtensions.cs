@@ -30,9 +30,8 @@ namespace Weldevik
         public static bool IsDefined<T>(this MemberInfo element, bool inherit)
             where T : Attribute
         {
-            // The inherit flag is passed through unchanged; for MemberInfo the instance method
-            // honours it.
-            return element != default(MemberInfo) && element.IsDefined(typeof(T), inherit);
+            // Attribute.IsDefined honours the inherit flag for properties and events too.
+            return element != default(MemberInfo) && Attribute.IsDefined(element, typeof(T), inherit);
         }
 
         public static bool IsDefined<T>(this ParameterInfo element)

@@ -62,10 +62,8 @@ namespace Weldevik
         /// <returns></returns>
         public static DateOnly GetLastOfMonth(this DateOnly value)
         {
-            // Going to the first of the next month and stepping back one day handles month lengths
-            // and leap years; 2024-02-17 gives 2024-02-29. In December of the last year AddMonths
-            // overflows and throws.
-            return value.GetFirstOfMonth().AddMonths(1).AddDays(-1);
+            // DaysInMonth handles month lengths and leap years; 2024-02-17 gives 2024-02-29.
+            return value.GetFirstOfMonth().AddDays(DateTime.DaysInMonth(value.Year, value.Month) - 1);
         }
 
         /// <summary>
@@ -85,8 +83,8 @@ namespace Weldevik
         /// <returns></returns>
         public static DateOnly GetLastOfYear(this DateOnly value)
         {
-            // For any date in 2023 this gives 2023-12-31. For the maximum year AddYears throws.
-            return value.GetFirstOfYear().AddYears(1).AddDays(-1);
+            // For any date in 2023 this gives 2023-12-31.
+            return new DateOnly(value.Year, 12, 31);
         }
     }
 }

@@ -74,7 +74,7 @@ namespace Weldevik
         {
             // The result is midnight on the last day, not the end of that day; 2024-02-17 15:00
             // gives 2024-02-29 00:00.
-            return value.GetFirstOfMonth().AddMonths(1).AddDays(-1);
+            return value.GetFirstOfMonth().AddDays(DateTime.DaysInMonth(value.Year, value.Month) - 1);
         }
 
         /// <summary>
@@ -95,7 +95,7 @@ namespace Weldevik
         public static DateTime GetLastOfYear(this DateTime value)
         {
             // The result is midnight on 31 December, so times later that day fall after it.
-            return value.GetFirstOfYear().AddYears(1).AddDays(-1);
+            return new DateTime(value.Year, 12, 31);
         }
     }
 }

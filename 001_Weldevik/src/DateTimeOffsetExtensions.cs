@@ -75,7 +75,7 @@ namespace Weldevik
         {
             // Midnight on the last day in the input's offset; for example, 2024-04-10 +02:00 gives
             // 2024-04-30 00:00 +02:00.
-            return value.GetFirstOfMonth().AddMonths(1).AddDays(-1);
+            return value.GetFirstOfMonth().AddDays(DateTime.DaysInMonth(value.Year, value.Month) - 1);
         }
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace Weldevik
         public static DateTimeOffset GetLastOfYear(this DateTimeOffset value)
         {
             // Midnight on 31 December in the input's offset.
-            return value.GetFirstOfYear().AddYears(1).AddDays(-1);
+            return new DateTimeOffset(value.Year, 12, 31, 0, 0, 0, value.Offset);
         }
     }
 }

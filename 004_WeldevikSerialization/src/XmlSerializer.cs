@@ -66,7 +66,7 @@ namespace Weldevik.Serialization
 			using ( XmlWriter xmlWriter = XmlWriter.Create( textWriter, CreateXmlWriterSettingsForWrite() ) )
 			{
 				XDocument doc = new XDocument();
-				Write( doc, XmlSerializationHelper.RootElementName, instance );
+				Write( doc, XmlSerializationHelper.RootElementName, instance, type );
 				doc.Save( xmlWriter );
 			}
 		}
@@ -83,17 +83,17 @@ namespace Weldevik.Serialization
 				return null;
 			}
 
-			ITextConverter converter = TextConverterFactory.GetConverter( type, true );
+			var info = new XmlSerializationInfo( _options, element );
+			ITextConverter converter = TextConverterFactory.GetConverter( XmlSerializationHelper.GetType( info, element, type ), true );
 
 			if ( converter != null ) {
-				var info = new XmlSerializationInfo( _options, element );
 				return converter.FromXml( info );
 			}
 
 			return null;
 		}
 
-		private void Write( XContainer document, string nodeName, object value )
+		private void Write( XContainer document, string nodeName, object value, Type type )
 		{
 			XElement element = new XElement( nodeName );
 			document.Add( element );
@@ -103,10 +103,11 @@ namespace Weldevik.Serialization
 				return;
 			}
 
+			var info = new XmlSerializationInfo( _options, element );
+			XmlSerializationHelper.SetType( info, element, value.GetType(), type );
 			ITextConverter converter = TextConverterFactory.GetConverter( value.GetType(), true );
 
 			if ( converter != null ) {
-				var info = new XmlSerializationInfo( _options, element );
 				converter.ToXml( info, value );
 			}
 		}

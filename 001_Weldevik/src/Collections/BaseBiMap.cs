@@ -52,10 +52,11 @@ public abstract class BaseBiMap<TKey, TValue> : IDictionary<TKey, TValue>
 
     public void Add(TKey key, TValue value)
     {
-        // If the backward Add throws on a duplicate value, the forward entry has already been
-        // added and the two maps disagree.
+        // If the backward Add throws on a duplicate value, the forward entry is taken out again
+        // so the two maps stay in step.
         _forwardMap.Value.Add(key, value);
-        _backwardMap.Value.Add(value, key);
+        try { _backwardMap.Value.Add(value, key); }
+        catch { _forwardMap.Value.Remove(key); throw; }
     }
 
     public void Clear()

@@ -116,6 +116,7 @@ public class CollectionsTests
             Assert.True(map.RemoveValue("b"));
             Assert.Empty(map);
             Assert.ThrowsAny<ArgumentException>(() => { map.Add(3, "c"); map.Add(4, "c"); });
+            Assert.Equal(new[] { 3 }, map.Keys);
         }
         var ci = new BiMap<string, string>(StringComparer.OrdinalIgnoreCase, StringComparer.OrdinalIgnoreCase) { { "K", "V" } };
         Assert.True(ci.ContainsKey("k") && ci.TryGetKey("v", out _));

@@ -20,6 +20,12 @@ public class ReflectionTests
 
     public struct Point { public int X; public int Y { get; set; } }
 
+    public struct Money { public static readonly Money Zero = new(); public decimal Amount; }
+
+    public class Audited { [Description("a")] public virtual int Level { get; set; } }
+
+    public class AuditedOverride : Audited { public override int Level { get; set; } }
+
     [Fact]
     public void MemberExtensions_ReadAndWritePropertiesAndFields()
     {
@@ -40,6 +46,7 @@ public class ReflectionTests
     {
         Assert.True(typeof(Item).GetProperty("Name")!.IsDefined<DescriptionAttribute>());
         Assert.True(typeof(Special).GetProperty("Name")!.IsDefined<DescriptionAttribute>(true));
+        Assert.True(typeof(AuditedOverride).GetProperty("Level")!.IsDefined<DescriptionAttribute>(true));
         Assert.False(typeof(Item).GetField("Count")!.IsDefined<DescriptionAttribute>());
         Assert.False(((MemberInfo)null!).IsDefined<DescriptionAttribute>());
         Assert.True(typeof(Item).Assembly.IsDefined<System.Runtime.Versioning.TargetFrameworkAttribute>());
@@ -51,6 +58,7 @@ public class ReflectionTests
         Assert.True(Assert.IsType<Item>(Activation.CreateInstance(typeof(Item))).Made);
         Assert.Equal(4, ((Item)Activation.CreateInstance(typeof(Item), 4)!).Count);
         Assert.Equal(0, Activation.CreateInstance<Point>().X);
+        Assert.Equal(0m, Activation.CreateInstance<Money>().Amount);
         Assert.Throws<MissingMethodException>(() => Activation.CreateInstance(typeof(Item), "bad"));
     }
 

@@ -61,7 +61,11 @@ public class ScalarTests
         Assert.Equal((new DateOnly(2023, 2, 28), new DateOnly(2023, 12, 31)), (d.GetLastOfMonth(), d.GetLastOfYear()));
         Assert.Equal((new DateOnly(2023, 2, 1), new DateOnly(2023, 1, 1)), (d.GetFirstOfMonth(), d.GetFirstOfYear()));
         Assert.Equal(DateOnly.MaxValue, ((DateOnly?)null).GetValueOrMax());
-        Assert.Throws<ArgumentOutOfRangeException>(() => DateOnly.MaxValue.GetLastOfMonth());
+        Assert.Equal((DateOnly.MaxValue, DateOnly.MaxValue), (new DateOnly(9999, 12, 5).GetLastOfMonth(), new DateOnly(9999, 12, 5).GetLastOfYear()));
+        Assert.Equal(DateTime.MaxValue.Date, new DateTime(9999, 12, 5).GetLastOfMonth());
+        Assert.Equal(DateTime.MaxValue.Date, new DateTime(9999, 12, 5).GetLastOfYear());
+        Assert.Equal(DateTime.MaxValue.Date, new DateTimeOffset(9999, 12, 5, 0, 0, 0, TimeSpan.Zero).GetLastOfMonth().Date);
+        Assert.Equal(DateTime.MaxValue.Date, new DateTimeOffset(9999, 12, 5, 0, 0, 0, TimeSpan.Zero).GetLastOfYear().Date);
 
         Assert.Equal((TimeOnly.MinValue, TimeOnly.MaxValue), (((TimeOnly?)null).GetValueOrMin(), ((TimeOnly?)null).GetValueOrMax()));
         Assert.Equal(new TimeOnly(1, 2), ((TimeOnly?)new TimeOnly(1, 2)).GetValueOrNow());

@@ -22,4 +22,17 @@ public class XmlSerializationTests
         Assert.Contains("\n  <", System.Text.Encoding.UTF8.GetString(bytes));
         Sample.AssertEquivalent(sample, printable.Read<Sample>(new MemoryStream(bytes)));
     }
+
+    public class Shape { public string? Name { get; set; } }
+
+    public class Circle : Shape { public double Radius { get; set; } }
+
+    [Fact]
+    public void RootValue_KeepsItsOwnType()
+    {
+        var circle = new Circle { Name = "root", Radius = 4.25 };
+        var shape = Assert.IsType<Circle>(Serializer.DeserializeFromXml<Shape>(Serializer.SerializeToXml<Shape>(circle)));
+        Assert.Equal(("root", 4.25), (shape.Name, shape.Radius));
+        Assert.Equal(4.25, Assert.IsType<Circle>(Serializer.DeserializeFromXml<object>(Serializer.SerializeToXml<object>(circle))).Radius);
+    }
 }
