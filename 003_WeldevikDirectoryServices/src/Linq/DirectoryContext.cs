@@ -306,11 +306,12 @@ public class DirectoryContext : Finalizable
             entity.Path = entityPath;
             LoadHelper.Reload(this, entity, metaType);
             // Adds the loaded entity to tracking only if it is not already tracked, so loading it
-            // twice registers it once.
-            if (_configuration.IsObjectTrackingEnabled &&
-                ChangeTracker.GetTrackedEntity(entity) is null)
+            // twice registers it once; an entity already tracked is returned in place of the new copy.
+            if (_configuration.IsObjectTrackingEnabled)
             {
-                ChangeTracker.AddForUpdate(entity);
+                var tracked = ChangeTracker.GetTrackedEntity(entity);
+                if (tracked is null) ChangeTracker.AddForUpdate(entity);
+                return tracked is null ? entity : (T)tracked;
             }
 
             return entity;

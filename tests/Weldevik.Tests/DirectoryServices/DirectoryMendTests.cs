@@ -37,6 +37,35 @@ public class DirectoryMendTests(SlapdFixture slapd)
     }
 
     [Fact]
+    public void Load_WithTracking_ReturnsTheTrackedEntity()
+    {
+        using var context = DirectoryJobTests.Open(slapd, tracking: true);
+        string path = slapd.LdapPath("cn=Carol Carter," + DirectoryJobTests.People);
+        var first = context.Load<Person>(path);
+        var second = context.Load<Person>(path)!;
+
+        Assert.Same(first, second);
+        second.GivenName = "Caroline";
+        context.SubmitChanges();
+        Assert.Equal("Caroline", DirectoryJobTests.Open(slapd).Load<Person>(path)!.GivenName);
+        second.GivenName = "Carol";
+        context.SubmitChanges();
+    }
+
+    [Fact]
+    public void Insert_WithNoValuesSet_IsWritten()
+    {
+        using var context = DirectoryJobTests.Open(slapd, tracking: true);
+        var unit = new Unit();
+        context.InsertOnSubmit(unit, "ou=Empty", slapd.LdapPath("dc=example,dc=com"));
+        context.SubmitChanges();
+
+        Assert.Equal("Empty", DirectoryJobTests.Open(slapd).Load<Unit>(unit.Path)?.Name);
+        context.DeleteOnSubmit(unit);
+        context.SubmitChanges();
+    }
+
+    [Fact]
     public void Path_WithEscapedComma_KeepsItsDistinguishedName()
     {
         using var context = DirectoryJobTests.Open(slapd, tracking: true);

@@ -146,13 +146,13 @@ namespace Weldevik.DirectoryServices.Internal.ChangeProcessing
 								}
 							}
 						}
-
-						//Commit the entry
-						Commit(createdEntry);
-
-						//Sync the dependencies of the directory entity
-						LoadHelper.SyncOnInsert(context, entity, metaType);
 					}
+
+					//Commit the entry
+					Commit(createdEntry);
+
+					//Sync the dependencies of the directory entity
+					LoadHelper.SyncOnInsert(context, entity, metaType);
 				}
 			}
 
