@@ -104,8 +104,9 @@ namespace Weldevik.Serialization
 			}
 
 			var info = new XmlSerializationInfo( _options, element );
-			XmlSerializationHelper.SetType( info, element, value.GetType(), type );
-			ITextConverter converter = TextConverterFactory.GetConverter( value.GetType(), true );
+			Type runtimeType = value.GetType();
+			XmlSerializationHelper.SetType( info, element, runtimeType, type );
+			ITextConverter converter = TextConverterFactory.GetConverter( runtimeType, true );
 
 			if ( converter != null ) {
 				converter.ToXml( info, value );

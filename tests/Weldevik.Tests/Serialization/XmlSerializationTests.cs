@@ -1,4 +1,5 @@
 using Weldevik.Serialization;
+using static Weldevik.Tests.Json.JsonSerializationTests;
 
 namespace Weldevik.Tests.Serialization;
 
@@ -23,16 +24,12 @@ public class XmlSerializationTests
         Sample.AssertEquivalent(sample, printable.Read<Sample>(new MemoryStream(bytes)));
     }
 
-    public class Shape { public string? Name { get; set; } }
-
-    public class Circle : Shape { public double Radius { get; set; } }
-
     [Fact]
     public void RootValue_KeepsItsOwnType()
     {
-        var circle = new Circle { Name = "root", Radius = 4.25 };
-        var shape = Assert.IsType<Circle>(Serializer.DeserializeFromXml<Shape>(Serializer.SerializeToXml<Shape>(circle)));
-        Assert.Equal(("root", 4.25), (shape.Name, shape.Radius));
-        Assert.Equal(4.25, Assert.IsType<Circle>(Serializer.DeserializeFromXml<object>(Serializer.SerializeToXml<object>(circle))).Radius);
+        var dog = new Dog { Name = "root", Barks = true };
+        var animal = Assert.IsType<Dog>(Serializer.DeserializeFromXml<Animal>(Serializer.SerializeToXml<Animal>(dog)));
+        Assert.Equal(("root", true), (animal.Name, animal.Barks));
+        Assert.True(Assert.IsType<Dog>(Serializer.DeserializeFromXml<object>(Serializer.SerializeToXml<object>(dog))).Barks);
     }
 }
