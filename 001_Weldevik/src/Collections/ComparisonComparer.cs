@@ -80,9 +80,9 @@ public class ComparisonComparer<T> : IComparer<T>, IEqualityComparer<T>
     /// <returns>A hash code for the specified object.</returns>
     public int GetHashCode(T obj)
     {
-        // Hashes by reference identity while Equals uses the comparison, so equal but distinct
-        // objects get different hash codes.
-        return RuntimeHelpers.GetHashCode(obj);
+        // The comparison gives no hash, so a constant is the only value consistent with Equals
+        // for every pair of objects that compare equal.
+        return 0;
     }
 
     #endregion
