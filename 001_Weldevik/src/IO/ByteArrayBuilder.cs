@@ -312,13 +312,13 @@ public class ByteArrayBuilder : IEquatable<ByteArrayBuilder>, IEnumerable<byte>
 
     public ByteArrayBuilder Append(string? value, Encoding? encoding = null)
     {
-        var buffer = GetEncoding(encoding).GetBytes(value);
+        var buffer = value == null ? null : GetEncoding(encoding).GetBytes(value);
         return Append(buffer);
     }
 
     public ByteArrayBuilder Insert(int index, string? value, Encoding? encoding = null)
     {
-        var buffer = GetEncoding(encoding).GetBytes(value);
+        var buffer = value == null ? null : GetEncoding(encoding).GetBytes(value);
         return Insert(index, buffer);
     }
 
