@@ -23,9 +23,13 @@ internal static class Activation
         // Try fast activator first
         try
         {
-            // Passing true allows non-public parameterless constructors. Any failure falls through
-            // to the next step, including an exception thrown by the constructor itself.
+            // Passing true allows non-public parameterless constructors. Any other failure falls
+            // through to the next step; an exception thrown by the constructor itself is propagated.
             return Activator.CreateInstance(type, true);
+        }
+        catch (TargetInvocationException)
+        {
+            throw;
         }
         catch (Exception)
         {
@@ -42,6 +46,10 @@ internal static class Activation
             {
                 return constructor.Invoke(null);
             }
+        }
+        catch (TargetInvocationException)
+        {
+            throw;
         }
         catch (Exception)
         {
