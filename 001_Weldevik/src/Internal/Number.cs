@@ -303,7 +303,7 @@ internal class Number :
 
         if (!Converter.TryConvert(targetType, sourceType, _value, options, out var result))
         {
-            return sourceType.GetDefaultValue();
+            return targetType.GetDefaultValue();
         }
 
         return result;
