@@ -202,9 +202,8 @@ namespace Weldevik.Internal.TypeConverters
         }
         protected override bool ToComplex(byte[] value, ConversionOptions options, out Complex result)
         {
-            // Only one byte is checked here; how many bytes a Complex needs is left to
-            // BinaryConverter.
-            if (value != null && value.Length >= 1)
+            // Sixteen bytes are needed, the size of a Complex's two 64-bit parts.
+            if (value != null && value.Length >= 16)
             {
                 result = BinaryConverter.ToComplex(value, 0, options.Endianness);
                 return true;
