@@ -39,9 +39,9 @@ internal class BinaryNode:ExpressionNode
             var isAssignmentOperator=IsAssignmentOperator();
             var isCheckedOperator=IsCheckedOperator();
             // Nested binary operands are parenthesised to avoid precedence ambiguity, e.g. (a + b)
-            // * c. Assignment and checked forms skip this, since their operands print without
+            // * c. Assignment forms skip this, since their operands print without
             // added grouping.
-            bool RequiresParentheses(ExpressionNode node)=>(isAssignmentOperator|isCheckedOperator)
+            bool RequiresParentheses(ExpressionNode node)=>isAssignmentOperator
                 ?false
                 :node is BinaryNode;
             void FormatNode(ExpressionNode node)
