@@ -20,7 +20,7 @@ abstract class ExpressionObject
 
     public override bool Equals(object obj)
     {
-        var i = obj as ExpressionNode;
+        var i = obj as ExpressionObject;
         return i != null ? _id == i._id : false;
     }
 
