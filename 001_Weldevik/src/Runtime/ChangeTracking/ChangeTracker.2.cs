@@ -263,7 +263,7 @@ public class ChangeTracker<T>
             {
                // Write-only properties are skipped because their value cannot be read for the
                // snapshot.
-               if ( propertyInfo.CanRead )
+               if ( propertyInfo.CanRead && propertyInfo.GetIndexParameters ().Length == 0 )
                   result.Add ( propertyInfo ) ;
             }
          }
