@@ -30,12 +30,6 @@ internal static class ChangeTrackingHelper
       if ( type != value2.GetType () )
          return false ;
 
-      // Once seen, value1 only matches the same value2 it was first paired with, which also
-      // enforces matching sharing in both graphs.
-      if ( processedObjects.ContainsKey ( value1 ) )
-         return processedObjects.TryGetValue ( value1, out var value ) && value2 == value ;
-      processedObjects.Add ( value1, value2 ) ;
-
       if ( value1 is ValueType )
          return value1.Equals ( value2 ) ;
 
@@ -47,6 +41,12 @@ internal static class ChangeTrackingHelper
          if ( type == m.DeclaringType )
             return value1.Equals ( value2 ) ;
       }
+
+      // Once seen, value1 only matches the same value2 it was first paired with, which also
+      // enforces matching sharing in both graphs.
+      if ( processedObjects.ContainsKey ( value1 ) )
+         return processedObjects.TryGetValue ( value1, out var value ) && value2 == value ;
+      processedObjects.Add ( value1, value2 ) ;
 
       var value1Enum = value1 as IEnumerable ;
       var value2Enum = value2 as IEnumerable ;
@@ -95,6 +95,9 @@ internal static class ChangeTrackingHelper
          var properties = t.GetProperties ( InstanceBindingFlags ) ;
          foreach ( var property in properties )
          {
+            if ( property.GetIndexParameters ().Length > 0 )
+               continue ;
+
             var propertyValue1 = property.GetValue ( value1 ) ;
             var propertyValue2 =  property.GetValue ( value2 ) ;
 
