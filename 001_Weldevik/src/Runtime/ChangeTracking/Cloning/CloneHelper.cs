@@ -26,6 +26,11 @@ internal static class CloneHelper
 			return value;
 		}
 
+		if (value is Array array)
+		{
+			return CloneArray(container, array);
+		}
+
 		if (value is ICloneable cloneable)
 		{
 			return cloneable.Clone();
@@ -34,6 +39,37 @@ internal static class CloneHelper
 		ICloner cloner = CreateCloner(value);
 		// A null cloner means a read-only list or dictionary, which is shared rather than copied.
 		return cloner?.CreateClone(container, value) ?? value;
+	}
+
+	private static Array CloneArray(ChangeTrackingObjectContainer container, Array array)
+	{
+		var copy = (Array)array.Clone();
+		if (copy.Length == 0)
+		{
+			return copy;
+		}
+
+		var indices = new int[array.Rank];
+		for (int d = 0; d < array.Rank; d++)
+		{
+			indices[d] = array.GetLowerBound(d);
+		}
+
+		while (true)
+		{
+			copy.SetValue(container.CreateClone(array.GetValue(indices)), indices);
+			int dim = array.Rank - 1;
+			while (dim >= 0 && ++indices[dim] > array.GetUpperBound(dim))
+			{
+				indices[dim] = array.GetLowerBound(dim);
+				dim--;
+			}
+
+			if (dim < 0)
+			{
+				return copy;
+			}
+		}
 	}
 
 	private static ICloner CreateCloner(object value)
