@@ -14,14 +14,39 @@ internal class CollectionCloner<TCollection> : Cloner<TCollection> where TCollec
 		// The new collection must start empty, or copied items are appended to existing ones.
 		var newCollection = (TCollection)container.CreateNewInstance(typeof(TCollection), value);
 
-		// Items are copied only when the new instance is an IList; otherwise the copy is returned
-		// empty.
+		// Items are copied through IList, or through Push or Enqueue for stacks and queues;
+		// otherwise the copy is returned empty.
 		if(newCollection is System.Collections.IList list)
 		{
 			foreach (object item in value)
 			{
 				object itemClone = container.CreateClone(item);
 				list.Add(itemClone);
+			}
+		}
+		else
+		{
+			var collectionType = newCollection.GetType();
+			var push = collectionType.GetMethod("Push");
+			var add = push ?? collectionType.GetMethod("Enqueue");
+			if (add is not null)
+			{
+				var items = new List<object>();
+				foreach (object item in value)
+				{
+					items.Add(container.CreateClone(item));
+				}
+
+				// A stack enumerates from the top, so push in reverse to keep the same order.
+				if (push is not null)
+				{
+					items.Reverse();
+				}
+
+				foreach (object itemClone in items)
+				{
+					add.Invoke(newCollection, new[] { itemClone });
+				}
 			}
 		}
 
