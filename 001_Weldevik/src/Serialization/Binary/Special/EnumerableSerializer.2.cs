@@ -57,6 +57,10 @@ internal class EnumerableSerializer<TCollection, TItem> : BaseSpecialSerializer<
                 serializer.Write(item, encodeItemType);
             }
         }
+        else
+        {
+            writer.WriteBoolean(false);
+        }
     }
 
     #endregion
