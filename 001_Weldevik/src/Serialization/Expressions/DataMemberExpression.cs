@@ -36,9 +36,9 @@ namespace Weldevik.Serialization.Expressions
         protected override object CreateInstance(DataExpressionContainer container)
         {
             var instance = _instance?.GetSystemExpression(container);
-            // For a static member there is no instance, so the lookup falls back to this node's
-            // ExpressionType.
-            var type = instance?.Type ?? ExpressionType;
+            // For a static member there is no instance, so the lookup falls back to the member's
+            // declaring type.
+            var type = instance?.Type ?? _member.DeclaringType ?? ExpressionType;
             var member = _member;
             // The member is looked up again by kind and name, across all visibilities and
             // inherited static members, instead of reusing the stored MemberInfo. The first match
