@@ -36,10 +36,10 @@ namespace Weldevik.Serialization.Expressions
 		protected override object CreateInstance(DataExpressionContainer container)
 		{
 			var newExpression = _newExpression?.GetSystemExpression<NewExpression>(container);
-			// Empty bindings become null rather than an empty array.
-			var bindings = !_bindings.IsNullOrEmpty() ? _bindings.Select(x => x.GetSystemInstance<MemberBinding>(container)).ToArray() : null;
-			// The null-forgiving operators only silence warnings; a null new expression or null
-			// bindings is passed straight to Expression.MemberInit.
+			// Empty bindings become an empty array.
+			var bindings = !_bindings.IsNullOrEmpty() ? _bindings.Select(x => x.GetSystemInstance<MemberBinding>(container)).ToArray() : [];
+			// The null-forgiving operators only silence warnings; a null new expression
+			// is passed straight to Expression.MemberInit.
 			return Expression.MemberInit(newExpression!, bindings!);
 		}
 	}
