@@ -29,9 +29,9 @@ namespace Weldevik.Serialization.Expressions
 		protected override object CreateInstance(DataExpressionContainer container)
 		{
 			var member = Member;
-			// Unlike DataListInitExpression, an empty initializer list becomes null here, not an
+			// As in DataListInitExpression, an empty initializer list becomes an
 			// empty array.
-			var initializers = !_initializers.IsNullOrEmpty() ? _initializers.Select(x => x.GetSystemInstance<ElementInit>(container)).ToArray() : null;
+			var initializers = !_initializers.IsNullOrEmpty() ? _initializers.Select(x => x.GetSystemInstance<ElementInit>(container)).ToArray() : new ElementInit[0];
 			return Expression.ListBind(member, initializers!);
 		}
 	}
