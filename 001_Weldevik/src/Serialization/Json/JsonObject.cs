@@ -690,9 +690,9 @@ namespace Weldevik.Serialization.Json
 
                     Indent(builder, options, level);
                     builder.Append('\"');
-                    // The key is written as is, with no escaping, so quotes or backslashes in a
-                    // key pass straight into the output.
-                    builder.Append(pair.Key);
+                    // The key is escaped so quotes, backslashes and control characters in a key
+                    // stay inside the JSON string.
+                    AppendEscaped(builder, pair.Key);
                     builder.Append('\"');
                     builder.Append(nameSeparatorLeadingChars);
                     builder.Append(':');
@@ -726,6 +726,29 @@ namespace Weldevik.Serialization.Json
                 return _dictionary.OrderBy(x => x.Key, options.PropertyComparer);
             }
             return _dictionary;
+        }
+
+        private static void AppendEscaped(StringBuilder builder, string value)
+        {
+            foreach (char c in value)
+            {
+                switch (c)
+                {
+                    case '\"': builder.Append("\\\""); break;
+                    case '\\': builder.Append("\\\\"); break;
+                    case '\b': builder.Append("\\b"); break;
+                    case '\f': builder.Append("\\f"); break;
+                    case '\n': builder.Append("\\n"); break;
+                    case '\r': builder.Append("\\r"); break;
+                    case '\t': builder.Append("\\t"); break;
+                    default:
+                        if (c < ' ')
+                            builder.Append("\\u").Append(((int)c).ToString("x4"));
+                        else
+                            builder.Append(c);
+                        break;
+                }
+            }
         }
         #endregion
         #region IEnumerable methods implementation
