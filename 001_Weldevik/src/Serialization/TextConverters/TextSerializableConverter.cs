@@ -55,7 +55,7 @@ namespace Weldevik.Serialization.TextConverters
 
 		internal override JsonValue ToJson(JsonSerializationInfo info, TSerializable value)
 		{
-			Type type = typeof(TSerializable);
+			Type type = value.GetType();
 			JsonObject jsonObject = new JsonObject();
 			info.SetType(jsonObject, type);
 			SerializationInfo serializationInfo = BaseSerializer.CreateSerializationInfo(type);
@@ -116,7 +116,7 @@ namespace Weldevik.Serialization.TextConverters
 
 		internal override void ToXml(XmlSerializationInfo info, TSerializable value)
 		{
-			Type type = typeof(TSerializable);
+			Type type = value.GetType();
 			info.SetType(info.Element, type);
 			SerializationInfo serializationInfo = BaseSerializer.CreateSerializationInfo(type);
 			StreamingContext context = BaseSerializer.CreateStreamingContext();
