@@ -86,7 +86,7 @@ public abstract class TextSerializer : Serializer
 
     protected sealed override object ReadCore(Stream stream, Type type)
     {
-        using (StreamReader streamReader = new StreamReader(stream, _encoding))
+        using (StreamReader streamReader = new StreamReader(stream, _encoding, leaveOpen: true))
         {
             return ReadCore(type, streamReader);
         }
@@ -94,7 +94,7 @@ public abstract class TextSerializer : Serializer
 
     protected sealed override void WriteCore(Stream stream, Type type, object instance)
     {
-        using (StreamWriter streamWriter = new StreamWriter(stream, _encoding))
+        using (StreamWriter streamWriter = new StreamWriter(stream, _encoding, leaveOpen: true))
         {
             WriteCore(type, streamWriter, instance);
         }
