@@ -121,7 +121,7 @@ namespace Weldevik.Serialization.Utils
                                BindingFlags.Public |
                                BindingFlags.NonPublic |
                                BindingFlags.FlattenHierarchy)
-                    .FirstOrDefault(x => x.ToString() == memberName);
+                    .FirstOrDefault(x => x.Name == memberName);
             }
 
             // Fields, properties and nested types are matched by simple name, so a name shared by
