@@ -33,7 +33,7 @@ namespace Weldevik.Serialization.Utils
             _dataEnumFormat = dataFormatAttribute?.EnumFormat ?? DataEnumFormat.Number;
             // The lookup is deferred and asked to throw when no converter exists. A member type
             // without one therefore fails only when TextConverter is read, not at construction.
-            _textConverter = new Lazy<ITextConverter>(() => TextConverterFactory.GetConverter(MemberType, throwIfNotFound: true));
+            _textConverter = new Lazy<ITextConverter>(() => TextConverterFactory.GetConverter(MemberType, throwExceptionIfNotFound: true));
         }
 
         public string Name
