@@ -144,7 +144,7 @@ internal class SerializationMetaType : MetaType<SerializationMetaModel, Serializ
 
                 // A method seen on a base type is returned again by a derived type's GetMethods
                 // when it is inherited; this check keeps each hook from being run twice.
-                if (methods.Contains(methodInfo))
+                if (methodInfo.DeclaringType != type || methods.Contains(methodInfo))
                     continue;
 
                 methods.Add(methodInfo);
