@@ -103,7 +103,18 @@ internal static class TextSerializerTypeHelper
             return type;
         }
 
-        return _stringToTypeMap.GetOrAdd(typeName, StringToTypeCore);
+        if (_stringToTypeMap.TryGetValue(typeName, out var cached))
+        {
+            return cached;
+        }
+
+        var resolved = StringToTypeCore(typeName);
+        if (resolved != null)
+        {
+            _stringToTypeMap.TryAdd(typeName, resolved);
+        }
+
+        return resolved!;
     }
 
     #endregion
