@@ -91,8 +91,14 @@ namespace Weldevik.DirectoryServices.Internal.DirectoryExpressions
 
             foreach (DirectoryExpression expression in _expressions)
             {
-                // Each child is wrapped here. A child that renders empty still produces "()".
-                builder.Append($"({expression.ToQueryString()})");
+                // Each child is wrapped here. A child that renders empty is skipped.
+                string childQuery = expression.ToQueryString();
+                if (string.IsNullOrEmpty(childQuery))
+                {
+                    continue;
+                }
+
+                builder.Append($"({childQuery})");
             }
 
             return builder.ToString();
