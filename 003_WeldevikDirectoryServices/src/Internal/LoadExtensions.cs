@@ -1,6 +1,7 @@
 using System.Collections.Concurrent;
 using System.DirectoryServices;
 using System.Globalization;
+using System.Reflection;
 
 namespace Weldevik.DirectoryServices.Internal;
 
@@ -85,17 +86,36 @@ internal static class LoadExtensions
 
     /// <summary>
     /// The value counts 100-nanosecond ticks since 1601-01-01 UTC. Zero and long.MaxValue both
-    /// yield null; for example 864000000000 ticks gives 1601-01-02 UTC. Values that are not a boxed
-    /// long also yield null.
+    /// yield null; for example 864000000000 ticks gives 1601-01-02 UTC. Values that are neither a
+    /// boxed long nor a large-integer object also yield null.
     /// </summary>
     public static DateTime? GetDateTimeFromTicks(this DirectoryEntry item, string propertyName)
     {
-        if (item.GetValue(propertyName) is long value && value > 0 && value != long.MaxValue) {
+        if (ReadLargeInteger(item.GetValue(propertyName)) is long value && value > 0 && value != long.MaxValue) {
             return new DateTime(1601, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddTicks(value);
         }
         return null;
     }
 
+
+    private static long? ReadLargeInteger(object? raw)
+    {
+        if (raw is long direct) {
+            return direct;
+        }
+        if (raw is null) {
+            return null;
+        }
+        try {
+            var type = raw.GetType();
+            var high = (int)type.InvokeMember("HighPart", BindingFlags.GetProperty, null, raw, null)!;
+            var low = (int)type.InvokeMember("LowPart", BindingFlags.GetProperty, null, raw, null)!;
+            return ((long)high << 32) | (uint)low;
+        }
+        catch {
+            return null;
+        }
+    }
 
     public static object? GetValue(this SearchResult item, string propertyName)
         => item.GetValuesCore(propertyName).FirstOrDefault();
