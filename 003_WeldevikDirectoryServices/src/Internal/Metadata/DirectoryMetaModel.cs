@@ -78,8 +78,23 @@ internal class DirectoryMetaModel
 
     private static Type? FindTypeByMappedName(Assembly assembly, string name)
     {
-        foreach (Type type in assembly.GetTypes())
+        Type?[] types;
+        try
         {
+            types = assembly.GetTypes();
+        }
+        catch (ReflectionTypeLoadException ex)
+        {
+            types = ex.Types;
+        }
+
+        foreach (Type? type in types)
+        {
+            if (type == null)
+            {
+                continue;
+            }
+
             DirectoryClassAttribute? attribute = type.GetCustomAttribute<DirectoryClassAttribute>(true);
             if (attribute != null)
             {
