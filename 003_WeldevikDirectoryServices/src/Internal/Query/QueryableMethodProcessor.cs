@@ -86,12 +86,13 @@ internal class QueryableMethodProcessor
                     break;
                 case "First":
                 case "FirstOrDefault":
+                case "Any":
+                    // One result is enough for these, so the search stops after one entry.
+                    return 1;
                 case "Single":
                 case "SingleOrDefault":
-                case "Any":
-                    // One result is enough for these, so the search stops after one entry; Single
-                    // therefore cannot see a second match.
-                    return 1;
+                    // Two results are enough for Single to detect a second match.
+                    return 2;
             }
         }
 
@@ -122,8 +123,10 @@ internal class QueryableMethodProcessor
                             if (metaMember is not null)
                             {
                                 // The first mapped ordering moves to the directory and is not
-                                // replayed in memory; later orderings still run.
-                                method.SupressInvocation = true;
+                                // replayed in memory unless a ThenBy follows it; later orderings still run.
+                                int index = _methods.IndexOf(method);
+                                method.SupressInvocation = !_methods.Skip(index + 1)
+                                    .Any(x => x.MethodName.StartsWith("ThenBy"));
 
                                 var direction = method.MethodName.EndsWith("Descending")
                                     ? SortDirection.Descending
