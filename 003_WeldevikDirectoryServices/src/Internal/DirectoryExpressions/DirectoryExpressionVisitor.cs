@@ -239,9 +239,9 @@ internal class DirectoryExpressionVisitor<TEntity, TResult> : QueryExpressionVis
             if ( result != null ) return result;
         }
 
-        // Only calls with a constant receiver or no receiver are folded; a call on any other
-        // non-mapped object ends in the exception below.
-        if ( node.Object is ConstantExpression )
+        // Calls with a constant receiver, or a receiver that does not reach the lambda parameter
+        // such as a captured local, are folded; any other call ends in the exception below.
+        if ( node.Object is ConstantExpression || node.FindParameterExpression() == null )
         {
             var constantExpression = node.EvaluateConstant();
             if ( constantExpression != null )

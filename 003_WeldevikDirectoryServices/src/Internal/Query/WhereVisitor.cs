@@ -201,19 +201,21 @@ namespace Weldevik.DirectoryServices.Internal.Query
         }
 
         /// <summary>
-        /// QueryMethods calls and string methods on a member are translated. Calls on a constant,
-        /// or static calls, are evaluated now; anything else is rejected.
+        /// QueryMethods calls and string methods on a mapped member are translated. Calls on a
+        /// constant or unmapped member, or static calls, are evaluated now; anything else is rejected.
         /// </summary>
         protected override Expression VisitMethodCall(MethodCallExpression node)
         {
             var method = node.Method;
             if (method.DeclaringType == typeof(QueryMethods))
                 return ProcessQueryMethod(node);
-            // Only string methods called on a member are handled here. A string method called on a
-            // constant value falls through to evaluation.
-            if (method.DeclaringType == typeof(string) && node.Object is MemberExpression) return ProcessStringMethod(node);
+            // Only string methods called on a mapped member are handled here. A string method called
+            // on a constant value or an unmapped member falls through to evaluation.
+            if (method.DeclaringType == typeof(string) && node.Object is MemberExpression stringTarget &&
+                _metaType.GetMember(stringTarget.Member) != null) return ProcessStringMethod(node);
 
-            if (node.Object is ConstantExpression)
+            if (node.Object is ConstantExpression ||
+                node.Object is MemberExpression target && _metaType.GetMember(target.Member) == null)
                 if (EvaluateConstant(node) is ConstantExpression e)
                 {
                     Push(QueryExpressionFactory.Constant(e.Type, e.Value));
