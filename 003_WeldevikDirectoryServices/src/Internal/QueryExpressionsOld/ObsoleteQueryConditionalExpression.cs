@@ -57,7 +57,7 @@ internal class ObsoleteQueryConditionalExpression : ObsoleteQueryExpression
 		// is redundant.
 		if (_expressions.Count == 1)
 		{
-			return _expressions[0].ToQueryString();
+			return WrapTerm(_expressions[0].ToQueryString());
 		}
 
 		var queryBuilder = new StringBuilder("(");
@@ -74,13 +74,24 @@ internal class ObsoleteQueryConditionalExpression : ObsoleteQueryExpression
 
 		foreach (ObsoleteQueryExpression expression in _expressions)
 		{
-			// Each child is wrapped in its own parentheses, e.g. two terms give "(&(a=1)(b=2))".
-			queryBuilder.Append($"({expression.ToQueryString()})");
+			// Each child is wrapped in its own parentheses unless it already has them, e.g. two terms
+			// give "(&(a=1)(b=2))".
+			queryBuilder.Append(WrapTerm(expression.ToQueryString()));
 		}
 
 		queryBuilder.Append(')');
 
 		return queryBuilder.ToString();
+	}
+
+	private static string WrapTerm(string term)
+	{
+		if (String.IsNullOrEmpty(term) || term.StartsWith("(", StringComparison.Ordinal))
+		{
+			return term;
+		}
+
+		return "(" + term + ")";
 	}
 
 	protected override void PerformOptimization()
