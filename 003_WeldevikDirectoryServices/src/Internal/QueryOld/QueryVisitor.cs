@@ -118,12 +118,9 @@ namespace Weldevik.DirectoryServices.Internal.QueryOld
                 case "ThenBy":
                 case "ThenByDescending":
                     {
-                        // ThenBy is stored as OrderBy with the same parameter count; the sort only
-                        // looks at the first ordering, and replay applies them in order.
-                        var newMethodName = methodName == "ThenBy" ? "OrderBy" : "OrderByDescending";
-                        var m = declaringType.GetMethods().First(x => x.Name == newMethodName && x.GetParameters().Length == methodParameters.Length);
-                        m = m.MakeGenericMethod(method.GetGenericArguments());
-                        _methodProcessor.Add(m, EvaluateArguments(node));
+                        // ThenBy is stored as itself so replay keeps the earlier ordering primary;
+                        // the sort only looks at the first ordering, and replay applies them in order.
+                        _methodProcessor.Add(method, EvaluateArguments(node));
                         break;
                     }
                 case "Count":

@@ -96,8 +96,10 @@ namespace Weldevik.DirectoryServices.Internal.QueryOld
                         var expression = queryableMethodInfo.Args[0] as Expression;
                         if (QueryHelper.GetMetaMember(_metaType, expression) != null)
                         {
-                            // The server sorts this key, so the in-memory replay skips this call.
-                            queryableMethodInfo.SupressInvocation = true;
+                            // The server sorts this key, so the in-memory replay skips this call
+                            // unless a ThenBy follows, which needs the ordering replayed first.
+                            queryableMethodInfo.SupressInvocation = !_methods.Skip(_methods.IndexOf(queryableMethodInfo) + 1)
+                                .Any(x => x.MethodName.StartsWith("ThenBy"));
                             var sortDirection = name.EndsWith("Descending") ? SortDirection.Descending : SortDirection.Ascending;
                             var visitor = new OrderByVisitor(_metaType, expression, sortDirection);
                             visitor.Execute();
