@@ -61,12 +61,14 @@ namespace Weldevik.DirectoryServices.Internal.QueryOld
                 {
                     case "First":
                     case "FirstOrDefault":
+                    case "Any":
+                        // One entry decides First, FirstOrDefault and Any.
+                        return 1;
                     case "Single":
                     case "SingleOrDefault":
-                    case "Any":
-                        // One entry decides First, FirstOrDefault and Any; for Single and
-                        // SingleOrDefault too, and the in-memory replay sees only that entry.
-                        return 1;
+                        // Two entries let the in-memory replay of Single and SingleOrDefault
+                        // see a second match.
+                        return 2;
                     case "Take":
                         if (restrictingMethod.Args.Length == 1)
                         {
