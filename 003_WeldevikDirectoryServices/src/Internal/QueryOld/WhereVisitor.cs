@@ -247,6 +247,12 @@ internal class WhereVisitor : ExpressionVisitor
 		// falls through to constant evaluation or the invalid-method error.
 		if (mi.DeclaringType == typeof(string) && node.Object is MemberExpression exp)
 		{
+			if (_metaType.GetMember(exp.Member) == null && EvaluateConstant(node) is ConstantExpression evaluated)
+			{
+				Push(ObsoleteQueryExpressionFactory.Constant(evaluated.Type, evaluated.Value));
+				return evaluated;
+			}
+
 			return ProcessStringMethod(node);
 		}
 
