@@ -40,7 +40,7 @@ internal class DirectoryPathComponent
 
     public override int GetHashCode()
     {
-        return RuntimeServices.CreateHashCode(_designator, _value);
+        return RuntimeServices.CreateHashCode(_designator?.ToUpperInvariant(), _value?.ToUpperInvariant());
     }
 
     public override string ToString()

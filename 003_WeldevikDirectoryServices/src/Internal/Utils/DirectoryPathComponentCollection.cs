@@ -94,7 +94,7 @@ internal class DirectoryPathComponentCollection : Collection<DirectoryPathCompon
 
     public override int GetHashCode()
     {
-        return ToString().GetValueOrEmpty().GetHashCode();
+        return ToString().GetValueOrEmpty().ToUpperInvariant().GetHashCode();
     }
 
     public DirectoryPathComponent[] GetComponents(string designator)
