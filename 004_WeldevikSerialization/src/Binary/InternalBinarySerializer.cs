@@ -653,6 +653,8 @@ namespace Weldevik.Serialization.Binary {
       var bytes = converter.ToByteArray(value);
       if (bytes != null) {
         _dataWriter.Value.WriteByteArray(bytes);
+      } else {
+        _dataWriter.Value.WriteByteArray(Array.Empty<byte>());
       }
     }
 
