@@ -155,7 +155,7 @@ internal class SerializationMetaType : MetaType<SerializationMetaModel, Serializ
 		HashSet<MethodInfo> hashSet = new HashSet<MethodInfo>();
 
 		foreach (Type type in types) {
-			MethodInfo[] methods = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+			MethodInfo[] methods = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
 
 			foreach (MethodInfo methodInfo in methods) {
 				TAttribute? attribute = methodInfo.GetCustomAttribute<TAttribute>();
