@@ -56,13 +56,15 @@ namespace Weldevik.Serialization.TextConverters
             foreach (var kvp in keyvalues)
                 dictionary.Add(kvp.Key, kvp.Value);
 
-            // A missing Type or Member entry throws KeyNotFoundException, unlike the JSON path,
-            // which returns default.
-            var type = InternalSerializer.StringToType(info.Options.SerializationBinder, dictionary[TypeKey],
+            // A missing Type or Member entry returns default, like the JSON path.
+            if (!dictionary.TryGetValue(TypeKey, out var typeName) || !dictionary.TryGetValue(MemberKey, out var memberName))
+                return default;
+
+            var type = InternalSerializer.StringToType(info.Options.SerializationBinder, typeName,
                 typeof(object));
 
             if (type is not null)
-                return (T?) type.GetMember(typeof(T), dictionary[MemberKey]);
+                return (T?) type.GetMember(typeof(T), memberName);
 
             return default;
         }
