@@ -106,7 +106,7 @@ namespace Weldevik.Serialization
 
 		sealed protected override object ReadCore( Stream stream, Type type )
 		{
-			using ( StreamReader streamReader = new StreamReader( stream, _encoding ) )
+			using ( StreamReader streamReader = new StreamReader( stream, _encoding, leaveOpen: true ) )
 			{
 				return ReadCore( type, streamReader );
 			}
@@ -114,7 +114,7 @@ namespace Weldevik.Serialization
 
 		sealed protected override void WriteCore( Stream stream, Type type, object instance )
 		{
-			using ( StreamWriter streamWriter = new StreamWriter( stream, _encoding ) )
+			using ( StreamWriter streamWriter = new StreamWriter( stream, _encoding, leaveOpen: true ) )
 			{
 				WriteCore( type, streamWriter, instance );
 			}
