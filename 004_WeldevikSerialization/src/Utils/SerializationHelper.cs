@@ -152,8 +152,8 @@ internal static class SerializationHelper
 	/// <returns>A <see cref="MemberInfo"/> instance if found; otherwise null.</returns>
 	public static MemberInfo? GetMember(this Type declaringType, Type memberType, string? memberName)
 	{
-		// Methods, constructors and events are matched by their ToString signature, as produced by
-		// GetMemberName; other members by plain name, first match wins.
+		// Methods and constructors are matched by their ToString signature, as produced by
+		// GetMemberName; other members, events included, by plain name, first match wins.
 		if (string.IsNullOrEmpty(memberName))
 		{
 			return null;
@@ -187,7 +187,7 @@ internal static class SerializationHelper
 											| BindingFlags.Public
 											| BindingFlags.NonPublic
 											| BindingFlags.FlattenHierarchy)
-								.FirstOrDefault(x => x.ToString() == memberName);
+								.FirstOrDefault(x => x.Name == memberName);
 		}
 
 		return declaringType.GetMembers(BindingFlags.Instance
