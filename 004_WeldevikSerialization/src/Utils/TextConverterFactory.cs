@@ -100,10 +100,15 @@ internal static class TextConverterFactory
 
 	public static ITextConverter? GetConverter(Type type, bool throwExceptionIfNotFound)
 	{
-		// The first call caches its outcome, including null, so a later call asking for an
-		// exception on the same type gets the cached null instead; the factory may also run more
-		// than once under concurrent access.
-		return _converters.GetOrAdd(type, x => CreateConverterCore(x, throwExceptionIfNotFound));
+		// The first call caches its outcome, including null; a later call asking for an
+		// exception on a type cached as null re-runs the lookup so it can throw. The factory
+		// may also run more than once under concurrent access.
+		var converter = _converters.GetOrAdd(type, x => CreateConverterCore(x, throwExceptionIfNotFound));
+		if (converter == null && throwExceptionIfNotFound)
+		{
+			return CreateConverterCore(type, true);
+		}
+		return converter;
 	}
 
 	private static ITextConverter? CreateConverterCore(Type type, bool throwExceptionIfNotFound)
@@ -123,7 +128,11 @@ internal static class TextConverterFactory
 
 		if (type.IsInterface)
 		{
-			throw Diagnostics.Exceptions.Serialization_NotSupportedType(type);
+			if (throwExceptionIfNotFound)
+			{
+				throw Diagnostics.Exceptions.Serialization_NotSupportedType(type);
+			}
+			return null;
 		}
 
 		// Has the type a default converter?
