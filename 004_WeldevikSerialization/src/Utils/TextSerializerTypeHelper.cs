@@ -379,10 +379,19 @@ internal static class TextSerializerTypeHelper
         foreach (var assembly in assemblies)
         {
             // GetTypes can throw when an assembly has types that fail to load.
-            var types = assembly.GetTypes();
+            Type?[] types;
+            try
+            {
+                types = assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                types = ex.Types;
+            }
+
             foreach (var t in types)
             {
-                if (typeName == t.FullName)
+                if (t != null && typeName == t.FullName)
                 {
                     return t;
                 }
