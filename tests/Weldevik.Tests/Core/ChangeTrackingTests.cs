@@ -18,6 +18,17 @@ public class ChangeTrackingTests
 
     public class Customer { public string Name { get; set; } = ""; }
 
+    public class Shelf { public int Size; public int this[int i] => i; }
+
+    public class Basket
+    {
+        public List<int> Counts = [1, 1];
+        public Shelf[] Shelves = [new Shelf()];
+        public Stack<string> Steps = new(["a", "b"]);
+        public Shelf Top = new();
+        public int this[int i] => Counts[i];
+    }
+
     [Fact]
     public void ChangeTracker_AttachDetectModifiedMembersAndReset()
     {
@@ -36,6 +47,18 @@ public class ChangeTrackingTests
         Assert.Equal(new[] { "x" }, order.Lines);
         Assert.Equal(1, order.Counts["k"]);
         Assert.False(tracker.IsModified(order));
+    }
+
+    [Fact]
+    public void ChangeTracker_SnapshotsRepeatedValuesStacksArrayItemsAndSkipsIndexers()
+    {
+        var basket = new Basket();
+        var tracker = new ChangeTracker();
+        tracker.Attach(basket);
+        new ChangeTracker<Basket>().Attach(basket);
+        Assert.False(tracker.IsModified(basket));
+        basket.Shelves[0].Size = 2;
+        Assert.Equal(new[] { "Shelves" }, tracker.GetModifiedMembers(basket).Select(m => m.Name));
     }
 
     [Fact]

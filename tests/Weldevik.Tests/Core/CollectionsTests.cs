@@ -143,6 +143,7 @@ public class CollectionsTests
         var byLength = new ComparisonComparer<string>((a, b) => a.Length.CompareTo(b.Length));
         Assert.Equal(new[] { null, "a", "bbb" }, new[] { "bbb", null, "a" }.Order(byLength));
         Assert.True(byLength.Equals("ab", "cd") && !byLength.Equals(null, "a"));
+        Assert.Single(new HashSet<string>(["ab", "cd"], byLength));
         var culture = new CultureAwareStringComparer(CultureInfo.InvariantCulture, ignoreCase: true);
         Assert.True(culture.Equals("ABC", "abc") && culture.Compare(null, "a") < 0);
         Assert.Equal(culture.GetHashCode("ABC"), culture.GetHashCode("abc"));

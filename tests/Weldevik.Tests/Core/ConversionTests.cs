@@ -47,6 +47,7 @@ public class ConversionTests
     {
         Assert.False(Converter.TryConvert<int, string>("x", out var result));
         Assert.Equal(0, result);
+        Assert.False(Converter.TryConvert<Complex, byte[]>(new byte[2], out _));
         var ex = Assert.Throws<InvalidCastException>(() => Converter.Convert<int, string>("x"));
         Assert.Equal("Cannot convert value \"x\" from type \"System.String\" to type \"System.Int32\".", ex.Message);
         Assert.Throws<InvalidOperationException>(() => Converter.Convert<int, object>(new object()));

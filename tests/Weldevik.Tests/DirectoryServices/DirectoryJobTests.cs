@@ -110,6 +110,7 @@ public class DirectoryJobTests(SlapdFixture slapd)
         var surname = "Baker";
 
         Assert.Equal("bob", Uids(people.Where(x => x.Surname == surname)));
+        Assert.Equal("bob", Uids(people.Where(x => x.Surname == surname.Trim())));
         Assert.Equal("alice,carol", Uids(people.Where(x => x.Surname != "Baker")));
         Assert.Equal("bob", Uids(people.Where(x => x.Surname == "Baker" && x.GivenName == "Bob")));
         Assert.Equal("alice,bob", Uids(people.Where(x => x.Surname == "Baker" || x.Uid == "alice")));

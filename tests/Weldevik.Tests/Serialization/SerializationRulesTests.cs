@@ -29,6 +29,21 @@ public class SerializationRulesTests
         Assert.Equal(("custom", 7), (Assert.IsType<CustomException>(result).Message, ((CustomException)result).Code));
     }
 
+    [Theory, MemberData(nameof(Formats))]
+    public void InheritedCallback_RunsOnce(string format)
+    {
+        Assert.Equal(1, RoundTrip(format, new CountedChild()).Hooks);
+    }
+
+    public class Counted
+    {
+        [IgnoreDataMember] public int Hooks;
+
+        [OnDeserialized] protected void Count(StreamingContext context) => Hooks++;
+    }
+
+    public class CountedChild : Counted { }
+
     [DataContract]
     public class Contract
     {

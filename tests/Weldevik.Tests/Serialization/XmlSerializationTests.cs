@@ -18,10 +18,10 @@ public class XmlSerializationTests
 
         var printable = new XmlSerializer(XmlSerializationOptions.CreatePrintableOptions());
         var stream = new MemoryStream();
-        printable.Write(stream, sample); // closes the stream; its bytes stay readable
-        var bytes = stream.ToArray();
-        Assert.Contains("\n  <", System.Text.Encoding.UTF8.GetString(bytes));
-        Sample.AssertEquivalent(sample, printable.Read<Sample>(new MemoryStream(bytes)));
+        printable.Write(stream, sample); // leaves the stream open
+        Assert.Contains("\n  <", System.Text.Encoding.UTF8.GetString(stream.ToArray()));
+        stream.Position = 0;
+        Sample.AssertEquivalent(sample, printable.Read<Sample>(stream));
     }
 
     [Fact]
