@@ -117,12 +117,12 @@ public class JsonArray : JsonValue, IList<JsonValue> {
 				level++;
 			}
 
-			// Despite its name, this flag is false only before the first item, so the separator is
-			// written between items only.
-			bool first = false;
+			// This flag is false only before the first item, so the separator is written between
+			// items only.
+			bool addValueSeparator = false;
 
 			foreach (JsonValue item in _list) {
-				if(first) {
+				if(addValueSeparator) {
 					sb.Append(prefix);
 					sb.Append(',');
 
@@ -137,7 +137,7 @@ public class JsonArray : JsonValue, IList<JsonValue> {
 
 				Indent(sb, options, level);
 				sb.Append(item.Format(options, level));
-				first = true;
+				addValueSeparator = true;
 			}
 
 			// The closing bracket goes on its own line at the parent's indent level.

@@ -176,16 +176,16 @@ internal class ExpressionFormatInfo
         {
             // The flag is true once an item is written, so the delimiter goes only between items,
             // never before the first.
-            var first = false;
+            var addDelimiter = false;
 
             foreach (object o in arguments)
             {
-                if (first)
+                if (addDelimiter)
                 {
                     Text(delimiter);
                 }
 
-                first = true;
+                addDelimiter = true;
                 Value(o);
             }
         }

@@ -700,16 +700,16 @@ internal class LinqAnalyzer : ExtendedExpressionVisitor
     }
 
     /// <summary>
-    /// Argument 1 is the second sequence, even though the variable is named comparer. An argument
-    /// at index 2, when present, is the equality comparer.
+    /// Argument 1 is the second sequence. An argument at index 2, when present, is the equality
+    /// comparer.
     /// </summary>
     protected override Expression VisitQueryableExcept(MethodCallExpression node)
     {
         var source = VisitAndPop(node.Arguments[0]);
-        var comparer = VisitAndPop(node.Arguments[1]);
-        var itemComparer = node.Arguments.Count > 2 ? VisitAndPop(node.Arguments[2]) : null;
+        var second = VisitAndPop(node.Arguments[1]);
+        var comparer = node.Arguments.Count > 2 ? VisitAndPop(node.Arguments[2]) : null;
 
-        Push(new ExceptNode(node, source, comparer, itemComparer));
+        Push(new ExceptNode(node, source, second, comparer));
 
         return node;
     }
@@ -796,10 +796,10 @@ internal class LinqAnalyzer : ExtendedExpressionVisitor
     protected override Expression VisitQueryableIntersect(MethodCallExpression node)
     {
         var source = VisitAndPop(node.Arguments[0]);
-        var comparer = VisitAndPop(node.Arguments[1]);
-        var itemComparer = node.Arguments.Count > 2 ? VisitAndPop(node.Arguments[2]) : null;
+        var second = VisitAndPop(node.Arguments[1]);
+        var comparer = node.Arguments.Count > 2 ? VisitAndPop(node.Arguments[2]) : null;
 
-        Push(new IntersectNode(node, source, comparer, itemComparer));
+        Push(new IntersectNode(node, source, second, comparer));
 
         return node;
     }
