@@ -61,7 +61,7 @@ namespace Weldevik.IO
         /// Converts the specified <see cref="short"/> (16-bit signed integer) value into an array of bytes with the specified endianness.
         /// </summary>
         /// <param name="value">The value to convert.</param>
-        /// <param name="endianness">The endianness of the resulting danity array. <see cref="Endianness.System"/> is invalid.</param>
+        /// <param name="endianness">The endianness of the resulting byte array. <see cref="Endianness.System"/> is invalid.</param>
         /// <returns>An array of bytes representing the specified <see cref="short"/> value with the specified endianness.</returns>
         public static byte[] GetBytes(short value, Endianness endianness)
         {
@@ -159,7 +159,7 @@ namespace Weldevik.IO
         /// Converts the specified <see cref="ushort"/> (16-bit unsigned integer) value into an array of bytes with the specified endianness.
         /// </summary>
         /// <param name="value">The value to convert.</param>
-        /// <param name="endianness">The endianness of the resulting danity array. <see cref="Endianness.System"/> is invalid.</param>
+        /// <param name="endianness">The endianness of the resulting byte array. <see cref="Endianness.System"/> is invalid.</param>
         /// <returns>An array of bytes representing the specified <see cref="ushort"/> value with the specified endianness.</returns>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static byte[] GetBytes(ushort value, Endianness endianness)
@@ -207,7 +207,7 @@ namespace Weldevik.IO
         /// Converts the specified <see cref="int"/> (32-bit signed integer) value into an array of bytes with the specified endianness.
         /// </summary>
         /// <param name="value">The value to convert.</param>
-        /// <param name="endianness">The endianness of the resulting danity array. <see cref="Endianness.System"/> is invalid.</param>
+        /// <param name="endianness">The endianness of the resulting byte array. <see cref="Endianness.System"/> is invalid.</param>
         /// <returns>An array of bytes representing the specified <see cref="int"/> value with the specified endianness.</returns>
         /// <exception cref="ArgumentOutOfRangeException"></exception>
         public static byte[] GetBytes(int value, Endianness endianness)
@@ -303,7 +303,7 @@ namespace Weldevik.IO
         /// Converts the specified <see cref="uint"/> (32-bit unsigned integer) value into an array of bytes with the specified endianness.
         /// </summary>
         /// <param name="value">The value to convert.</param>
-        /// <param name="endianness">The endianness of the resulting danity array. <see cref="Endianness.System"/> is invalid.</param>
+        /// <param name="endianness">The endianness of the resulting byte array. <see cref="Endianness.System"/> is invalid.</param>
         /// <returns>An array of bytes representing the specified <see cref="uint"/> value with the specified endianness.</returns>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static byte[] GetBytes(uint value, Endianness endianness)
@@ -351,7 +351,7 @@ namespace Weldevik.IO
         /// Converts the specified <see cref="long"/> (64-bit signed integer) value into an array of bytes with the specified endianness.
         /// </summary>
         /// <param name="value">The value to convert.</param>
-        /// <param name="endianness">The endianness of the resulting danity array. <see cref="Endianness.System"/> is invalid.</param>
+        /// <param name="endianness">The endianness of the resulting byte array. <see cref="Endianness.System"/> is invalid.</param>
         /// <returns>An array of bytes representing the specified <see cref="long"/> value with the specified endianness.</returns>
         /// <exception cref="ArgumentOutOfRangeException"></exception>
         public static byte[] GetBytes(long value, Endianness endianness)
@@ -464,7 +464,7 @@ namespace Weldevik.IO
         /// Converts the specified <see cref="ulong"/> (64-bit unsigned integer) value into an array of bytes with the specified endianness.
         /// </summary>
         /// <param name="value">The value to convert.</param>
-        /// <param name="endianness">The endianness of the resulting danity array. <see cref="Endianness.System"/> is invalid.</param>
+        /// <param name="endianness">The endianness of the resulting byte array. <see cref="Endianness.System"/> is invalid.</param>
         /// <returns>An array of bytes representing the specified <see cref="ulong"/> value with the specified endianness.</returns>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static byte[] GetBytes(ulong value, Endianness endianness)
@@ -513,7 +513,7 @@ namespace Weldevik.IO
         /// Converts the specified <see cref="float"/> (single-precision floating point number) value into an array of bytes with the specified endianness.
         /// </summary>
         /// <param name="value">The value to convert.</param>
-        /// <param name="endianness">The endianness of the resulting danity array. <see cref="Endianness.System"/> is invalid.</param>
+        /// <param name="endianness">The endianness of the resulting byte array. <see cref="Endianness.System"/> is invalid.</param>
         /// <returns>An array of bytes representing the specified <see cref="float"/> value with the specified endianness.</returns>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static byte[] GetBytes(float value, Endianness endianness)
@@ -562,7 +562,7 @@ namespace Weldevik.IO
         /// Converts the specified <see cref="double"/> (double-precision floating point number) value into an array of bytes with the specified endianness.
         /// </summary>
         /// <param name="value">The value to convert.</param>
-        /// <param name="endianness">The endianness of the resulting danity array. <see cref="Endianness.System"/> is invalid.</param>
+        /// <param name="endianness">The endianness of the resulting byte array. <see cref="Endianness.System"/> is invalid.</param>
         /// <returns>An array of bytes representing the specified <see cref="double"/> value with the specified endianness.</returns>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static byte[] GetBytes(double value, Endianness endianness)
@@ -610,7 +610,7 @@ namespace Weldevik.IO
         /// Converts the specified <see cref="decimal"/> (decimal-precision floating point number) value into an array of bytes with the specified endianness.
         /// </summary>
         /// <param name="value">The value to convert.</param>
-        /// <param name="endianness">The endianness of the resulting danity array. <see cref="Endianness.System"/> is invalid.</param>
+        /// <param name="endianness">The endianness of the resulting byte array. <see cref="Endianness.System"/> is invalid.</param>
         /// <returns>An array of bytes representing the specified <see cref="decimal"/> value with the specified endianness.</returns>
         /// <exception cref="ArgumentOutOfRangeException"></exception>
         public static byte[] GetBytes(decimal value, Endianness endianness)
@@ -711,7 +711,7 @@ namespace Weldevik.IO
         /// Converts the specified <see cref="BigInteger"/> value into an array of bytes with the specified endianness.
         /// </summary>
         /// <param name="value">The value to convert.</param>
-        /// <param name="endianness">The endianness of the resulting danity array. <see cref="Endianness.System"/> is invalid.</param>
+        /// <param name="endianness">The endianness of the resulting byte array. <see cref="Endianness.System"/> is invalid.</param>
         /// <returns>An array of bytes representing the specified <see cref="BigInteger"/> value with the specified endianness.</returns>
         /// <exception cref="ArgumentOutOfRangeException"></exception>
         public static byte[] GetBytes(BigInteger value, Endianness endianness)
@@ -794,7 +794,7 @@ namespace Weldevik.IO
         /// Converts the specified <see cref="Complex"/> value into an array of bytes with the specified endianness.
         /// </summary>
         /// <param name="value">The value to convert.</param>
-        /// <param name="endianness">The endianness of the resulting danity array. <see cref="Endianness.System"/> is invalid.</param>
+        /// <param name="endianness">The endianness of the resulting byte array. <see cref="Endianness.System"/> is invalid.</param>
         /// <returns>An array of bytes representing the specified <see cref="Complex"/> value with the specified endianness.</returns>
         public static byte[] GetBytes(Complex value, Endianness endianness)
         {
@@ -858,7 +858,7 @@ namespace Weldevik.IO
         /// Converts the specified <see cref="char"/> (16-bit Unicode character) value into an array of bytes with the specified endianness.
         /// </summary>
         /// <param name="value">The value to convert.</param>
-        /// <param name="endianness">The endianness of the resulting danity array. <see cref="Endianness.System"/> is invalid.</param>
+        /// <param name="endianness">The endianness of the resulting byte array. <see cref="Endianness.System"/> is invalid.</param>
         /// <returns>An array of bytes representing the specified <see cref="char"/> value with the specified endianness.</returns>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static byte[] GetBytes(char value, Endianness endianness)
@@ -951,7 +951,7 @@ namespace Weldevik.IO
         /// Converts the specified <see cref="Guid"/> (unique identifier) value into an array of bytes with the specified endianness.
         /// </summary>
         /// <param name="value">The value to convert.</param>
-        /// <param name="endianness">The endianness of the resulting danity array. <see cref="Endianness.System"/> is invalid.</param>
+        /// <param name="endianness">The endianness of the resulting byte array. <see cref="Endianness.System"/> is invalid.</param>
         /// <returns>An array of bytes representing the specified <see cref="Guid"/> value with the specified endianness.</returns>
         /// <exception cref="ArgumentOutOfRangeException"></exception>
         public static byte[] GetBytes(Guid value, Endianness endianness)
@@ -1024,7 +1024,7 @@ namespace Weldevik.IO
         /// Converts the specified <see cref="Enum"/> numeric value into an array of bytes with the specified endianness.
         /// </summary>
         /// <param name="value">The value to convert.</param>
-        /// <param name="endianness">The endianness of the resulting danity array. <see cref="Endianness.System"/> is invalid.</param>
+        /// <param name="endianness">The endianness of the resulting byte array. <see cref="Endianness.System"/> is invalid.</param>
         /// <returns>An array of bytes representing the specified <see cref="Enum"/> value with the specified endianness.</returns>
         /// <exception cref="ArgumentOutOfRangeException"></exception>
         /// <exception cref="NotSupportedException"></exception>
@@ -1157,7 +1157,7 @@ namespace Weldevik.IO
         /// Converts the specified <see cref="Half"/> (half-precision floating point number) value into an array of bytes with the specified endianness.
         /// </summary>
         /// <param name="value">The value to convert.</param>
-        /// <param name="endianness">The endianness of the resulting danity array. <see cref="Endianness.System"/> is invalid.</param>
+        /// <param name="endianness">The endianness of the resulting byte array. <see cref="Endianness.System"/> is invalid.</param>
         /// <returns>An array of bytes representing the specified <see cref="Half"/> value with the specified endianness.</returns>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static byte[] GetBytes(Half value, Endianness endianness)
@@ -1206,7 +1206,7 @@ namespace Weldevik.IO
         /// Converts the specified <see cref="Rune"/> (Unicode scalar value) value into an array of bytes with the specified endianness.
         /// </summary>
         /// <param name="value">The value to convert.</param>
-        /// <param name="endianness">The endianness of the resulting danity array. <see cref="Endianness.System"/> is invalid.</param>
+        /// <param name="endianness">The endianness of the resulting byte array. <see cref="Endianness.System"/> is invalid.</param>
         /// <returns>An array of bytes representing the specified <see cref="Rune"/> value with the specified endianness.</returns>
         /// <exception cref="ArgumentOutOfRangeException"></exception>
         public static byte[] GetBytes(Rune value, Endianness endianness)
@@ -1271,7 +1271,7 @@ namespace Weldevik.IO
         /// Converts the specified <see cref="DateOnly"/> value into an array of bytes with the specified endianness.
         /// </summary>
         /// <param name="value">The value to convert.</param>
-        /// <param name="endianness">The endianness of the resulting danity array. <see cref="Endianness.System"/> is invalid.</param>
+        /// <param name="endianness">The endianness of the resulting byte array. <see cref="Endianness.System"/> is invalid.</param>
         /// <returns>An array of bytes representing the specified <see cref="DateOnly"/> value with the specified endianness.</returns>
         /// <exception cref="ArgumentOutOfRangeException"></exception>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -1322,7 +1322,7 @@ namespace Weldevik.IO
         /// Converts the specified <see cref="TimeOnly"/> value into an array of bytes with the specified endianness.
         /// </summary>
         /// <param name="value">The value to convert.</param>
-        /// <param name="endianness">The endianness of the resulting danity array. <see cref="Endianness.System"/> is invalid.</param>
+        /// <param name="endianness">The endianness of the resulting byte array. <see cref="Endianness.System"/> is invalid.</param>
         /// <returns>An array of bytes representing the specified <see cref="TimeOnly"/> value with the specified endianness.</returns>
         /// <exception cref="ArgumentOutOfRangeException"></exception>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -1371,7 +1371,7 @@ namespace Weldevik.IO
         /// Converts the specified <see cref="Int128"/> (128-bit signed integer) value into an array of bytes with the specified endianness.
         /// </summary>
         /// <param name="value">The value to convert.</param>
-        /// <param name="endianness">The endianness of the resulting danity array. <see cref="Endianness.System"/> is invalid.</param>
+        /// <param name="endianness">The endianness of the resulting byte array. <see cref="Endianness.System"/> is invalid.</param>
         /// <returns>An array of bytes representing the specified <see cref="Int128"/> value with the specified endianness.</returns>
         /// <exception cref="ArgumentOutOfRangeException"></exception>
         public static byte[] GetBytes(Int128 value, Endianness endianness)
@@ -1454,7 +1454,7 @@ namespace Weldevik.IO
         /// Converts the specified <see cref="UInt128"/> (128-bit unsigned integer) value into an array of bytes with the specified endianness.
         /// </summary>
         /// <param name="value">The value to convert.</param>
-        /// <param name="endianness">The endianness of the resulting danity array. <see cref="Endianness.System"/> is invalid.</param>
+        /// <param name="endianness">The endianness of the resulting byte array. <see cref="Endianness.System"/> is invalid.</param>
         /// <returns>An array of bytes representing the specified <see cref="UInt128"/> value with the specified endianness.</returns>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static byte[] GetBytes(UInt128 value, Endianness endianness)
@@ -1503,7 +1503,7 @@ namespace Weldevik.IO
         /// Converts the specified <see cref="IntPtr"/> (Signed size integer) value into an array of bytes with the specified endianness.
         /// </summary>
         /// <param name="value">The value to convert.</param>
-        /// <param name="endianness">The endianness of the resulting danity array. <see cref="Endianness.System"/> is invalid.</param>
+        /// <param name="endianness">The endianness of the resulting byte array. <see cref="Endianness.System"/> is invalid.</param>
         /// <returns>An array of bytes representing the specified <see cref="IntPtr"/> value with the specified endianness.</returns>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static byte[] GetBytes(nint value, Endianness endianness)
@@ -1552,7 +1552,7 @@ namespace Weldevik.IO
         /// Converts the specified <see cref="UIntPtr"/> (Unsigned size integer) value into an array of bytes with the specified endianness.
         /// </summary>
         /// <param name="value">The value to convert.</param>
-        /// <param name="endianness">The endianness of the resulting danity array. <see cref="Endianness.System"/> is invalid.</param>
+        /// <param name="endianness">The endianness of the resulting byte array. <see cref="Endianness.System"/> is invalid.</param>
         /// <returns>An array of bytes representing the specified <see cref="UIntPtr"/> value with the specified endianness.</returns>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static byte[] GetBytes(nuint value, Endianness endianness)
@@ -1601,7 +1601,7 @@ namespace Weldevik.IO
         /// Converts the specified <see cref="TimeSpan"/> value into an array of bytes with the specified endianness.
         /// </summary>
         /// <param name="value">The value to convert.</param>
-        /// <param name="endianness">The endianness of the resulting danity array. <see cref="Endianness.System"/> is invalid.</param>
+        /// <param name="endianness">The endianness of the resulting byte array. <see cref="Endianness.System"/> is invalid.</param>
         /// <returns>An array of bytes representing the specified <see cref="TimeSpan"/> value with the specified endianness.</returns>
         /// <exception cref="ArgumentOutOfRangeException"></exception>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -1651,7 +1651,7 @@ namespace Weldevik.IO
         /// Converts the specified <see cref="DateTime"/> value into an array of bytes with the specified endianness.
         /// </summary>
         /// <param name="value">The value to convert.</param>
-        /// <param name="endianness">The endianness of the resulting danity array. <see cref="Endianness.System"/> is invalid.</param>
+        /// <param name="endianness">The endianness of the resulting byte array. <see cref="Endianness.System"/> is invalid.</param>
         /// <returns>An array of bytes representing the specified <see cref="DateTime"/> value with the specified endianness.</returns>
         /// <exception cref="ArgumentOutOfRangeException"></exception>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -1701,7 +1701,7 @@ namespace Weldevik.IO
         /// Converts the specified <see cref="DateTimeOffset"/> value into an array of bytes with the specified endianness.
         /// </summary>
         /// <param name="value">The value to convert.</param>
-        /// <param name="endianness">The endianness of the resulting danity array. <see cref="Endianness.System"/> is invalid.</param>
+        /// <param name="endianness">The endianness of the resulting byte array. <see cref="Endianness.System"/> is invalid.</param>
         /// <returns>An array of bytes representing the specified <see cref="DateTimeOffset"/> value with the specified endianness.</returns>
         /// <exception cref="ArgumentOutOfRangeException"></exception>
         public static byte[] GetBytes(DateTimeOffset value, Endianness endianness)
@@ -1784,7 +1784,7 @@ namespace Weldevik.IO
         /// Converts the specified <see cref="Version"/> value into an array of bytes with the specified endianness.
         /// </summary>
         /// <param name="value">The value to convert.</param>
-        /// <param name="endianness">The endianness of the resulting danity array. <see cref="Endianness.System"/> is invalid.</param>
+        /// <param name="endianness">The endianness of the resulting byte array. <see cref="Endianness.System"/> is invalid.</param>
         /// <returns>An array of bytes representing the specified <see cref="Version"/> value with the specified endianness.</returns>
         /// <exception cref="ArgumentOutOfRangeException"></exception>
         public static byte[] GetBytes(Version value, Endianness endianness)
@@ -1876,7 +1876,7 @@ namespace Weldevik.IO
         /// Converts the specified <see cref="PhysicalAddress"/> value into an array of bytes with the specified endianness.
         /// </summary>
         /// <param name="value">The value to convert.</param>
-        /// <param name="endianness">The endianness of the resulting danity array. <see cref="Endianness.System"/> is invalid.</param>
+        /// <param name="endianness">The endianness of the resulting byte array. <see cref="Endianness.System"/> is invalid.</param>
         /// <returns>An array of bytes representing the specified <see cref="PhysicalAddress"/> value with the specified endianness.</returns>
         /// <exception cref="ArgumentNullException"><paramref name="value"/> is <see langword="null"/>.</exception>
         /// <exception cref="ArgumentOutOfRangeException"></exception>
@@ -1960,7 +1960,7 @@ namespace Weldevik.IO
         /// Converts the specified <see cref="IPAddress"/> value into an array of bytes with the specified endianness.
         /// </summary>
         /// <param name="value">The value to convert.</param>
-        /// <param name="endianness">The endianness of the resulting danity array. <see cref="Endianness.System"/> is invalid.</param>
+        /// <param name="endianness">The endianness of the resulting byte array. <see cref="Endianness.System"/> is invalid.</param>
         /// <returns>An array of bytes representing the specified <see cref="IPAddress"/> value with the specified endianness.</returns>
         /// <exception cref="ArgumentNullException"><paramref name="value"/> is <see langword="null"/>.</exception>
         /// <exception cref="ArgumentOutOfRangeException"></exception>
