@@ -8,7 +8,7 @@ namespace Weldevik.Tests.DirectoryServices;
 /// <summary>Wrong results once seen when run against a directory (the query jobs of
 /// DirectoryJobTests cover the nested conditions, OrderBy and the string methods).</summary>
 [Collection(SlapdCollection.Name)]
-public class DirectoryMendTests(SlapdFixture slapd)
+public class DirectoryEdgeCaseTests(SlapdFixture slapd)
 {
     [Fact]
     public void Where_ConstantPredicate_MatchesNothingOrAll()

@@ -4,8 +4,8 @@ using Weldevik.Serialization;
 
 namespace Weldevik.Tests.Serialization;
 
-/// <summary>Faults seen in binary, XML and JSON serialization (issue 4), each checked through the public API.</summary>
-public class SerializationFixes
+/// <summary>Faults seen in binary, XML and JSON serialization, each checked through the public API.</summary>
+public class SerializationRoundTripTests
 {
     public static TheoryData<string> Formats => new() { "binary", "xml", "json" };
 
