@@ -124,8 +124,7 @@ internal class QueryableMethodProcessor
                             {
                                 // The first mapped ordering moves to the directory and is not
                                 // replayed in memory unless a ThenBy follows it; later orderings still run.
-                                int index = _methods.IndexOf(method);
-                                method.SupressInvocation = !_methods.Skip(index + 1)
+                                method.SupressInvocation = !_methods.Skip(_methods.IndexOf(method) + 1)
                                     .Any(x => x.MethodName.StartsWith("ThenBy"));
 
                                 var direction = method.MethodName.EndsWith("Descending")
