@@ -22,11 +22,11 @@ public class ChangeTrackingTests
 
     public class Basket
     {
-        public List<int> Counts = [1, 1];
         public Shelf[] Shelves = [new Shelf()];
         public Stack<string> Steps = new(["a", "b"]);
+        public string[] Tags = ["x", "x"];
         public Shelf Top = new();
-        public int this[int i] => Counts[i];
+        public string this[int i] => Tags[i];
     }
 
     [Fact]
@@ -50,7 +50,7 @@ public class ChangeTrackingTests
     }
 
     [Fact]
-    public void ChangeTracker_SnapshotsRepeatedValuesStacksArrayItemsAndSkipsIndexers()
+    public void ChangeTracker_SnapshotsEqualValuesStacksArrayItemsAndSkipsIndexers()
     {
         var basket = new Basket();
         var tracker = new ChangeTracker();
@@ -58,6 +58,7 @@ public class ChangeTrackingTests
         new ChangeTracker<Basket>().Attach(basket);
         Assert.False(tracker.IsModified(basket));
         basket.Shelves[0].Size = 2;
+        basket.Tags = [new string('x', 1), new string('x', 1)]; // equal values, distinct instances
         Assert.Equal(new[] { "Shelves" }, tracker.GetModifiedMembers(basket).Select(m => m.Name));
     }
 
