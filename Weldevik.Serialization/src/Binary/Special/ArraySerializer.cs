@@ -3,6 +3,7 @@ namespace Weldevik.Serialization.Binary.Special;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
+using Weldevik.Internal;
 using Weldevik.IO;
 using Weldevik.Serialization.Internal;
 using Weldevik.Serialization.Utils;

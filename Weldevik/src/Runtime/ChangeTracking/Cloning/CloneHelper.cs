@@ -44,32 +44,8 @@ internal static class CloneHelper
 	private static Array CloneArray(ChangeTrackingObjectContainer container, Array array)
 	{
 		var copy = (Array)array.Clone();
-		if (copy.Length == 0)
-		{
-			return copy;
-		}
-
-		var indices = new int[array.Rank];
-		for (int d = 0; d < array.Rank; d++)
-		{
-			indices[d] = array.GetLowerBound(d);
-		}
-
-		while (true)
-		{
-			copy.SetValue(container.CreateClone(array.GetValue(indices)), indices);
-			int dim = array.Rank - 1;
-			while (dim >= 0 && ++indices[dim] > array.GetUpperBound(dim))
-			{
-				indices[dim] = array.GetLowerBound(dim);
-				dim--;
-			}
-
-			if (dim < 0)
-			{
-				return copy;
-			}
-		}
+		new ArrayWalker(array).Execute((source, indices) => copy.SetValue(container.CreateClone(source.GetValue(indices)), indices));
+		return copy;
 	}
 
 	private static ICloner CreateCloner(object value)

@@ -1,6 +1,6 @@
 using System;
 
-namespace Weldevik.Serialization.Utils;
+namespace Weldevik.Internal;
 
 /// <summary>
 /// Provides utility methods to walk a System.Array instance.
