@@ -651,11 +651,7 @@ namespace Weldevik.Serialization.Binary {
 
     private void WriteCustomType(IByteArrayConverter converter, object value) {
       var bytes = converter.ToByteArray(value);
-      if (bytes != null) {
-        _dataWriter.Value.WriteByteArray(bytes);
-      } else {
-        _dataWriter.Value.WriteByteArray(Array.Empty<byte>());
-      }
+      _dataWriter.Value.WriteByteArray(bytes ?? Array.Empty<byte>());
     }
 
     private object? ReadExpression(BinaryDataReader reader, Type type) {
