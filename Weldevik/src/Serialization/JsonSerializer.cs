@@ -33,10 +33,10 @@ public class JsonSerializer : TextSerializer
 	{
 		// The whole JSON document is parsed before conversion starts, so malformed text fails
 		// before any object is built.
-		JsonValue json = JsonValue.Load(textReader);
+		JsonValue json = JsonValue.Load(textReader, _options);
 
 		// The type may be null here; FromJson receives it as given.
-		object? instance = JsonConvert.FromJson(type, json);
+		object? instance = JsonConvert.FromJson(type, json, _options);
 		return instance;
 	}
 
@@ -46,7 +46,7 @@ public class JsonSerializer : TextSerializer
 	/// <param name="instance">The object to serialize.</param>
 	protected override void WriteCore(Type type, TextWriter textWriter, object? instance)
 	{
-		JsonValue json = JsonConvert.ToJson(type, instance);
+		JsonValue json = JsonConvert.ToJson(type, instance, _options);
 		json.Save(textWriter, _options);
 	}
 }

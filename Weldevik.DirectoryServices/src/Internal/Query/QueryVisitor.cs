@@ -117,7 +117,17 @@ internal class QueryVisitor : ExpressionVisitor
         switch (methodName)
         {
             case "Where":
-                ProcessWhere(arguments[1].SkipQuotes() as LambdaExpression);
+                // A condition over a Skip or Take filters only what they leave, so it is replayed
+                // in memory instead of joining the server filter.
+                if (IsPaged(sourceExpression))
+                {
+                    MethodProcessor.Add(method, EvaluateArguments(node));
+                }
+                else
+                {
+                    ProcessWhere(arguments[1].SkipQuotes() as LambdaExpression);
+                }
+
                 break;
             case "Select":
                 ProcessSelect(node, arguments[1].SkipQuotes() as LambdaExpression);
@@ -148,7 +158,7 @@ internal class QueryVisitor : ExpressionVisitor
             case "LongCount":
             case "SingleOrDefault":
                 LambdaExpression? predicate = GetPredicate(node, 1);
-                if (predicate is not null)
+                if (predicate is not null && !IsPaged(sourceExpression))
                 {
                     ProcessWhere(predicate);
 
@@ -258,6 +268,20 @@ internal class QueryVisitor : ExpressionVisitor
         {
             MethodProcessor.Add(node.Method, EvaluateArguments(node));
         }
+    }
+
+    private static bool IsPaged(Expression source)
+    {
+        // Looks for Skip, Take, SkipWhile or TakeWhile among the inner calls.
+        for (var call = source as MethodCallExpression; call is not null; call = call.Arguments.FirstOrDefault() as MethodCallExpression)
+        {
+            if (call.Method.Name is "Skip" or "Take" or "SkipWhile" or "TakeWhile")
+            {
+                return true;
+            }
+        }
+
+        return false;
     }
 
     private static LambdaExpression? GetPredicate(MethodCallExpression methodCallExpression, int argumentIndex)

@@ -101,7 +101,16 @@ namespace Weldevik.DirectoryServices.Internal.QueryOld
             {
                 case "Where":
                     {
-                        ProcessWhere(args[1].SkipQuotes() as LambdaExpression);
+                        // A condition over a Skip or Take filters only what they leave, so it is
+                        // replayed in memory instead of joining the server filter.
+                        if (IsPaged(expression))
+                        {
+                            _methodProcessor.Add(method, EvaluateArguments(node));
+                        }
+                        else
+                        {
+                            ProcessWhere(args[1].SkipQuotes() as LambdaExpression);
+                        }
                         break;
                     }
                 case "Select":
@@ -137,7 +146,7 @@ namespace Weldevik.DirectoryServices.Internal.QueryOld
                         // filter and the plain overload, so First(p) becomes Where(p) then
                         // First().
                         var predicate = GetPredicate(node, 1);
-                        if (predicate != null)
+                        if (predicate != null && !IsPaged(expression))
                         {
                             ProcessWhere(predicate);
                             var m = declaringType.GetMethods()
@@ -233,6 +242,19 @@ namespace Weldevik.DirectoryServices.Internal.QueryOld
             {
                 _methodProcessor.Add(node.Method, EvaluateArguments(node));
             }
+        }
+
+        private static bool IsPaged(Expression source)
+        {
+            // Looks for Skip, Take, SkipWhile or TakeWhile among the inner calls.
+            for (var call = source as MethodCallExpression; call != null; call = call.Arguments.FirstOrDefault() as MethodCallExpression)
+            {
+                if (call.Method.Name is "Skip" or "Take" or "SkipWhile" or "TakeWhile")
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         private static LambdaExpression GetPredicate(MethodCallExpression methodCallExpression, int argumentIndex)

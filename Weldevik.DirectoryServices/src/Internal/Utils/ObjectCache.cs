@@ -29,7 +29,7 @@ internal static class ObjectCache
 
     private static RootEntry GetRootEntryCore(DirectoryContext context)
     {
-        return RootEntry.GetRootEntry(NamingHelper.AppendPathComponent(NamingHelper.GetRootPath(context.Path), "RootDSE"));
+        return RootEntry.GetRootEntry(NamingHelper.AppendPathComponent(NamingHelper.GetRootPath(context.Path), "RootDSE"), context.Credential);
     }
 
     /// <summary>

@@ -7,11 +7,11 @@ namespace Weldevik.DirectoryServices.Internal.Utils;
 /// </summary>
 internal class RootEntry
 {
-    private RootEntry(string ldapPath)
+    private RootEntry(string ldapPath, Credential? credential)
     {
         // All attributes are read through a single entry, which is disposed once they have been
         // read.
-        using (DirectoryEntry entry = CreateDirectoryEntry(ldapPath))
+        using (DirectoryEntry entry = CreateDirectoryEntry(ldapPath, credential))
         {
             ConfigurationNamingContext = entry.GetString("configurationNamingContext");
             CurrentTime = entry.GetString("currentTime");
@@ -63,9 +63,9 @@ internal class RootEntry
     public string[] SupportedLdapVersion { get; private set; }
     public string[] SupportedSaslMechanisms { get; private set; }
 
-    public static RootEntry GetRootEntry(string ldapPath)
+    public static RootEntry GetRootEntry(string ldapPath, Credential? credential)
     {
-        RootEntry entry = new RootEntry(ldapPath);
+        RootEntry entry = new RootEntry(ldapPath, credential);
         return entry;
     }
 
@@ -77,16 +77,15 @@ internal class RootEntry
         }
     }
 
-    private static DirectoryEntry CreateDirectoryEntry(string ldapPath)
+    private static DirectoryEntry CreateDirectoryEntry(string ldapPath, Credential? credential = null)
     {
         if (string.IsNullOrEmpty(ldapPath))
         {
-            // An empty path binds to RootDSE of the default server with the caller's ambient
-            // credentials.
+            // An empty path binds to RootDSE of the default server.
             ldapPath = "LDAP://RootDSE";
         }
 
-        var entry = new DirectoryEntry(ldapPath);
+        var entry = DirectoryHelper.CreateDirectoryEntry(ldapPath, credential);
         return entry;
     }
 }

@@ -28,7 +28,7 @@ internal class ExpressionTypeWriter
         }
         else {
             var typeString = TextSerializerTypeHelper.TypeToString(type);
-            _writer.WriteByte((byte)ExpressionTypeId.Default);
+            _writer.WriteByte((byte)ExpressionTypeId.Unknown);
             _writer.WriteString(typeString);
         }
     }

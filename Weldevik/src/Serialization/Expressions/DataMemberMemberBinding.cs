@@ -29,9 +29,9 @@ namespace Weldevik.Serialization.Expressions
 
 		protected override object CreateInstance(DataExpressionContainer container)
 		{
-			// Empty bindings become null, which is passed on to Expression.MemberBind unchanged.
-			var bindings = !_bindings.IsNullOrEmpty() ? _bindings.Select(x => x.GetSystemInstance<MemberBinding>(container)).ToArray() : null;
-			return Expression.MemberBind(Member, bindings!);
+			// Empty bindings become an empty array, as Expression.MemberBind takes no null.
+			var bindings = !_bindings.IsNullOrEmpty() ? _bindings.Select(x => x.GetSystemInstance<MemberBinding>(container)).ToArray() : [];
+			return Expression.MemberBind(Member, bindings);
 		}
 	}
 }

@@ -22,10 +22,12 @@ namespace Weldevik.Serialization.TextConverters
 
         public object FromJson(JsonSerializationInfo info, JsonValue jsonValue)
         {
+            // A JSON null reads as null and never reaches the string converter.
+            if (jsonValue is JsonNull) return null;
             if (_stringConverter is not null)
             {
-                // The whole JSON value's text is handed over, so a JSON string is passed in its
-                // ToString form, not its raw content.
+                // The JSON value is handed over in its ToString form, which for a JSON string is
+                // its raw content.
                 return _stringConverter.FromString(jsonValue.ToString());
             }
 

@@ -14,6 +14,7 @@ namespace Weldevik.Serialization.Binary.Expressions
         private readonly Type _expressionType;
 
         private readonly Dictionary<int, Expression> _expressionMap;
+        private readonly Dictionary<int, LabelTarget> _labelMap;
 
         public ExpressionReader(InternalBinarySerializer serializer, DataReader reader, Type expressionType)
         {
@@ -22,6 +23,7 @@ namespace Weldevik.Serialization.Binary.Expressions
             _expressionType = expressionType;
 
             _expressionMap = new Dictionary<int, Expression>();
+            _labelMap = new Dictionary<int, LabelTarget>();
         }
 
         [DebuggerHidden]
@@ -179,10 +181,11 @@ namespace Weldevik.Serialization.Binary.Expressions
 
         private Expression VisitConditional()
         {
+            var type = ReadType()!;
             var test = ReadExpression();
             var ifTrue = ReadExpression();
             var ifFalse = ReadExpression();
-            return Expression.Condition(test, ifTrue, ifFalse);
+            return Expression.Condition(test, ifTrue, ifFalse, type);
         }
 
         private Expression VisitConstant()
@@ -487,12 +490,18 @@ namespace Weldevik.Serialization.Binary.Expressions
             if (!isAssigned)
                 return null;
 
+            // A label is read in full once and then only by its id, so every jump reaches the
+            // same label.
+            var id = ReadPackedInt32();
+            if (_labelMap.TryGetValue(id, out var label))
+                return label;
+
             var type = ReadType();
             var name = ReadString();
 
-            if (type != null)
-                return Expression.Label(type, name);
-            return Expression.Label(name);
+            label = type != null ? Expression.Label(type, name) : Expression.Label(name);
+            _labelMap.Add(id, label);
+            return label;
         }
 
         private ElementInit? ReadElementInit()
