@@ -12,8 +12,8 @@ using Weldevik.DirectoryServices.Internal.Diagnostics;
 namespace Weldevik.DirectoryServices.Internal.QueryOld
 {
     /// <summary>
-    /// Walks a query from the outermost Queryable call inward, turning Where into filter text and
-    /// queuing the rest for sort, limit or replay.
+    /// Walks a query from the outermost Queryable call inward, turning Where into filter text (but
+    /// one over a Skip or Take) and queuing the rest for sort, limit or replay.
     /// </summary>
     internal class QueryVisitor : ExpressionVisitor
     {
